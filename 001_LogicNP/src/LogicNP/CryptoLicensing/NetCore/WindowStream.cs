@@ -1,0 +1,5 @@
+namespace LogicNP.CryptoLicensing.NetCore {
+    internal sealed class WindowStream {
+        internal static int[] namesCount;
+    }
+}

@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Xml;
+using System.Collections.Generic;
+using System.IO.IsolatedStorage;
+
+namespace App
+{
+    /// <summary>
+    /// Per-user store of recently entered values, most recent first, capped at MaxEntries, plus two
+    /// on/off options persisted to an XML settings file.
+    /// </summary>
+    internal class RecentItemStore
+    {
+        private static string AppName { get { return StringLookup.Get(1241); } }
+        private static string NameofSettingsFile { get { return StringLookup.Get(120034); } }
+        private static string FileNodeName { get { return StringLookup.Get(211); } }
+        private static string SettingsNodePath { get { return StringLookup.Get(120083); } }
+        private static string SettingsNodeName { get { return StringLookup.Get(120235); } }
+        private static string CollectionNodePath { get { return StringLookup.Get(120187); } }
+        private static string CollectionNodeName { get { return StringLookup.Get(120260); } }
+        private static string Attribute_TrackHistory { get { return StringLookup.Get(69247); } }
+        private static string Attribute_ShowInMenu { get { return StringLookup.Get(120142); } }
+        private static string Attribute_MaxEntries { get { return StringLookup.Get(120228); } }
+        private static string Attribute_EntryPrefix { get { return StringLookup.Get(47674); } }
+
+        internal bool TrackHistory = true;
+        internal System.Collections.Generic.List<String> RecentEntries = new List<string>();
+        internal int MaxEntries = 20;
+        internal bool ShowInMenu = true;
+
+        public RecentItemStore()
+        {
+        }
+
+        /// <summary>
+        /// Moves an existing value (matched case-insensitively) to the front instead of duplicating
+        /// it; null or empty input is ignored and reports false.
+        /// </summary>
+        internal bool AddRecent(string newValue)
+        {
+            //Returns true if newValue was already in RecentEntries
+
+            if (string.IsNullOrEmpty(newValue)) { return false; }
+
+            bool keyExisted = false;
+            int keyExistedIndex = RecentIndexOf(newValue);
+            if (keyExistedIndex >= 0)
+            {
+                keyExisted = true;
+                RecentEntries.RemoveAt(keyExistedIndex);
+            }
+
+            RecentEntries.Insert(0, newValue);
+
+            // Trims the tail so the list never exceeds MaxEntries; with MaxEntries 20 and 21
+            // entries, index 20 is dropped.
+            if (RecentEntries.Count > MaxEntries)
+            {
+                RecentEntries.RemoveRange(MaxEntries, RecentEntries.Count - MaxEntries);
+            }
+
+            return keyExisted;
+        }
+
+        int RecentIndexOf(string item)
+        {
+            for (int i = 0; i < RecentEntries.Count; i++)
+            {
+                // Case-insensitive comparison, so "Key" and "key" count as the same entry.
+                if (string.Compare(item, RecentEntries[i], true) == 0)
+                { return i; }
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// Any failure, including a missing or malformed file, is swallowed and leaves the current
+        /// values as they were.
+        /// </summary>
+        internal void LoadSettings()
+        {
+            try
+            {
+                string pathDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), AppName);
+                string pathFile = Path.Combine(pathDir, NameofSettingsFile);
+                XmlDocument file = new XmlDocument();
+                // Disables external entity and DTD resolution while loading the file.
+                file.XmlResolver = null;
+                file.Load(pathFile);
+
+                XmlNode node = file.SelectSingleNode(SettingsNodePath);
+                if (node != null)
+                {
+                    TrackHistory = Helpers.SettingsLoad(node, Attribute_TrackHistory, TrackHistory);
+                    ShowInMenu = Helpers.SettingsLoad(node, Attribute_ShowInMenu, ShowInMenu);
+                }
+                node = file.SelectSingleNode(CollectionNodePath);
+                if (node != null)
+                {
+                    // The stored MaxEntries bounds how many numbered entries are read, so entries
+                    // beyond it are ignored.
+                    MaxEntries = Helpers.SettingsLoad(node, Attribute_MaxEntries, MaxEntries);
+                    // Entry attributes are numbered from 1; a missing number is skipped rather
+                    // than ending the loop.
+                    for (int i = 0; i < MaxEntries; i++)
+                    {
+                        string key = Helpers.SettingsLoad(node, Attribute_EntryPrefix + (i + 1).ToString(), (string)null);
+                        if (key != null)
+                        { RecentEntries.Add(key); }
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the whole file from the current fields; write errors are swallowed silently.
+        /// </summary>
+        internal void SaveSettings()
+        {
+            try
+            {
+                XmlDocument file = new XmlDocument();
+                XmlNode rootNode = file.CreateElement(FileNodeName);
+                file.AppendChild(rootNode);
+
+                XmlNode settingsNode = file.CreateElement(SettingsNodeName);
+                XmlAttribute attribTE = Helpers.SettingsSave(settingsNode, Attribute_TrackHistory, TrackHistory);
+                XmlAttribute attribMC = Helpers.SettingsSave(settingsNode, Attribute_ShowInMenu, ShowInMenu);
+                XmlNode node = rootNode.AppendChild(settingsNode);
+
+                XmlNode settingsNodeCollection = file.CreateElement(CollectionNodeName);
+                // FirstChild is the root element appended above, so the collection node sits
+                // beside the settings node.
+                XmlNode node2 = file.FirstChild.AppendChild(settingsNodeCollection);
+                XmlAttribute attriburecMax = Helpers.SettingsSave(settingsNodeCollection, Attribute_MaxEntries, MaxEntries);
+                // Entry numbering starts at 1 to match what LoadSettings reads.
+                for (int i = 0; i < RecentEntries.Count; i++)
+                {
+                    XmlAttribute attribute2 = Helpers.SettingsSave(settingsNodeCollection, Attribute_EntryPrefix + (i + 1).ToString(), RecentEntries[i]);
+                }
+
+                string pathDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), AppName);
+                // The per-app folder may not exist on first save, and Save would fail without it.
+                if (!Directory.Exists(pathDir))
+                {
+                    DirectoryInfo di = Directory.CreateDirectory(pathDir);
+                }
+
+                string pathFile = Path.Combine(pathDir, NameofSettingsFile);
+                file.Save(pathFile);
+            }
+            catch
+            {
+            }
+        }
+
+        internal event ChangedHandler Changed;
+
+        internal event RefreshedHandler Refreshed;
+    }
+}

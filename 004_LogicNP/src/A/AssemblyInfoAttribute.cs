@@ -1,0 +1,7 @@
+using System;
+namespace A {
+
+internal class AssemblyInfoAttribute : System.Attribute {
+public AssemblyInfoAttribute(string str) {}
+}
+}
