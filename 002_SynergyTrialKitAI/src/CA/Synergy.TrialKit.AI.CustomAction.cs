@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Data.OracleClient;
+using System.Configuration;
 using Microsoft.Deployment.WindowsInstaller;
 using System.Windows.Forms; 
 using Synergy.TrialKit.AI;
@@ -129,11 +130,11 @@ namespace Synergy.TrialKit.AI.CA
                 lic = new CryptoLicense();                
                 lic.StorageMode = LicenseStorageMode.ToFile;
                 lic.FileStoragePath = string.Format("{0}\\TrialKitLic", session["APPDIR"]);
-                lic.ValidationKey = "<VALIDATION_KEY>";
+                lic.ValidationKey = ConfigurationManager.AppSettings["ValidationKey"];
 
                 if (session["LICSERVER_PATH"] == "")
                 {
-                    lic.LicenseServiceURL = "https://licensing.example/LicenseServer/Service.asmx";
+                    lic.LicenseServiceURL = ConfigurationManager.AppSettings["LicenseServiceURL"];
 
                     lic.LicenseServiceSettingsFilePath = "%AppDomainAppPath%App_Data\\TrialKit_Settings.xml";
                     var license = lic.GetLicenseFromSerial(session["LICENSE_KEY"]);

@@ -67,7 +67,7 @@ namespace LogicNP.CryptoLicensing
 				if (context.UsageMode == LicenseUsageMode.Designtime)
 				{
 					if (license == null) return null;
-					if (CC::CryptoUtil.IsNullOrEmpty(license.LicenseCode)) license.Load();
+					if (Base64Codec.IsNullOrEmpty(license.LicenseCode)) license.Load();
 					string licenseCode = (license.HasSeparateRuntimeLicense ? license.GetRunTimeLicenseCode() : license.LicenseCode);
 					context.SetSavedLicenseKey(type, licenseCode);
 
@@ -76,7 +76,7 @@ namespace LogicNP.CryptoLicensing
 
 
 				string key = context.GetSavedLicenseKey(type, null);
-				if (!CC::CryptoUtil.IsNullOrEmpty(key)) license.LicenseCode = key;
+				if (!Base64Codec.IsNullOrEmpty(key)) license.LicenseCode = key;
 				else
 				{
 					// Try to find runtime license file
@@ -97,7 +97,7 @@ namespace LogicNP.CryptoLicensing
 									{
 										Hashtable map = (Hashtable)data[1];
 										key = map[type.AssemblyQualifiedName] as string;
-										if (!CC::CryptoUtil.IsNullOrEmpty(key)) license.LicenseCode = key;
+										if (!Base64Codec.IsNullOrEmpty(key)) license.LicenseCode = key;
 									}
 								}
 							}

@@ -357,7 +357,7 @@ namespace LogicNP.CryptoLicensing
                 try
                 {
                     if ((Features & LicenseFlags.EvaluationData) != 0)
-                        EvalFileData.Update();
+                        UsageInfo.RecordUse();
                 }
                 catch (Exception x)
                 {
@@ -368,28 +368,28 @@ namespace LogicNP.CryptoLicensing
                 // tamper evaluation qualifier
                 if ((Features & LicenseFlags.TamperCheck) != 0)
                 {
-                    if (EvalFileData.Tampered)
+                    if (UsageInfo.IsTampered)
                         LicenseStatus |= LicenseStatus.EvaluationlTampered;
                 }
 
                 // usage days qualifier
                 if ((Features & LicenseFlags.UsageDays) != 0)
                 {
-                    if (EvalFileData.UsageDays > MajorLimit)
+                    if (UsageInfo.DaysSinceFirstUse > MajorLimit)
                         LicenseStatus |= LicenseStatus.UsageDaysExceeded;
                 }
 
                 // unique usage days qualifier
                 if ((Features & LicenseFlags.UniqueUsageDays) != 0)
                 {
-                    if (EvalFileData.UniqueUsageDays > MaxBuildNumber)
+                    if (UsageInfo.UsageDays > MaxBuildNumber)
                         LicenseStatus |= LicenseStatus.UniqueUsageDaysExceeded;
                 }
 
                 // executions qualifier
                 if ((Features & LicenseFlags.Executions) != 0)
                 {
-                    if (EvalFileData.Executions > MaxRevisionNumber)
+                    if (UsageInfo.Executions > MaxRevisionNumber)
                         LicenseStatus |= LicenseStatus.ExecutionsExceeded;
                 }
 
@@ -602,7 +602,7 @@ namespace LogicNP.CryptoLicensing
 
             if ((AssemblyFlags & AssemblyInfoFlags.CheckPublicKeyToken) != 0)
             {
-                if (!Base64Codec.CompareBytes(an.GetPublicKeyToken(), 0, AssemblyName.GetPublicKeyToken(), 0, 8))
+                if (!Base64Codec.BytesEqual(an.GetPublicKeyToken(), 0, AssemblyName.GetPublicKeyToken(), 0, 8))
                     return false;
             }
 

@@ -57,7 +57,7 @@ namespace LogicNP.CryptoLicensing
                     return true;
 
                 if (Environment.Version.Major >= 4 && !HasRuntimeTypeAvailable())
-                    return FileVerifier.Verify(nameLocation);
+                    return StrongNameHelperDotNet40.VerifyStrongName(nameLocation);
 
                 bool verified = false;
                 bool result = StrongNameVerifier.VerifySignature(nameLocation, true, ref verified);

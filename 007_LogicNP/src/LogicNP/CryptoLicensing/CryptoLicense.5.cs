@@ -47,7 +47,7 @@ namespace LogicNP.CryptoLicensing {
 				length += this.ExtraData.Length + sizeof(short);
 			}
 			byte[] miscData = null;
-			if (!Base64Codec.IsEmpty(this.CustomerName)) {
+			if (!Base64Codec.IsNullOrEmpty(this.CustomerName)) {
 				byte[] nameBytes = Encoding.UTF8.GetBytes(this.CustomerName);
 				byte[] nameSize = null;
 
@@ -106,7 +106,7 @@ namespace LogicNP.CryptoLicensing {
 
 				this.AssemblyFlags = AssemblyInfoFlags.None;
 				if (this.AssemblyName != null) {
-					if (!Base64Codec.IsEmpty(this.AssemblyName.Name)) {
+					if (!Base64Codec.IsNullOrEmpty(this.AssemblyName.Name)) {
 						this.AssemblyFlags |= AssemblyInfoFlags.Name;
 					}
 					if (this.AssemblyName.Version.Major < Int32.MaxValue) {
@@ -119,7 +119,7 @@ namespace LogicNP.CryptoLicensing {
 					if (this.AssemblyName.Version.Revision < Int32.MaxValue) {
 						if (this.AssemblyName.Version.Revision >= 0) this.AssemblyFlags |= AssemblyInfoFlags.Revision;
 					}
-					if (!Base64Codec.IsEmpty(this.AssemblyName.GetPublicKeyToken())) {
+					if (!Base64Codec.IsNullOrEmpty(this.AssemblyName.GetPublicKeyToken())) {
 						this.AssemblyFlags |= AssemblyInfoFlags.PublicKeyToken;
 					}
 				}

@@ -22,7 +22,7 @@ namespace LogicNP.CryptoLicensing
             if(ParamEncryptionMode == ServiceParamEncryptionMode.None)
                 return str;
 
-            if(Base64Codec.IsStringEmpty(str))
+            if(Base64Codec.IsNullOrEmpty(str))
                 return string.Empty;
 
             byte[] data = Encoding.UTF8.GetBytes(str);
@@ -61,7 +61,7 @@ namespace LogicNP.CryptoLicensing
             if(ParamEncryptionMode == ServiceParamEncryptionMode.None)
                 return str;
 
-            if(Base64Codec.IsStringEmpty(str))
+            if(Base64Codec.IsNullOrEmpty(str))
                 return string.Empty;
 
             string origString = null;
@@ -77,7 +77,7 @@ namespace LogicNP.CryptoLicensing
 
                 // A mismatch, such as from a different KeyBytes or altered data, throws instead of
                 // returning text. Callers in this class catch it and record it under NotValidated.
-                if(Base64Codec.AreByteArraysEqual(hashPart, 0, hash, 0, 16))
+                if(Base64Codec.BytesEqual(hashPart, 0, hash, 0, 16))
                     origString = Encoding.UTF8.GetString(decrypted, 0, decrypted.Length);
                 else
                     throw new Exception(EmbeddedResourceReader.ReadString(5420));
@@ -99,8 +99,8 @@ namespace LogicNP.CryptoLicensing
             if(serial == null)
                 return false;
 
-            serial = serial.Replace(EmbeddedResourceReader.ReadString(1027), string.Empty);
-            serial = serial.Replace(EmbeddedResourceReader.ReadString(5491), string.Empty);
+            serial = Base64Codec.RemoveAll(serial, EmbeddedResourceReader.ReadString(1027));
+            serial = Base64Codec.RemoveAll(serial, EmbeddedResourceReader.ReadString(5491));
 
             // All serial numbers must have the expected length
             if(serial.Length != ValidationSize)
@@ -772,7 +772,7 @@ namespace LogicNP.CryptoLicensing
             {
                 Dictionary<string, string> map = new Dictionary<string, string>();
 
-                if (Base64Codec.IsStringEmpty(str))
+                if (Base64Codec.IsNullOrEmpty(str))
                     return map;
 
                 string[] sa = Base64Codec.SplitString(str, new string[] { separator });
@@ -892,7 +892,7 @@ namespace LogicNP.CryptoLicensing
             // Only evaluation licenses have stored expiration data to clear. For other licenses
             // this does nothing.
             if((Features & LicenseFlags.Evaluation) != 0)
-                LicenseStorage.ClearLicenseExpiration();
+                UsageInfo.Reset();
         }
 
         /// <summary>
@@ -908,7 +908,7 @@ namespace LogicNP.CryptoLicensing
             CheckSignature();
             // A non-evaluation license is never reported as tampered.
             if((Features & LicenseFlags.Evaluation) != 0)
-                return LicenseStorage.IsEvaluationTampered;            
+                return UsageInfo.IsTampered;            
             return false;
         }
 
@@ -981,11 +981,11 @@ namespace LogicNP.CryptoLicensing
                 string[] paramName = { EmbeddedResourceReader.ReadString(3747), EmbeddedResourceReader.ReadString(482) };
                 string[] paramValue = { EncryptString(LicenseCodeText), ProxyPassword };
                 string result = QueryWebService(EmbeddedResourceReader.ReadString(5653), paramName, paramValue);
-                if (!Base64Codec.IsStringEmpty(result))
+                if (!Base64Codec.IsNullOrEmpty(result))
                 {
                     result = DecryptString(result);
                     // An empty decrypted reply keeps the default of true.
-                    if(!Base64Codec.IsStringEmpty(result))
+                    if(!Base64Codec.IsNullOrEmpty(result))
                         ret = bool.Parse(result);
                 }
             }

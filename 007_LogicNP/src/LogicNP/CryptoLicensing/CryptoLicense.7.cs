@@ -369,8 +369,8 @@ namespace LogicNP.CryptoLicensing
             {
                 throw new ArgumentNullException(EmbeddedResourceReader.ReadString(6241));
             }            
-            this.CustomInfo.Dictionary[key] = value;
-            this.CustomInfo.AddEntry();
+            this.CustomInfo.CustomInfo[key] = value;
+            this.CustomInfo.Persist();
         }
 
         public bool TryGetCustomInfo(string key, out string value)
@@ -380,9 +380,9 @@ namespace LogicNP.CryptoLicensing
                 throw new ArgumentNullException(EmbeddedResourceReader.ReadString(6241));
             }
             value = null;
-            if (this.CustomInfo.Dictionary.ContainsKey(key))
+            if (this.CustomInfo.CustomInfo.ContainsKey(key))
             {
-                value = this.CustomInfo.Dictionary[key];
+                value = this.CustomInfo.CustomInfo[key];
                 return true;
             }
             return false;

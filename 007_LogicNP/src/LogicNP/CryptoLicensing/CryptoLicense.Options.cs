@@ -61,7 +61,7 @@ namespace LogicNP.CryptoLicensing
             {
                 CheckSignature();
                 if ((this.Features & LicenseFlags.ExecutionTracking) != 0)
-                    return (short)this.UsageInfo.ExecutionCount;
+                    return (short)this.UsageInfo.Executions;
                 else
                     return 0;
             }
@@ -69,7 +69,7 @@ namespace LogicNP.CryptoLicensing
             {
                 CheckSignature();
                 if ((this.Features & LicenseFlags.ExecutionTracking) != 0)
-                    this.UsageInfo.ExecutionCount = value;
+                    this.UsageInfo.Executions = value;
             }
         }
 

@@ -17,8 +17,8 @@ namespace LogicNP.CryptoLicensing
             if (key == null)
                 throw new ArgumentNullException("key");
 
-            FloatingLicenseDataFile.CustomInfo.Remove(key);
-            FloatingLicenseDataFile.Save();
+            CustomInfo.CustomInfo.Remove(key);
+            CustomInfo.Save();
         }
 
         /// <summary>
@@ -26,8 +26,8 @@ namespace LogicNP.CryptoLicensing
         /// </summary>
         public void ResetCustomInfo()
         {
-            FloatingLicenseDataFile.CustomInfo.Clear();
-            FloatingLicenseDataFile.Save();
+            CustomInfo.CustomInfo.Clear();
+            CustomInfo.Save();
         }
         #endregion
 

@@ -302,8 +302,8 @@ namespace LogicNP.CryptoLicensing
                 new StreamChecker(a);
                 XmlReader reader = XmlReader.Create(a);
 
-                ReportElement document = ReportElement.Parse(reader);
-                ReportElement reportElement = document.FirstChild();
+                MyXmlNode document = MyXmlNode.FromReader(reader);
+                MyXmlNode reportElement = document.FirstChild;
 
                     report.userId = reportElement.GetAttribute("UserID", String.Empty);
                     report.licenseId = reportElement.GetAttribute(StringTable.GetString(37), String.Empty);
@@ -316,7 +316,7 @@ namespace LogicNP.CryptoLicensing
                     report.appVersion = reportElement.GetAttribute("AppVersion", 0f);
                     report.clrVersion = reportElement.GetAttribute("CLRVersion", 2.0f);
 
-                    foreach (ReportElement child in reportElement.Children())
+                    foreach (MyXmlNode child in reportElement.Children)
                     {
                         if (child.name == "Feature")
                         {
@@ -325,9 +325,9 @@ namespace LogicNP.CryptoLicensing
                             DateTime en = child.GetAttribute("EndTime", DateTime.UtcNow);
 
                             UsageReportFeature f = new UsageReportFeature(name, st, en);
-                            if (child.HasChildren())
+                            if (child.HasChildren)
                             {
-                                foreach (ReportElement dataElement in child.Children())
+                                foreach (MyXmlNode dataElement in child.Children)
                                 {
                                     name = dataElement.GetAttribute(StringTable.GetString(239), (string)null);
                                     if (name != null)
@@ -487,7 +487,7 @@ namespace LogicNP.CryptoLicensing
                 throw new InvalidOperationException(StringTable.GetString(290));
             }
 
-            if (ArrayUtilities.IsNullOrEmpty(associatedLicense.LicenseServiceURL))
+            if (Base64Codec.IsNullOrEmpty(associatedLicense.LicenseServiceURL))
             {
                 throw new InvalidOperationException(StringTable.GetString(361));
             }
@@ -512,7 +512,7 @@ namespace LogicNP.CryptoLicensing
             string encoded = Convert.ToBase64String(data);
 
             string[] names = new string[2] { "component", StringTable.GetString(479) };
-            string[] values = new string[2] { encoded, associatedLicense.ClientId };
+            string[] values = new string[2] { encoded, associatedLicense.LicenseServiceSettingsFilePath };
 
             string response = associatedLicense.QueryWebService("SendUsageReport", names, values);
             int received = int.Parse(response);

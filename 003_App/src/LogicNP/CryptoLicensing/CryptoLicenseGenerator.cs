@@ -1,0 +1,325 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Runtime.InteropServices;
+using System.Xml;
+
+namespace LogicNP.CryptoLicensing
+{
+	/// <summary>
+	/// Generates license codes. The generator is itself a license: its own license fields are the
+	/// ones written into each code, signed with the active key pair.
+	/// </summary>
+	[ComVisible(false)]
+	public class CryptoLicenseGenerator : CryptoLicense
+	{
+		private string[] generatedCodes = new string[0];
+
+		public CryptoLicenseGenerator()
+		{
+			// A generator writes license fields, so its properties may be set.
+			IsConfigured = true;
+			KeyList = new RSAKeyList(this);
+		}
+
+		#region Edition
+		// No license of the generator itself is installed on this machine, so it runs as the
+		// evaluation edition and every check below refuses what that edition may not do.
+		public static bool IsEvaluation()
+		{
+			return true;
+		}
+
+		public static bool IsLimitedEdition()
+		{
+			return IsEvaluation();
+		}
+
+		/// <summary>
+		/// The evaluation edition allows keys of 384 bits or less.
+		/// </summary>
+		public static bool IsKeyLengthRestricted()
+		{
+			return IsEvaluation();
+		}
+
+		/// <summary>
+		/// Plugin settings cannot be changed in the evaluation edition.
+		/// </summary>
+		public static bool IsSettingsLocked()
+		{
+			return IsEvaluation();
+		}
+
+		public static bool IsFeatureLicensed(Feature feature)
+		{
+			return !IsEvaluation();
+		}
+
+		public static bool IsFeatureEnabled(Feature feature)
+		{
+			return IsFeatureLicensed(feature);
+		}
+
+		public static bool CheckForLicense(Feature feature)
+		{
+			return IsFeatureLicensed(feature);
+		}
+
+		/// <summary>
+		/// Number of license features the edition lets a code carry.
+		/// </summary>
+		internal static int MaxFeatureCount
+		{
+			get
+			{
+				if (IsFeatureEnabled(Feature.ManageLicenses))
+					return 2040;
+				return IsFeatureEnabled(Feature.Standard) ? 10 : 4;
+			}
+		}
+		#endregion
+
+		#region Settings
+		public string Name { get; set; }
+		public string ProjectFilePath { get; set; }
+		public string OutputFolder { get; set; }
+		public string CustomErrorImageURL { get; set; }
+		public bool AddCheckCode { get; set; }
+		public bool BoostRandomization { get; set; }
+		public int NumberOfRandomBytes { get; set; } = 4;
+		public LoadMode Mode { get; set; }
+
+		/// <summary>
+		/// While false, NotifySettingsChanged reports nothing; screens turn it off while they fill
+		/// their controls.
+		/// </summary>
+		public bool HonorSettingsChangedNotifications { get; set; } = true;
+
+		/// <summary>
+		/// Raised by NotifySettingsChanged when the project's settings were changed.
+		/// </summary>
+		public event EventHandler ProjectActivated;
+
+		/// <summary>
+		/// Raised when the generator switches the active profile, so screens can select it.
+		/// </summary>
+		public event EventHandler SyncUI;
+
+		public void NotifySettingsChanged()
+		{
+			if (HonorSettingsChangedNotifications && ProjectActivated != null)
+				ProjectActivated(this, EventArgs.Empty);
+		}
+		#endregion
+
+		#region Keys
+		public RSAKeyList KeyList { get; private set; }
+		public int ActiveKeyIndex { get; set; }
+
+		/// <summary>
+		/// The public part of the active key pair, in the form CryptoLicense takes as its
+		/// validation key.
+		/// </summary>
+		public string GetValidationKey()
+		{
+			return ActiveKey.PublicKey;
+		}
+
+		private RSAKey ActiveKey
+		{
+			get
+			{
+				if (KeyList.Count == 0)
+					throw new Exception(App.ErrorMessages.ProjectNeedsKey);
+				return KeyList[ActiveKeyIndex];
+			}
+		}
+
+		/// <summary>
+		/// Writes the key pairs, private parts included, and the active index under node.
+		/// </summary>
+		public void SaveKeyNode(XmlNode node)
+		{
+			XmlDocument doc = node.OwnerDocument;
+			XmlElement keysNode = doc.CreateElement("Keys");
+			keysNode.SetAttribute("Active", ActiveKeyIndex.ToString(CultureInfo.InvariantCulture));
+			foreach (RSAKey key in KeyList)
+			{
+				XmlElement keyNode = doc.CreateElement("Key");
+				keyNode.SetAttribute("Name", key.Name);
+				keyNode.SetAttribute("Value", key.PrivateKey);
+				keysNode.AppendChild(keyNode);
+			}
+			node.AppendChild(keysNode);
+		}
+		#endregion
+
+		#region Profiles and features
+		public List<Profile> Profiles { get; } = new List<Profile>();
+		public int ActiveProfileIndex { get; private set; }
+
+		public Profile AddNewProfile(string name)
+		{
+			Profile profile = new Profile(name);
+			Profiles.Add(profile);
+			return profile;
+		}
+
+		/// <summary>
+		/// Makes the profile active and takes its license settings into the generator.
+		/// </summary>
+		public void SetActiveProfile(Profile profile)
+		{
+			int index = Profiles.IndexOf(profile);
+			if (index < 0)
+				return;
+			ActiveProfileIndex = index;
+			CopyLicenseSettingsFrom(profile.License);
+			if (SyncUI != null)
+				SyncUI(this, EventArgs.Empty);
+		}
+
+		public Profile GetActiveProfile()
+		{
+			if (ActiveProfileIndex >= 0 && ActiveProfileIndex < Profiles.Count)
+				return Profiles[ActiveProfileIndex];
+			return null;
+		}
+
+		/// <summary>
+		/// Removes the profile; the profile that takes its place becomes active.
+		/// </summary>
+		public void RemoveProfile(Profile profile)
+		{
+			int index = Profiles.IndexOf(profile);
+			if (index < 0)
+				return;
+			Profiles.RemoveAt(index);
+			if (Profiles.Count == 0)
+				return;
+			int active = ActiveProfileIndex > index ? ActiveProfileIndex - 1 : ActiveProfileIndex;
+			SetActiveProfile(Profiles[Math.Min(active, Profiles.Count - 1)]);
+		}
+
+		public List<string> FeatureNames { get; } = new List<string>();
+
+		/// <summary>
+		/// Names feature number (1-based); unnamed features before it get empty names.
+		/// </summary>
+		public void SetFeatureName(int number, string name)
+		{
+			while (FeatureNames.Count < number)
+				FeatureNames.Add(string.Empty);
+			FeatureNames[number - 1] = name;
+		}
+		#endregion
+
+		#region Plugins
+		/// <summary>
+		/// The plugin classes of the project.
+		/// </summary>
+		public List<LicenseItem> Classes { get; } = new List<LicenseItem>();
+
+		public CryptoLicenseGeneratorUserDataPlugin ActiveUserDataPlugin { get; set; }
+		public CryptoLicenseGeneratorSettingsPlugin ActiveSettingsPlugin { get; set; }
+		public CryptoLicenseGeneratorPlugin ActiveDataExchangePlugin { get; set; }
+		public CryptoLicenseGeneratorPlugin ActiveDBWorkerPlugin { get; set; }
+
+		public T CreatePlugin<T>() where T : CryptoLicenseGeneratorPlugin, new()
+		{
+			T plugin = new T();
+			plugin.Generator = this;
+			return plugin;
+		}
+
+		internal CryptoLicenseGeneratorPlugin CreatePlugin(Type type)
+		{
+			CryptoLicenseGeneratorPlugin plugin = Activator.CreateInstance(type) as CryptoLicenseGeneratorPlugin;
+			if (plugin != null)
+				plugin.Generator = this;
+			return plugin;
+		}
+		#endregion
+
+		#region Generation
+		public int CodesToGenerate { get; set; } = 1;
+		public int CurrentCodeIndex { get; set; }
+		public GenerationState LastGenerationState { get; private set; } = new GenerationState();
+
+		/// <summary>
+		/// Makes CodesToGenerate license codes from the generator's license fields, each signed
+		/// with the active key pair, and returns them one per line. Afterwards every plugin of the
+		/// project is told; a failing critical plugin stops with its exception, any other failure
+		/// becomes LastGenerationState.Warning.
+		/// </summary>
+		public string Generate()
+		{
+			RSAKey key = ActiveKey;
+			if (FeatureData != null)
+				for (int i = MaxFeatureCount; i < FeatureData.Length * 8; i++)
+					if ((FeatureData[i / 8] & (1 << (i % 8))) != 0)
+						throw new Exception(App.ErrorMessages.FeatureLimit);
+
+			LastGenerationState = new GenerationState();
+			if (ActiveUserDataPlugin != null)
+			{
+				string userData = ActiveUserDataPlugin.GetUserData();
+				if (userData != null)
+					CustomerName = userData;
+			}
+
+			string[] codes = new string[CodesToGenerate];
+			for (int i = 0; i < codes.Length; i++)
+			{
+				byte[] licenseData = SerializeLicense();
+				byte[] signature = key.Sign(licenseData);
+				byte[] code = new byte[licenseData.Length + signature.Length];
+				licenseData.CopyTo(code, 0);
+				signature.CopyTo(code, licenseData.Length);
+				codes[i] = Convert.ToBase64String(code);
+			}
+			generatedCodes = codes;
+
+			foreach (LicenseItem item in Classes)
+			{
+				if (item.Plugin == null)
+					continue;
+				try
+				{
+					item.Plugin.OnAfterGenerate();
+				}
+				catch (Exception e)
+				{
+					if (item.Plugin.IsCritical)
+						throw;
+					LastGenerationState.Warning = e;
+				}
+			}
+			return string.Join(App.ErrorMessages.NewLine, codes);
+		}
+
+		/// <summary>
+		/// Fills {LicenseCode} with the code at CurrentCodeIndex of the last generation and
+		/// {UserData} with the license's user data.
+		/// </summary>
+		public string ReplacePlaceholders(string text)
+		{
+			string code = CurrentCodeIndex >= 0 && CurrentCodeIndex < generatedCodes.Length ? generatedCodes[CurrentCodeIndex] : string.Empty;
+			return text.Replace("{LicenseCode}", code).Replace("{UserData}", CustomerName ?? string.Empty);
+		}
+		#endregion
+	}
+
+	/// <summary>
+	/// The outcome of the last Generate call.
+	/// </summary>
+	[ComVisible(false)]
+	public class GenerationState
+	{
+		/// <summary>
+		/// The failure of a non-critical plugin, or null.
+		/// </summary>
+		public Exception Warning;
+	}
+}

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("LogicNP.CryptoLicensing.Generator")]
+[assembly: InternalsVisibleTo("Tests")]

@@ -1,0 +1,36 @@
+using System;
+using System.Security.Cryptography;
+using LogicNP.CryptoLicensing;
+using Xunit;
+
+public class LibraryTests
+{
+    internal static string MakeCode(RSACryptoServiceProvider rsa, Action<CryptoLicense> fill)
+    {
+        CryptoLicense license = new CryptoLicense();
+        license.IsConfigured = true;
+        license.IssuedOn = DateTime.Now;
+        if (fill != null)
+            fill(license);
+        byte[] data = license.SerializeLicense();
+        byte[] signature = HashProvider.ComputeHash(rsa.ExportCspBlob(true), data);
+        return HashProvider.RawEncode(data, signature);
+    }
+
+    [Fact]
+    public void SignedCodeIsValidAndChangedCodeIsNot()
+    {
+        using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(512))
+        {
+            string key = Convert.ToBase64String(rsa.ExportCspBlob(false));
+            string code = MakeCode(rsa, l => l.NumberOfUsers = 5);
+            CryptoLicense license = new CryptoLicense(code, key);
+            Assert.Equal(LicenseStatus.Valid, license.Status);
+            Assert.Equal(5, license.NumberOfUsers);
+
+            byte[] bytes = Convert.FromBase64String(code);
+            bytes[5] ^= 1;
+            Assert.Equal(LicenseStatus.SignatureInvalid, new CryptoLicense(Convert.ToBase64String(bytes), key).Status);
+        }
+    }
+}
