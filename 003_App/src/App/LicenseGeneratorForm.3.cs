@@ -138,9 +138,9 @@ namespace App {
             }
 
             // Are offline days specified?
-            if ((license.FieldFlags & LicenseFieldFlags.OfflineDays) != 0) {
+            if ((license.FieldFlags & LicenseFieldFlags.MaxInstances) != 0) {
                 offlineCheckBox.Checked = true;
-                offlineDaysUpDown.Value = (decimal)license.OfflineDays;
+                offlineDaysUpDown.Value = (decimal)license.MaxInstances;
             }
             else {
                 offlineCheckBox.Checked = false;
@@ -148,9 +148,9 @@ namespace App {
             }
 
             // Are trial days specified?
-            if ((license.FieldFlags & LicenseFieldFlags.TrialDays) != 0) {
+            if ((license.FieldFlags & LicenseFieldFlags.MaxRuntime) != 0) {
                 trialCheckBox.Checked = true;
-                trialDaysUpDown.Value = (decimal)license.TrialDays;
+                trialDaysUpDown.Value = (decimal)license.MaxRuntime;
             }
             else {
                 trialCheckBox.Checked = false;

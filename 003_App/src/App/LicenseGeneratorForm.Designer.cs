@@ -255,7 +255,7 @@ namespace App
 
         void CopyFormToLicense(LogicNP.CryptoLicensing.CryptoLicense a)
         {
-            a.Features = GetCheckedBits();
+            a.FeatureBits = GetCheckedBits();
 
             if (serialCheckBox.Checked)
             {
@@ -439,7 +439,7 @@ namespace App
             try
             {
                 Profile profile = productComboBox.SelectedItem as Profile;
-                Generator.RemoveProfile(profile);
+                Generator.SetActiveProfile(profile);
                 PopulateFromLicense(Generator);
                 OutputBox.Text = string.Empty;
                 InputBox.Text = string.Empty;

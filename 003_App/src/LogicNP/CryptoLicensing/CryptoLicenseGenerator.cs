@@ -269,16 +269,23 @@ namespace LogicNP.CryptoLicensing
 					CustomerName = userData;
 			}
 
+			// The private key signs the codes (and, in SerializeLicense, a separate runtime
+			// license's activation data).
+			KeyBytes = Convert.FromBase64String(key.PrivateKey);
+			ActivationData = null;
+			// A code carries the time it was issued (its ID); where no ID is set, each code gets
+			// the time it is made.
+			bool stampIssueTime = IssuedOn == DateTime.MinValue;
 			string[] codes = new string[CodesToGenerate];
 			for (int i = 0; i < codes.Length; i++)
 			{
+				if (stampIssueTime)
+					IssuedOn = DateTime.Now;
 				byte[] licenseData = SerializeLicense();
-				byte[] signature = key.Sign(licenseData);
-				byte[] code = new byte[licenseData.Length + signature.Length];
-				licenseData.CopyTo(code, 0);
-				signature.CopyTo(code, licenseData.Length);
-				codes[i] = Convert.ToBase64String(code);
+				codes[i] = HashProvider.RawEncode(licenseData, HashProvider.ComputeHash(KeyBytes, licenseData));
 			}
+			if (stampIssueTime)
+				IssuedOn = DateTime.MinValue;
 			generatedCodes = codes;
 
 			foreach (LicenseItem item in Classes)

@@ -46,15 +46,6 @@ namespace LogicNP.CryptoLicensing
 		{
 			get { return Convert.ToBase64String(rsa.ExportCspBlob(true)); }
 		}
-
-		/// <summary>
-		/// RSA PKCS#1 v1.5 signature over the SHA1 hash of data.
-		/// </summary>
-		internal byte[] Sign(byte[] data)
-		{
-			using (SHA1 sha1 = new SHA1CryptoServiceProvider())
-				return rsa.SignData(data, sha1);
-		}
 	}
 
 	/// <summary>

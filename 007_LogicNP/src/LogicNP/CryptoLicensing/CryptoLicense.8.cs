@@ -99,6 +99,16 @@ namespace LogicNP.CryptoLicensing
                 CheckSignature();
                 return (Features & LicenseFlags.ActivationData) != 0;
             }
+            set
+            {
+                if (!IsConfigured)
+                    throw new InvalidOperationException(EmbeddedResourceReader.ReadString(1563));
+                ActivationData = null;
+                if (value)
+                    Features |= LicenseFlags.ActivationData;
+                else
+                    Features &= ~LicenseFlags.ActivationData;
+            }
         }
 
         // Checks the signature of the license code with the validation key and reads the license

@@ -29,15 +29,15 @@ namespace LogicNP.CryptoLicensing
         Reserved3 = 1u << 17, NotifyServiceOnValidation = Reserved3, ServiceNotification = Reserved3, Basic = Reserved3,
         Reserved4 = 1u << 18, EnableTamperChecking = Reserved4, TamperCheck = Reserved4, BasicPlus = Reserved4,
         AssemblyName = 1u << 19, Flag19 = AssemblyName, DeactivationDate = AssemblyName, BasicA = AssemblyName,
-        Reserved5 = 1u << 20, Flag20 = Reserved5, FloatingTimeout = Reserved5, BasicAplus = Reserved5,
-        Reserved6 = 1u << 21, Flag21 = Reserved6, UserName = Reserved6, ProP = Reserved6, PerformCryptoLicensingModuleStrongNameVerification = Reserved6,
+        Reserved5 = 1u << 20, Flag20 = Reserved5, FloatingTimeout = Reserved5, BasicAplus = Reserved5, PerformHostAssemblyStrongNameVerification = Reserved5,
+        Reserved6 = 1u << 21, Flag21 = Reserved6, UserName = Reserved6, ProP = Reserved6, EnableAntiDebuggerProtection = Reserved6,
         AllowedDomains = 1u << 22, Flag22 = AllowedDomains, Domain = AllowedDomains, EnableIdValidation = AllowedDomains, Nano = AllowedDomains,
         FeatureData = 1u << 23, Flag23 = FeatureData, Iso8601Begin = FeatureData, NanoPlus = FeatureData,
         Reserved7 = 1u << 24, Flag24 = Reserved7, DateRollback = Reserved7, DetectDateRollback = Reserved7, Single = Reserved7,
         Reserved8 = 1u << 25, Flag25 = Reserved8, LocalTime = Reserved8, VerifyLocalTimeWithService = Reserved8, SinglePlus = Reserved8,
         TrialPeriod = 1u << 26, Flag26 = TrialPeriod, Iso8601End = TrialPeriod, SingleTime = TrialPeriod,
         ProductCode = 1u << 27, Flag27 = ProductCode, LimitInstances = ProductCode, Custom = ProductCode,
-        Reserved9 = 1u << 28, Flag28 = Reserved9, RuntimeLimit = Reserved9, SingleTimePlus = Reserved9,
+        Reserved9 = 1u << 28, Flag28 = Reserved9, RuntimeLimit = Reserved9, SingleTimePlus = Reserved9, PerformCryptoLicensingModuleStrongNameVerification = Reserved9,
         HeartBeat = 1u << 29, Flag29 = HeartBeat, Site = HeartBeat,
         DateCheck = 1u << 30, Flag30 = DateCheck, SitePlus = DateCheck,
         ProfileOptions = 1u << 31, Flag31 = ProfileOptions, Enterprise = ProfileOptions,
@@ -47,7 +47,7 @@ namespace LogicNP.CryptoLicensing
         Evaluation = EvaluationData,
         // A floating license: activations that are floating with a heart beat.
         Heartbeat = HeartBeat, LicenseFloatingPeriod = ActivationsAreFloating,
-        HeartbeatPeriod = HeartBeat, ServiceNotificationPeriod = Reserved9,
+        HeartbeatPeriod = HeartBeat, ServiceNotificationPeriod = NotifyServiceOnValidation,
         FloatingHeartBeatInterval = HeartBeat,
     }
 
