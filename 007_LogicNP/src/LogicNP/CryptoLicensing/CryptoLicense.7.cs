@@ -25,7 +25,7 @@ namespace LogicNP.CryptoLicensing
             fileName = fileName.Trim(new char[] { '{', '}' });
             try
             {
-                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
                 {
                     using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(fileName, FileMode.Open, store))
                     {
@@ -85,7 +85,7 @@ namespace LogicNP.CryptoLicensing
             fileName = fileName.Trim(new char[] { '{', '}' });
             try
             {
-                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
                 using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(fileName, FileMode.Create, store))
                 {
                     fs.Write(info, 0, info.Length);
@@ -143,7 +143,7 @@ namespace LogicNP.CryptoLicensing
             fileName = fileName.Trim(new char[] { '{', '}' });
             try
             {
-                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
                 {
                     using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(fileName, FileMode.Open, store))
                     {
@@ -203,7 +203,7 @@ namespace LogicNP.CryptoLicensing
             fileName = fileName.Trim(new char[] { '{', '}' });
             try
             {
-                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
                 using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(fileName, FileMode.Create, store))
                 {
                     fs.Write(info, 0, info.Length);

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using ConfigStore;
 using Licensing;
+using StringTable = App.Resources.StringTable;
 
 namespace LogicNP.CryptoLicensing
 {
@@ -196,18 +197,31 @@ namespace LogicNP.CryptoLicensing
             }
         }
 
-        // The service's clock, as a file time in UTC, against this machine's.
         internal bool IsLocalTimeValid()
         {
             try
             {
-                string str = DecryptString(QueryWebService("GetCurrentTime", new string[0], new string[0]));
-                DateTime serviceTime = DateTime.FromFileTimeUtc(long.Parse(str));
-                return Math.Abs((DateTime.UtcNow - serviceTime).TotalHours) < 1;
+                string[] paramKeys = { "und_LicenseAction" };
+                string[] paramValues = { ProxyPassword };
+                string result = QueryWebService(". UpdateLocalTime", paramKeys, paramValues);
+                if (!Base64Codec.IsNullOrEmpty(result))
+                {
+                    result = DecryptString(result);
+                    if (!Base64Codec.IsNullOrEmpty(result))
+                    {
+                        DateTime serverTime = DateTime.FromFileTimeUtc(long.Parse(result));
+                        DateTime localTime = DateTime.UtcNow;
+                        if (Math.Abs((serverTime - localTime).TotalHours) <= 4)
+                            return true;
+                        throw new Exception(string.Format(
+                            "Server time: {1:U}\nLocal time: {0:U}\n\nYour system time is off by more than 4 hours.",
+                            localTime, serverTime));
+                    }
+                }
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                ErrorsByStatus[LicenseStatus.LocalTimeInvalid] = e;
+                ErrorsByStatus[LicenseStatus.LocalTimeInvalid] = ex;
             }
             return false;
         }
@@ -279,7 +293,7 @@ namespace LogicNP.CryptoLicensing
                 }
                 if (StorageMode == LicenseStorageMode.ToIsolatedStorage)
                 {
-                    using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
                     using (StreamReader reader = new StreamReader(new IsolatedStorageFileStream(IsolatedStoragePath, FileMode.Open, store)))
                     {
                         this.LicenseCode = reader.ReadToEnd();
@@ -320,7 +334,7 @@ namespace LogicNP.CryptoLicensing
                 }
                 if (StorageMode == LicenseStorageMode.ToIsolatedStorage)
                 {
-                    using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
                     using (StreamWriter writer = new StreamWriter(new IsolatedStorageFileStream(IsolatedStoragePath, FileMode.Create, store)))
                     {
                         writer.Write(this.LicenseCodeText);
@@ -406,9 +420,19 @@ namespace LogicNP.CryptoLicensing
             int result = int.MaxValue;
             try
             {
-                string[] paramNames = new string[] { EmbeddedResourceReader.ReadString(3747), EmbeddedResourceReader.ReadString(3770), EmbeddedResourceReader.ReadString(482) };
-                string[] paramValues = new string[] { EncryptString(LicenseCodeText), Convert.ToBase64String(GetLocalMachineCode()), ProxyPassword };
-                string response = QueryWebService("GetCurrentActivationCount", paramNames, paramValues);
+                string[] inputHeaders = new string[]
+                {
+                    StringTable.ReadString(1691),
+                    StringTable.ReadString(1714),
+                    StringTable.ReadString(1749)
+                };
+                string[] headerParams = new string[]
+                {
+                    EncryptString(LicenseCodeText + StringTable.ReadString(1433) + ProductCode),
+                    Convert.ToBase64String(GetLocalMachineCode()),
+                    ProxyPassword
+                };
+                string response = QueryWebService(StringTable.ReadString(2323), inputHeaders, headerParams);
                 if (!Base64Codec.IsNullOrEmpty(response))
                 {
                     response = DecryptString(response);

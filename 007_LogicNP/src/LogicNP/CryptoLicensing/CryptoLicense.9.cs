@@ -244,7 +244,7 @@ namespace LogicNP.CryptoLicensing
             Exception exception = null;
             try
             {
-                string result = QueryWebService("Ping", new string[0], new string[0]);
+                string result = QueryWebService("Ping", new string[] { "und_LicenseAction" }, new string[] { ProxyPassword });
             }
             catch (Exception ex)
             {
