@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using LogicNP.CryptoLicensing;
 using Microsoft.Deployment.WindowsInstaller;
@@ -13,16 +11,16 @@ public class CustomActionsTests
     [Fact]
     public void LicTrialKitAcceptsAndSavesAValidCode()
     {
-        RSACryptoServiceProvider key = new RSACryptoServiceProvider(1024);
-        byte[] data = new CryptoLicense().SerializeLicense();
-        string code = Convert.ToBase64String(data.Concat(key.SignData(data, "SHA1")).ToArray());
+        CryptoLicenseGenerator generator = new CryptoLicenseGenerator();
+        generator.KeyList.Add(384, "TrialKit");
+        string code = generator.Generate();
 
         // The custom action reads its validation key from its config, as under Windows Installer.
         string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
         Directory.CreateDirectory(dir);
         string config = dir + "CustomAction.config";
         File.WriteAllText(config, "<configuration><appSettings><add key=\"ValidationKey\" value=\""
-            + Convert.ToBase64String(key.ExportCspBlob(false)) + "\" /></appSettings></configuration>");
+            + generator.GetValidationKey() + "\" /></appSettings></configuration>");
         AppDomain domain = AppDomain.CreateDomain("CustomAction", null, new AppDomainSetup
             { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
         domain.SetData("APPDIR", dir);
@@ -33,6 +31,7 @@ public class CustomActionsTests
         Assert.Equal("Success", domain.GetData("RESULT"));
         Assert.Equal("Yes", domain.GetData("VALID_LICENSE"));
         Assert.True(File.Exists(dir + "\\TrialKitLic"));
+        Directory.Delete(dir, true);
     }
 
     static void RunLicTrialKit()
@@ -40,7 +39,7 @@ public class CustomActionsTests
         AppDomain domain = AppDomain.CurrentDomain;
         Session session = new Session();
         session["APPDIR"] = (string)domain.GetData("APPDIR");
-        session["LICSERVER_PATH"] = "http://127.0.0.1:8765/LicenseServer";
+        session["LICSERVER_PATH"] = "http://127.0.0.1:8731/LicenseServer";
         session["LONG_LICENSE_KEY"] = (string)domain.GetData("LONG_LICENSE_KEY");
         domain.SetData("RESULT", CustomActions.LicTrialKit(session).ToString());
         domain.SetData("VALID_LICENSE", session["VALID_LICENSE"]);

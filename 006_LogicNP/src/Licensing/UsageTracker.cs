@@ -8,7 +8,7 @@ internal class UsageTracker
 	internal LogicNP.CryptoLicensing.CryptoLicense license;
 
 	// Class fields.
-	private static System.DateTime defaultDate;
+	private static System.DateTime defaultDate = new System.DateTime(1900, 1, 1);
 
 	// Fields.
 	private System.DateTime firstUseDate = System.DateTime.Now;
