@@ -123,11 +123,11 @@ namespace App
 			string [] vals = new string[paramNames.Length];
 			// One POST per generated code; setting CurrentCodeIndex first makes
 			// ReplacePlaceholders fill in values for that code.
-			for (int i = 0; i < LicenseSettingsHub.CodesToGenerate; i ++)
+			for (int i = 0; i < Generator.CodesToGenerate; i ++)
 			{
-				LicenseSettingsHub.CurrentCodeIndex = i;
+				Generator.CurrentCodeIndex = i;
 				for (int ii = 0; ii < paramNames.Length; ii ++)
-					vals[ii] = LicenseSettingsHub.ReplacePlaceholders(paramValues[ii]);
+					vals[ii] = Generator.ReplacePlaceholders(paramValues[ii]);
 				HttpStatusCode status;
 				string s = Helpers.SendHttpPost(url, paramNames, vals, out status);
 				s = ExtractResponseText(s);

@@ -60,9 +60,9 @@ namespace App
 			return Show(prompt, text);
 		}
 
-		internal static string GetUserInput(string prompt, string text)
+		internal static string GetUserInput(string prompt, string text, bool allowEmpty = true)
 		{
-			return Show(prompt, text);
+			return Show(prompt, text, allowEmpty);
 		}
 	}
 }

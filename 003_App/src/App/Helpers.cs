@@ -32,6 +32,11 @@ namespace App
 			return string.IsNullOrEmpty(s);
 		}
 
+		internal static bool IsNullOrEmpty(Array a)
+		{
+			return IsEmpty(a);
+		}
+
 		internal static bool IsEmpty(Array a)
 		{
 			return a == null || a.Length == 0;

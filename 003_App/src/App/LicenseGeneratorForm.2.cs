@@ -123,7 +123,7 @@ namespace App
 				this.RefreshTitle();
 
 				this.UpdateControls();
-				bool tracked = this.Settings.TrackFile(this.Generator.FilePath);
+				bool tracked = this.Settings.TrackFile(this.Generator.ProjectFilePath);
 
 				this.serialTextBox.Text = "";
 				this.resultLabel.Text = "";
@@ -139,9 +139,9 @@ namespace App
 		
 		private void LoadUserFields()
         {
-			this.companyTextBox.Text = this.Generator.UserData.Company;
-			this.rememberCheckBox.Checked = this.Generator.UserData.AddToDatabase;
-			this.notesTextBox.Text = this.Generator.UserData.Notes;
+			this.companyTextBox.Text = this.Generator.UserFields.Company;
+			this.rememberCheckBox.Checked = this.Generator.UserFields.AddToDatabase;
+			this.notesTextBox.Text = this.Generator.UserFields.Notes;
 			// Runs after the values are loaded, so the dependent control states reflect the loaded
 			// user data.
 			this.UpdateUserFieldStates();
@@ -153,8 +153,8 @@ namespace App
 			// to be valid for Profiles.
 			this.productComboBox.SelectedItem = this.Generator.Profiles[this.Generator.ActiveProfileIndex];
 
-			LogicNP.CryptoLicensing.CryptoLicenseGeneratorUserDataPlugin activePlugin = this.Generator.GetActiveUserDataPlugin();
-			foreach(LicenseItem item in this.Generator.PluginItems)
+			LogicNP.CryptoLicensing.CryptoLicenseGeneratorUserDataPlugin activePlugin = this.Generator.ActiveUserDataPlugin;
+			foreach(LicenseItem item in this.Generator.Classes)
             {
 				// Plugins are compared by reference. If no item holds the active plugin, the
 				// format box keeps its previous selection.
@@ -190,7 +190,7 @@ namespace App
 					// The title is the file name, an optional marker while ShowWarnings is set, a
 					// fixed separator string, and then the common suffix. When there is no
 					// generator, only the suffix is shown.
-					a = Path.GetFileName(this.Generator.FilePath) + (this.ShowWarnings ? StringLookup.GetString(40043) : String.Empty) + StringLookup.GetString(1155);
+					a = Path.GetFileName(this.Generator.ProjectFilePath) + (this.ShowWarnings ? StringLookup.GetString(40043) : String.Empty) + StringLookup.GetString(1155);
 				}
 				a += Helpers.GetTitleSuffix();
 
@@ -220,12 +220,12 @@ namespace App
 				// Named keys are listed up to the cap. An empty name falls back to a default label
 				// plus the 1-based slot number. The list index stays 0-based, and it is the bit
 				// position used in the mask.
-				for(int i = 0; i < this.Generator.KeyNames.Count && i < maxCount; i++)
-					this.productsList.Items.Add(String.IsNullOrEmpty(this.Generator.KeyNames[i]) ? StringLookup.GetString(40068) + (i + 1).ToString() : this.Generator.KeyNames[i] + (this.Settings.ShowIndices ? StringLookup.GetString(40046) + (i + 1).ToString() + StringLookup.GetString(40065) : ""));
+				for(int i = 0; i < this.Generator.FeatureNames.Count && i < maxCount; i++)
+					this.productsList.Items.Add(String.IsNullOrEmpty(this.Generator.FeatureNames[i]) ? StringLookup.GetString(40068) + (i + 1).ToString() : this.Generator.FeatureNames[i] + (this.Settings.ShowIndices ? StringLookup.GetString(40046) + (i + 1).ToString() + StringLookup.GetString(40065) : ""));
 
 				// Pads the list with numbered placeholder slots up to the cap. For example, 3 key
 				// names with a cap of 10 give 3 named entries plus placeholders numbered 4 to 10.
-				for(int i = this.Generator.KeyNames.Count; i < 2040 && i < maxCount; i++)
+				for(int i = this.Generator.FeatureNames.Count; i < 2040 && i < maxCount; i++)
 					this.productsList.Items.Add(StringLookup.GetString(40068) + (i + 1).ToString());
 			}
 			catch

@@ -27,6 +27,7 @@ namespace App
 		private void OnMainFormLoad(object sender, EventArgs e)
 		{
 			HelpTips = hintTips;
+			Settings.LoadSettings();
 			InitializeToolTips();
 			LoadProject();
 			// Applied after LoadProject, which clears the code box.
@@ -445,20 +446,20 @@ namespace App
 
 		private void OnRememberCheckedChanged(object sender, EventArgs e)
 		{
-			Generator.UserData.AddToDatabase = rememberCheckBox.Checked;
+			Generator.UserFields.AddToDatabase = rememberCheckBox.Checked;
 			Generator.NotifySettingsChanged();
 			UpdateUserFieldStates();
 		}
 
 		private void OnCompanyTextChanged(object sender, EventArgs e)
 		{
-			Generator.UserData.Company = companyTextBox.Text;
+			Generator.UserFields.Company = companyTextBox.Text;
 			Generator.NotifySettingsChanged();
 		}
 
 		private void OnNotesTextChanged(object sender, EventArgs e)
 		{
-			Generator.UserData.Notes = notesTextBox.Text;
+			Generator.UserFields.Notes = notesTextBox.Text;
 			Generator.NotifySettingsChanged();
 		}
 

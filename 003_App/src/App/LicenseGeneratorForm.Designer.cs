@@ -18,7 +18,7 @@ namespace App
                 LicenseItem activeDataExchangeItem = null;
                 LicenseItem activeDBWorkerItem = null;
 
-                foreach (LicenseItem pluginItem in Generator.Plugins)
+                foreach (LicenseItem pluginItem in Generator.Classes)
                 {
                     try
                     {

@@ -307,14 +307,14 @@ namespace App
 				// the same generator, so codes are checked against the settings they were
 				// generated with.
 				licenseValidator.ValidationKey = Generator.GetValidationKey ();
-				licenseValidator.LicenseServiceURL = Generator.LicenseServiceUrl;
+				licenseValidator.LicenseServiceURL = Generator.LicenseServiceURL;
 				licenseValidator.LicenseServiceSettingsFilePath = Generator.LicenseServiceSettingsFilePath;
 				licenseValidator.ServiceParamEncryptionMode = Generator.ServiceParamEncryptionMode;
 				string f = string.Empty;
 				try {
 					// If reading the user data throws, the error is swallowed and validation goes
 					// ahead with an empty string.
-					if (Generator.UserDataProvider != null) f = Generator.UserDataProvider.GetUserData ();
+					if (Generator.ActiveUserDataPlugin != null) f = Generator.ActiveUserDataPlugin.GetUserData ();
 				} catch {
 				}
 				// The serial text and the user data go in together. Failed, NotASerial and the
@@ -364,7 +364,7 @@ namespace App
 						try {
 							// The license's user data is handed back to the provider. A failure
 							// here is ignored, so the status text still shows.
-							if (Generator.UserDataProvider != null) Generator.UserDataProvider.SetUserData (licenseValidator.UserData);
+							if (Generator.ActiveUserDataPlugin != null) Generator.ActiveUserDataPlugin.SetUserData (licenseValidator.UserData);
 						} catch {
 						}
 						// A status other than Valid replaces the plain status text with every

@@ -206,7 +206,7 @@ namespace App
 			if (settings.Type == LicenseServiceType.CustomerDeployed)
 			{
 				Profile profile = new Profile(StringLookup.GetString(82936));
-				LicenseGenerator.CopyLicenseSettingsFrom(profile.LicenseSettings);
+				LicenseGenerator.CopyLicenseSettingsFrom(profile.License);
 				LicenseGenerator.MachineCodeAsString = settings.HostMachineCode;
 				LicenseGenerator.UpdateSettings<LicensedComponent>();
 				destStrings[6] = LicenseGenerator.Generate();

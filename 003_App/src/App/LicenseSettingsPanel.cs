@@ -110,7 +110,7 @@ namespace App {
             // and notify the generator; notifications are switched off meanwhile so that loading
             // alone is not reported as a change.
             Settings.Generator.HonorSettingsChangedNotifications = false;
-            enabledCheckBox.Checked = Settings.enabled;
+            enabledCheckBox.Checked = Settings.IsEnabled;
             urlTextBox.Text = Settings.url;
             entriesTextBox.Lines = Settings.entries;
             Settings.Generator.HonorSettingsChangedNotifications = true;
@@ -134,7 +134,7 @@ namespace App {
         }
 
         private void enabledCheckBox_CheckedChanged(object sender, EventArgs e) {
-            Settings.enabled = enabledCheckBox.Checked;
+            Settings.IsEnabled = enabledCheckBox.Checked;
             Settings.Generator.NotifySettingsChanged();
         }
     }

@@ -211,7 +211,7 @@ namespace App
                             // The file path and full type name are kept, which identifies the
                             // class from the assembly file.
                             LicenseItem tempClass = new LicenseItem(fileDialog.FileName, tempType.FullName, this.LicenseGenerator);
-                            if (tempClass.Instance != null)
+                            if (tempClass.Plugin != null)
                             {
                                 this.LicenseGenerator.Classes.Add(tempClass);
                                 // The list and the notification are refreshed once per added type,
@@ -256,13 +256,13 @@ namespace App
                     // == out of it. A removed class that is still the active plugin is replaced by
                     // a new default plugin so the generator keeps no instance of a class it no
                     // longer lists.
-                    if ((object)this.LicenseGenerator.DBWorkerPlugin == (object)thisClass.Instance)
-                        this.LicenseGenerator.DBWorkerPlugin = this.LicenseGenerator.CreatePlugin<CryptoLicenseGeneratorDBWorkerPlugin>();
-                    if ((object)this.LicenseGenerator.RevocationPlugin == (object)thisClass.Instance)
-                        this.LicenseGenerator.RevocationPlugin = this.LicenseGenerator.CreatePlugin<ConfigurablePluginBase>();
-                    if ((object)this.LicenseGenerator.UserDataPlugin == (object)thisClass.Instance)
-                        this.LicenseGenerator.UserDataPlugin = this.LicenseGenerator.CreatePlugin<CryptoLicenseGeneratorUserDataPlugin>();
-                    // The plugin checks must run before removal, while thisClass.Instance still
+                    if ((object)this.LicenseGenerator.ActiveDBWorkerPlugin == (object)thisClass.Plugin)
+                        this.LicenseGenerator.ActiveDBWorkerPlugin = this.LicenseGenerator.CreatePlugin<CryptoLicenseGeneratorDBWorkerPlugin>();
+                    if ((object)this.LicenseGenerator.ActiveDataExchangePlugin == (object)thisClass.Plugin)
+                        this.LicenseGenerator.ActiveDataExchangePlugin = this.LicenseGenerator.CreatePlugin<ConfigurablePluginBase>();
+                    if ((object)this.LicenseGenerator.ActiveUserDataPlugin == (object)thisClass.Plugin)
+                        this.LicenseGenerator.ActiveUserDataPlugin = this.LicenseGenerator.CreatePlugin<CryptoLicenseGeneratorUserDataPlugin>();
+                    // The plugin checks must run before removal, while thisClass.Plugin still
                     // identifies the plugin in use.
                     this.LicenseGenerator.Classes.Remove(thisClass);
                     this.LicenseGenerator.NotifySettingsChanged();
@@ -310,7 +310,7 @@ namespace App
                     // A class added by name alone goes through the same Instance check as one
                     // picked from an assembly.
                     LicenseItem tempClass = new LicenseItem(fileName, this.LicenseGenerator);
-                    if (tempClass.Instance != null)
+                    if (tempClass.Plugin != null)
                     {
                         this.LicenseGenerator.Classes.Add(tempClass);
                         this.UpdateListBox();
@@ -385,7 +385,7 @@ namespace App
                 gen.IsNewKeyNote = true;
                 if (gen.ShowDialog() == DialogResult.OK)
                 {
-                    RSAKey tempKey = this.LicenseGenerator.Keys.Add(gen.Strength, gen.textBoxName.Text);
+                    RSAKey tempKey = this.LicenseGenerator.KeyList.Add(gen.Strength, gen.textBoxName.Text);
                     this.LicenseGenerator.NotifySettingsChanged();
                     this.UpdateService();
                 }

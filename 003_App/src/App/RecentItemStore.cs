@@ -159,8 +159,59 @@ namespace App
             }
         }
 
+        /// <summary>
+        /// The machine codes of the registered machines, which ImportForm lists.
+        /// </summary>
+        internal List<string> MachineCodes = new List<string>();
+
+        /// <summary>
+        /// Shows each key's number after its name in the main window's list.
+        /// </summary>
+        internal bool ShowIndices;
+
+        /// <summary>
+        /// Adds the project file to the recent entries while history is tracked; true when it was
+        /// there already.
+        /// </summary>
+        internal bool TrackFile(string path)
+        {
+            return TrackHistory && AddRecent(path);
+        }
+
+        /// <summary>
+        /// Adds each line of the file that is a machine code (Base64) and not listed yet to
+        /// MachineCodes; blank lines are skipped. Returns the number of lines refused.
+        /// </summary>
+        internal int ImportMachineCodes(string file)
+        {
+            int refused = 0;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string code = line.Trim();
+                if (code.Length == 0)
+                    continue;
+                try
+                {
+                    if (Convert.FromBase64String(code).Length == 0)
+                        throw new FormatException();
+                }
+                catch (FormatException)
+                {
+                    refused++;
+                    continue;
+                }
+                if (!MachineCodes.Contains(code))
+                    MachineCodes.Add(code);
+            }
+            return refused;
+        }
+
         internal event ChangedHandler Changed;
 
         internal event RefreshedHandler Refreshed;
     }
+
+    internal delegate void ChangedHandler(object sender, EventArgs e);
+
+    internal delegate void RefreshedHandler(object sender, EventArgs e);
 }

@@ -20,6 +20,8 @@ namespace LogicNP.CryptoLicensing
 			// A generator writes license fields, so its properties may be set.
 			IsConfigured = true;
 			KeyList = new RSAKeyList(this);
+			// The settings screen refuses an empty generator name.
+			Name = App.ErrorMessages.DefaultLicenseName;
 		}
 
 		#region Edition
@@ -187,21 +189,6 @@ namespace LogicNP.CryptoLicensing
 			return null;
 		}
 
-		/// <summary>
-		/// Removes the profile; the profile that takes its place becomes active.
-		/// </summary>
-		public void RemoveProfile(Profile profile)
-		{
-			int index = Profiles.IndexOf(profile);
-			if (index < 0)
-				return;
-			Profiles.RemoveAt(index);
-			if (Profiles.Count == 0)
-				return;
-			int active = ActiveProfileIndex > index ? ActiveProfileIndex - 1 : ActiveProfileIndex;
-			SetActiveProfile(Profiles[Math.Min(active, Profiles.Count - 1)]);
-		}
-
 		public List<string> FeatureNames { get; } = new List<string>();
 
 		/// <summary>
@@ -220,6 +207,11 @@ namespace LogicNP.CryptoLicensing
 		/// The plugin classes of the project.
 		/// </summary>
 		public List<LicenseItem> Classes { get; } = new List<LicenseItem>();
+
+		/// <summary>
+		/// The customer fields that the main window edits beside the database plugin.
+		/// </summary>
+		public UserFields UserFields { get; } = new UserFields();
 
 		public CryptoLicenseGeneratorUserDataPlugin ActiveUserDataPlugin { get; set; }
 		public CryptoLicenseGeneratorSettingsPlugin ActiveSettingsPlugin { get; set; }
@@ -328,5 +320,17 @@ namespace LogicNP.CryptoLicensing
 		/// The failure of a non-critical plugin, or null.
 		/// </summary>
 		public Exception Warning;
+	}
+
+	/// <summary>
+	/// Customer fields of a project: company, notes and whether generated licenses go to the
+	/// database.
+	/// </summary>
+	[ComVisible(false)]
+	public class UserFields
+	{
+		public string Company { get; set; }
+		public string Notes { get; set; }
+		public bool AddToDatabase { get; set; }
 	}
 }
