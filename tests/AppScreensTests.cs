@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -325,5 +326,24 @@ public class AppScreensTests
         Control page = settings.GetSettingsUI();
         using (Form form = Host(page))
             Assert.EndsWith(Convert.ToBase64String(generator.GetLocalMachineCode()), Get<Label>(page, "label1").Text);
+    }
+
+    [Fact]
+    public void PropertyGridEditsTheUserDataProperties()
+    {
+        PropertiesPlugin plugin = NewGenerator().CreatePlugin<PropertiesPlugin>();
+        plugin.CompanyName = "Example";
+        plugin.CustomProperties.Add(new Property("Seats", LogicNP.CryptoLicensing.PropertyType.Int, 5));
+        plugin.CustomProperties.Add(new Property("Until", LogicNP.CryptoLicensing.PropertyType.Date, DateTime.Today));
+        LicenseSettingsPanel2 panel = new LicenseSettingsPanel2();
+        panel.Plugin = plugin;
+        using (Form form = Host(panel))
+        {
+            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(panel.Grid.SelectedObject);
+            properties["Seats"].SetValue(panel.Grid.SelectedObject, 7);
+            Assert.Equal(7, properties["Seats"].GetValue(panel.Grid.SelectedObject));
+            Assert.StartsWith("Seats=7", panel.InfoLabel.Text);
+            Assert.IsType<DateEditor>(properties["Until"].GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+        }
     }
 }
