@@ -12,7 +12,7 @@ namespace App
 		/// <summary>
 		/// With allowEmpty false an empty answer counts as cancelled and gives null.
 		/// </summary>
-		internal static string Show(string prompt, string text, bool allowEmpty = true)
+		internal static string GetUserInput(string prompt, string text, bool allowEmpty = true)
 		{
 			using (Form form = new Form())
 			{
@@ -48,21 +48,6 @@ namespace App
 					return null;
 				return textBox.Text;
 			}
-		}
-
-		internal static string Prompt(string prompt, string text)
-		{
-			return Show(prompt, text);
-		}
-
-		internal static string PromptText(string prompt, string text)
-		{
-			return Show(prompt, text);
-		}
-
-		internal static string GetUserInput(string prompt, string text, bool allowEmpty = true)
-		{
-			return Show(prompt, text, allowEmpty);
 		}
 	}
 }

@@ -335,7 +335,7 @@ namespace App {
                 // The index is taken before renaming so the same entry is reselected after the
                 // list is rebuilt.
                 int idx = productComboBox.SelectedIndex;
-                string profileName = Dialogs.Prompt(StringLookup.GetString(41695), profile.Name);
+                string profileName = Dialogs.GetUserInput(StringLookup.GetString(41695), profile.Name);
                 // A cancelled prompt (null) or an empty name leaves the profile unchanged.
                 if (profileName != null && profileName.Length > 0) {
                     // Rename profile
@@ -390,7 +390,7 @@ namespace App {
                 // Rows past the named features get a default name built from a lookup prefix and
                 // the next number. With 4 names, the prompt is prefilled with the prefix plus "5".
                 string oldFeatureName = index >= Generator.FeatureNames.Count ? StringLookup.GetString(40068) + (Generator.FeatureNames.Count + 1).ToString() : Generator.FeatureNames[index];
-                string newFeatureName = Dialogs.Prompt(StringLookup.GetString(41748), oldFeatureName);
+                string newFeatureName = Dialogs.GetUserInput(StringLookup.GetString(41748), oldFeatureName);
                 // Cancel, an empty name or an unchanged name does nothing, which avoids a needless
                 // settings change and rebind.
                 if (newFeatureName == null || newFeatureName.Length == 0 || newFeatureName == oldFeatureName)

@@ -589,7 +589,16 @@ namespace App
 		private void OnRefreshItemClick(object sender, EventArgs e) { }
 		private void OnHelpMenuItemClick(object sender, EventArgs e) { }
 		private void OnPrintSetupDropDownOpening(object sender, EventArgs e) { }
-		private void OnReportsItemClick(object sender, EventArgs e) { }
+		private void OnReportsItemClick(object sender, EventArgs e)
+		{
+			using (ImportForm form = new ImportForm(this, ImportFlags.KeyFilePage | ImportFlags.TransferPage | ImportFlags.AutoSelectPage))
+			{
+				if (form.ShowDialog(this) != DialogResult.OK) return;
+				if (form.Tabs.SelectedTab == form.SavePage) File.WriteAllText(form.PathBox.Text, Generator.Generate());
+				else if (File.Exists(form.SelectedPath)) Settings.ImportMachineCodes(form.SelectedPath);
+				else Generator.MachineCodeAsString = form.SelectedPath;
+			}
+		}
 		private void OnAboutItemClick(object sender, EventArgs e) { }
 		private void OnExportDropDownOpening(object sender, EventArgs e) { }
 		private void OnPrintItemClick(object sender, EventArgs e) { }

@@ -186,7 +186,7 @@ namespace App
 
                 Profile activeProfile = Generator.GetActiveProfile();
 
-                string profileName = Dialogs.PromptText(
+                string profileName = Dialogs.GetUserInput(
                     StringLookup.GetString(40215),
                     activeProfile != null ? StringLookup.GetString(40283) + activeProfile.Name : StringLookup.GetString(40260));
                 if (profileName != null)

@@ -263,6 +263,10 @@ namespace App
 				// Results are shown before any warning, so the warning dialog appears over the
 				// output that is already filled in.
 				ShowGenerationResult ();
+				PrimaryDBWorker worker = Generator.UserFields.AddToDatabase && Generator.ActiveDBWorkerPlugin is LogicNP.CryptoLicensing.CryptoLicenseGeneratorDBWorkerPlugin ? ((LogicNP.CryptoLicensing.CryptoLicenseGeneratorDBWorkerPlugin)Generator.ActiveDBWorkerPlugin).GetDBWorker () as PrimaryDBWorker : null;
+				if (worker != null)
+					try { foreach (string code in i.Split (new string[] { ErrorMessages.NewLine }, System.StringSplitOptions.None)) worker.AddLicense (code, Generator.UserFields.Company, Generator.UserFields.Notes); }
+					catch (System.Exception ex) { System.Windows.Forms.MessageBox.Show (string.Format (ErrorMessages.LicenseDatabaseAddError, ex.Message), ErrorMessages.ProductCaption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation); }
 				// A warning does not stop generation. It is only reported afterwards, with an
 				// exclamation icon.
 				if (Generator.LastGenerationState.Warning != null) {

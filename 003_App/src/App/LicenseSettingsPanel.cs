@@ -40,7 +40,7 @@ namespace App {
             this.urlTextBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.urlTextBox.Location = new System.Drawing.Point(22, 37);
             this.urlTextBox.Margin = new Padding(2, 2, 2, 2);
-            this.urlTextBox.Name = StringLookup.Get(99739);
+            this.urlTextBox.Name = StringLookup.GetString(99739);
             this.urlTextBox.Size = new System.Drawing.Size(698, 20);
             this.urlTextBox.TabIndex = 0;
             this.urlTextBox.TextChanged += new EventHandler(this.urlTextBox_TextChanged);
@@ -51,7 +51,7 @@ namespace App {
             this.entriesTextBox.Location = new System.Drawing.Point(9, 84);
             this.entriesTextBox.Margin = new Padding(2, 2, 2, 2);
             this.entriesTextBox.Multiline = true;
-            this.entriesTextBox.Name = StringLookup.Get(99752);
+            this.entriesTextBox.Name = StringLookup.GetString(99752);
             this.entriesTextBox.Size = new System.Drawing.Size(364, 189);
             this.entriesTextBox.TabIndex = 1;
             this.entriesTextBox.TextChanged += new EventHandler(this.entriesTextBox_TextChanged);
@@ -61,10 +61,10 @@ namespace App {
             this.enabledCheckBox.AutoSize = true;
             this.enabledCheckBox.Location = new System.Drawing.Point(8, 18);
             this.enabledCheckBox.Margin = new Padding(2, 2, 2, 2);
-            this.enabledCheckBox.Name = StringLookup.Get(99779);
+            this.enabledCheckBox.Name = StringLookup.GetString(99779);
             this.enabledCheckBox.Size = new System.Drawing.Size(161, 17);
             this.enabledCheckBox.TabIndex = 2;
-            this.enabledCheckBox.Text = StringLookup.Get(99800);
+            this.enabledCheckBox.Text = StringLookup.GetString(99800);
             this.enabledCheckBox.UseVisualStyleBackColor = true;
             this.enabledCheckBox.CheckedChanged += new EventHandler(this.enabledCheckBox_CheckedChanged);
             // 
@@ -73,20 +73,20 @@ namespace App {
             this.entriesLabel.AutoSize = true;
             this.entriesLabel.Location = new System.Drawing.Point(7, 68);
             this.entriesLabel.Margin = new Padding(2, 0, 2, 0);
-            this.entriesLabel.Name = StringLookup.Get(54697);
+            this.entriesLabel.Name = StringLookup.GetString(54697);
             this.entriesLabel.Size = new System.Drawing.Size(175, 13);
             this.entriesLabel.TabIndex = 3;
-            this.entriesLabel.Text = StringLookup.Get(99855);
+            this.entriesLabel.Text = StringLookup.GetString(99855);
             // 
             // infoLabel
             // 
             this.infoLabel.AutoSize = true;
             this.infoLabel.Location = new System.Drawing.Point(382, 86);
             this.infoLabel.Margin = new Padding(2, 0, 2, 0);
-            this.infoLabel.Name = StringLookup.Get(57122);
+            this.infoLabel.Name = StringLookup.GetString(57122);
             this.infoLabel.Size = new System.Drawing.Size(281, 78);
             this.infoLabel.TabIndex = 4;
-            this.infoLabel.Text = StringLookup.Get(99926);
+            this.infoLabel.Text = StringLookup.GetString(99926);
             // 
             // LicenseSettingsPanel
             // 
@@ -98,7 +98,7 @@ namespace App {
             this.Controls.Add(this.entriesTextBox);
             this.Controls.Add(this.urlTextBox);
             this.Margin = new Padding(2, 2, 2, 2);
-            this.Name = StringLookup.Get(100222);
+            this.Name = StringLookup.GetString(100222);
             this.Size = new System.Drawing.Size(728, 283);
             this.Load += new EventHandler(this.LicenseSettingsPanel_Load);
             this.ResumeLayout(false);

@@ -103,11 +103,11 @@ namespace App
                 this.textBoxURL.Text = this.LicenseGenerator.LicenseServiceURL;
                 this.textBoxSettingsFilePath.Text = this.LicenseGenerator.LicenseServiceSettingsFilePath;
                 this.checkBoxAddCheckCode.Checked = this.LicenseGenerator.AddCheckCode;
-                this.labelWarning.Text = StringLookup.Get(93019);
+                this.labelWarning.Text = StringLookup.GetString(93019);
                 // The warning always starts with the same text and ends with either a fixed text
                 // or the configured custom error image URL.
                 if (Helpers.IsEmptyString(this.LicenseGenerator.CustomErrorImageURL))
-                    this.labelWarning.Text += StringLookup.Get(93231);
+                    this.labelWarning.Text += StringLookup.GetString(93231);
                 else
                     this.labelWarning.Text += this.LicenseGenerator.CustomErrorImageURL;
                 this.UpdateListBox();
@@ -161,8 +161,8 @@ namespace App
                 {
                     DialogResult diagResult = MessageBox.Show
                     (
-                        StringLookup.Get(93296),
-                        StringLookup.Get(211),
+                        StringLookup.GetString(93296),
+                        StringLookup.GetString(211),
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Stop
                     );
@@ -187,8 +187,8 @@ namespace App
                 {
                     DialogResult diagResult = MessageBox.Show
                     (
-                        StringLookup.Get(71650),
-                        StringLookup.Get(211),
+                        StringLookup.GetString(71650),
+                        StringLookup.GetString(211),
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Information
                     );
@@ -196,7 +196,7 @@ namespace App
                 }
 
                 OpenFileDialog fileDialog = new OpenFileDialog();
-                fileDialog.Filter = StringLookup.Get(93353);
+                fileDialog.Filter = StringLookup.GetString(93353);
                 fileDialog.Multiselect = false;
                 if (fileDialog.ShowDialog(this) == DialogResult.OK)
                 {
@@ -223,8 +223,8 @@ namespace App
                             {
                                 DialogResult diagResult = MessageBox.Show
                                 (
-                                    StringLookup.Get(93478) + tempType.FullName,
-                                    StringLookup.Get(211),
+                                    StringLookup.GetString(93478) + tempType.FullName,
+                                    StringLookup.GetString(211),
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Error
                                 );
@@ -238,8 +238,8 @@ namespace App
             {
                 DialogResult diagResult = MessageBox.Show
                 (
-                    StringLookup.Get(93519) + ex.Message,
-                    StringLookup.Get(211),
+                    StringLookup.GetString(93519) + ex.Message,
+                    StringLookup.GetString(211),
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error
                 );
@@ -296,15 +296,15 @@ namespace App
                 {
                     MessageBox.Show
                     (
-                        StringLookup.Get(71650),
-                        StringLookup.Get(211),
+                        StringLookup.GetString(71650),
+                        StringLookup.GetString(211),
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Information
                     );
                     return;
                 }
 
-                string fileName = Dialogs.Show(StringLookup.Get(93562), string.Empty);
+                string fileName = Dialogs.GetUserInput(StringLookup.GetString(93562), string.Empty);
                 if (fileName != null)
                 {
                     // A class added by name alone goes through the same Instance check as one
@@ -320,8 +320,8 @@ namespace App
                     {
                         DialogResult diagResult = MessageBox.Show
                         (
-                            StringLookup.Get(93625),
-                            StringLookup.Get(211),
+                            StringLookup.GetString(93625),
+                            StringLookup.GetString(211),
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Error
                         );
@@ -333,8 +333,8 @@ namespace App
             {
                 DialogResult diagResult = MessageBox.Show
                 (
-                    StringLookup.Get(93625),
-                    StringLookup.Get(211),
+                    StringLookup.GetString(93625),
+                    StringLookup.GetString(211),
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error
                 );
@@ -407,7 +407,7 @@ namespace App
                 {
                     RSAKey key = item.Tag as RSAKey;
                     if (key != null)
-                        if (MessageBox.Show(StringLookup.Get(93673) + key.Name + StringLookup.Get(93698), StringLookup.Get(211), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                        if (MessageBox.Show(StringLookup.GetString(93673) + key.Name + StringLookup.GetString(93698), StringLookup.GetString(211), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         {
                             this.LicenseGenerator.KeyList.Remove(key);
                             this.LicenseGenerator.NotifySettingsChanged();
@@ -466,7 +466,7 @@ namespace App
                 if (item != null)
                 {
                     RSAKey key = item.Tag as RSAKey;
-                    string name = Dialogs.Show(StringLookup.Get(93705), key.Name, false);
+                    string name = Dialogs.GetUserInput(StringLookup.GetString(93705), key.Name, false);
                     if (name != null)
                     {
                         key.Name = name;
@@ -493,13 +493,13 @@ namespace App
             Exception result = tempLicense.PingLicenseService();
             if (result != null)
             {
-                MessageBox.Show(result.Message, StringLookup.Get(93740), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(result.Message, StringLookup.GetString(93740), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             DialogResult diagResult = MessageBox.Show
             (
-                StringLookup.Get(93807),
-                StringLookup.Get(211),
+                StringLookup.GetString(93807),
+                StringLookup.GetString(211),
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Information
             );
@@ -552,8 +552,8 @@ namespace App
             // The sample is always built from the same fixed bytes, so any change in the label
             // comes only from the byte count and the boost setting.
             string key = Helpers.Base64Encode(guessThis);
-            key = Helpers.Encrypt(key, StringLookup.Get(67516), this.LicenseGenerator.NumberOfRandomBytes, this.LicenseGenerator.BoostRandomization);
-            this.labelRandomization.Text = StringLookup.Get(93890) + key;
+            key = Helpers.Encrypt(key, StringLookup.GetString(67516), this.LicenseGenerator.NumberOfRandomBytes, this.LicenseGenerator.BoostRandomization);
+            this.labelRandomization.Text = StringLookup.GetString(93890) + key;
         }
     }
 }

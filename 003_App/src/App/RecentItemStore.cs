@@ -13,17 +13,17 @@ namespace App
     /// </summary>
     internal class RecentItemStore
     {
-        private static string AppName { get { return StringLookup.Get(1241); } }
-        private static string NameofSettingsFile { get { return StringLookup.Get(120034); } }
-        private static string FileNodeName { get { return StringLookup.Get(211); } }
-        private static string SettingsNodePath { get { return StringLookup.Get(120083); } }
-        private static string SettingsNodeName { get { return StringLookup.Get(120235); } }
-        private static string CollectionNodePath { get { return StringLookup.Get(120187); } }
-        private static string CollectionNodeName { get { return StringLookup.Get(120260); } }
-        private static string Attribute_TrackHistory { get { return StringLookup.Get(69247); } }
-        private static string Attribute_ShowInMenu { get { return StringLookup.Get(120142); } }
-        private static string Attribute_MaxEntries { get { return StringLookup.Get(120228); } }
-        private static string Attribute_EntryPrefix { get { return StringLookup.Get(47674); } }
+        private static string AppName { get { return StringLookup.GetString(1241); } }
+        private static string NameofSettingsFile { get { return StringLookup.GetString(120034); } }
+        private static string FileNodeName { get { return StringLookup.GetString(211); } }
+        private static string SettingsNodePath { get { return StringLookup.GetString(120083); } }
+        private static string SettingsNodeName { get { return StringLookup.GetString(120235); } }
+        private static string CollectionNodePath { get { return StringLookup.GetString(120187); } }
+        private static string CollectionNodeName { get { return StringLookup.GetString(120260); } }
+        private static string Attribute_TrackHistory { get { return StringLookup.GetString(69247); } }
+        private static string Attribute_ShowInMenu { get { return StringLookup.GetString(120142); } }
+        private static string Attribute_MaxEntries { get { return StringLookup.GetString(120228); } }
+        private static string Attribute_EntryPrefix { get { return StringLookup.GetString(47674); } }
 
         internal bool TrackHistory = true;
         internal System.Collections.Generic.List<String> RecentEntries = new List<string>();

@@ -9,15 +9,5 @@ namespace App
 		{
 			return App.Resources.StringTable.ReadString(id);
 		}
-
-		internal static string Get(int id)
-		{
-			return GetString(id);
-		}
-
-		internal static string c85fd26ec36119778b6f222d4c991387a(int id)
-		{
-			return GetString(id);
-		}
 	}
 }

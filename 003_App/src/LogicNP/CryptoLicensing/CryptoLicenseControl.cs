@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace LogicNP.CryptoLicensing
 {
+	// The event classes below repeat the library's (007's CryptoLicenseXML.cs) and stay out of the build.
+#if CONTROL_EVENT_CLASSES
 	#region Event class
 
 	public class IsMachineCodeValidEventArgs : EventArgs
@@ -107,6 +109,7 @@ namespace LogicNP.CryptoLicensing
 	}
 
 	#endregion
+#endif
 
 	#region License Control
 
@@ -135,7 +138,7 @@ namespace LogicNP.CryptoLicensing
 			base.OnPaint(e);
 			// Drawn at the top-left corner with the control's font and the system window-text
 			// colour.
-			e.Graphics.DrawString(App.StringLookup.c85fd26ec36119778b6f222d4c991387a(100970), this.Font, SystemBrushes.WindowText, 0, 0);
+			e.Graphics.DrawString(App.StringLookup.GetString(100970), this.Font, SystemBrushes.WindowText, 0, 0);
 		}
 	}
 	#endregion

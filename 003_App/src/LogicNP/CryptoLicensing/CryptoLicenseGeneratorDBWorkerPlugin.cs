@@ -34,7 +34,7 @@ namespace App
 		{
 			// The name comes from a numeric lookup key and is not a literal; keep the key paired
 			// with this plugin.
-			return StringLookup.c85fd26ec36119778b6f222d4c991387a(70248);
+			return StringLookup.GetString(70248);
 		}
 
 		public override LogicNP.CryptoLicensing.DBWorker GetDBWorker()
@@ -55,7 +55,7 @@ namespace App
 		{
 			// Uses a different lookup key from the primary plugin, so the two plugins report
 			// separate names.
-			return StringLookup.c85fd26ec36119778b6f222d4c991387a(70261);
+			return StringLookup.GetString(70261);
 		}
 
 		public override LogicNP.CryptoLicensing.DBWorker GetDBWorker()
