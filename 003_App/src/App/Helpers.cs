@@ -71,28 +71,12 @@ namespace App
 		#endregion
 
 		#region Bytes
-		private const string Base32Alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZ234567";
-
 		/// <summary>
-		/// Base32 (RFC 4648 alphabet, no padding).
+		/// Base32 (RFC 4648 alphabet, no padding), as the library writes it.
 		/// </summary>
 		internal static string EncodeBytes(byte[] bytes)
 		{
-			StringBuilder sb = new StringBuilder();
-			int buffer = 0, bits = 0;
-			foreach (byte b in bytes)
-			{
-				buffer = (buffer << 8) | b;
-				bits += 8;
-				while (bits >= 5)
-				{
-					sb.Append(Base32Alphabet[(buffer >> (bits - 5)) & 31]);
-					bits -= 5;
-				}
-			}
-			if (bits > 0)
-				sb.Append(Base32Alphabet[(buffer << (5 - bits)) & 31]);
-			return sb.ToString();
+			return new LogicNP.CryptoLicensing.CryptoLicense().EncodeToBase32String(bytes);
 		}
 
 		/// <summary>
@@ -100,24 +84,10 @@ namespace App
 		/// </summary>
 		internal static byte[] FromBase32(string text)
 		{
-			MemoryStream ms = new MemoryStream();
-			int buffer = 0, bits = 0;
-			foreach (char c in text.ToUpperInvariant())
-			{
-				if (char.IsWhiteSpace(c) || c == '-' || c == '=')
-					continue;
-				int v = Base32Alphabet.IndexOf(c);
-				if (v < 0)
-					throw new FormatException();
-				buffer = (buffer << 5) | v;
-				bits += 5;
-				if (bits >= 8)
-				{
-					ms.WriteByte((byte)(buffer >> (bits - 8)));
-					bits -= 8;
-				}
-			}
-			return ms.ToArray();
+			byte[] bytes = new LogicNP.CryptoLicensing.CryptoLicense().DecodeFromBase32String(System.Text.RegularExpressions.Regex.Replace(text, @"[\s=-]", string.Empty));
+			if (bytes == null)
+				throw new FormatException();
+			return bytes;
 		}
 
 		internal static string ToTokenString(byte[] bytes)
