@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using LogicNP.CryptoLicensing;
 using Xunit;
 
@@ -61,5 +62,27 @@ public class GeneratorTests
         Assert.Same(b, generator.KeyList[0]);
         Assert.Throws<InvalidOperationException>(() => generator.KeyList.Remove(b));
         Assert.Equal(1, generator.KeyList.Count);
+    }
+
+    [Fact]
+    public void SavedProjectLoadsWithItsKeysNameFeaturesAndProfiles()
+    {
+        CryptoLicenseGenerator generator = new CryptoLicenseGenerator();
+        generator.KeyList.Add(384, "main");
+        generator.Name = "Saved project";
+        generator.SetFeatureName(1, "Reports");
+        generator.AddNewProfile("Pro").ActivationKeyCount = 3;
+        string code = generator.Generate();
+        string path = Path.GetTempFileName();
+        generator.Save(path);
+
+        CryptoLicenseGenerator loaded = new CryptoLicenseGenerator();
+        loaded.Load(path);
+        File.Delete(path);
+        Assert.Equal("Saved project", loaded.Name);
+        Assert.Equal(new[] { "Reports" }, loaded.FeatureNames);
+        Assert.Equal("main", loaded.KeyList[0].Name);
+        Assert.Equal(3, loaded.Profiles[0].ActivationKeyCount);
+        Assert.Equal(LicenseStatus.Valid, new CryptoLicense(code, loaded.GetValidationKey()).Status);
     }
 }

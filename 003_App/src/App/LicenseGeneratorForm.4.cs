@@ -583,11 +583,58 @@ namespace App
 		}
 		#endregion
 
+		#region Project file
+		/// <summary>
+		/// Open (Ctrl+O): a project file read into a new generator.
+		/// </summary>
+		private void OnViewMenuItemClick(object sender, EventArgs e)
+		{
+			OpenFileDialog ofd = new OpenFileDialog();
+			if (ofd.ShowDialog(this) != DialogResult.OK)
+				return;
+			try
+			{
+				CryptoLicenseGenerator generator = new CryptoLicenseGenerator();
+				generator.Load(ofd.FileName);
+				Generator = generator;
+				LoadProject();
+			}
+			catch (Exception ex)
+			{
+				ShowError(ex, string.Format(ErrorMessages.CannotOpenProjectFormat, ofd.FileName), string.Empty);
+			}
+		}
+
+		/// <summary>
+		/// Save (Ctrl+S): to the project file, asking for one when the project has none yet.
+		/// </summary>
+		private void OnHelpMenuItemClick(object sender, EventArgs e)
+		{
+			try
+			{
+				string path = Generator.ProjectFilePath;
+				if (path == null)
+				{
+					SaveFileDialog sfd = new SaveFileDialog();
+					if (sfd.ShowDialog(this) != DialogResult.OK)
+						return;
+					path = sfd.FileName;
+				}
+				Generator.Save(path);
+				Settings.TrackFile(path);
+				ShowWarnings = false;
+				RefreshTitle();
+			}
+			catch (Exception ex)
+			{
+				ShowError(ex, ErrorMessages.CannotSaveProject + ErrorMessages.NewLine + ErrorMessages.NewLine, string.Empty);
+			}
+		}
+		#endregion
+
 		#region Handlers that nothing in the program gives work
-		// Open, open again and save: the generator has no project reading or writing.
-		private void OnViewMenuItemClick(object sender, EventArgs e) { }
+		// Open again (Ctrl+Shift+O).
 		private void OnRefreshItemClick(object sender, EventArgs e) { }
-		private void OnHelpMenuItemClick(object sender, EventArgs e) { }
 		private void OnPrintSetupDropDownOpening(object sender, EventArgs e) { }
 		private void OnReportsItemClick(object sender, EventArgs e)
 		{

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Xml;
 
@@ -231,6 +233,96 @@ namespace LogicNP.CryptoLicensing
 			if (plugin != null)
 				plugin.Generator = this;
 			return plugin;
+		}
+		#endregion
+
+		#region Project file
+		private static readonly string[] SettingNames = { "Name", "LicenseServiceURL", "LicenseServiceSettingsFilePath", "AddCheckCode", "CustomErrorImageURL", "NumberOfRandomBytes", "BoostRandomization", "ServiceParamEncryptionMode", "OutputFolder" };
+		private static readonly string[] UserFieldNames = { "Company", "Notes", "AddToDatabase" };
+		private static readonly string[] ProfileNames = { "Name", "RequireActivation", "OfflineActivation", "GetLicenseFromProfileReturnsSameLicensePerMachine", "ActivationKeyCount", "FeatureOption", "SerialValidationMode", "MinimumRunTimeEnabled", "MinimumRunTimeDays", "Perpetual" };
+
+		/// <summary>
+		/// Writes the project to an XML file: the settings, the customer fields, the key pairs,
+		/// the profiles (name and options; not their license settings), the feature names and the
+		/// classes, each with its plugin's settings. The file becomes the project file.
+		/// </summary>
+		public void Save(string path)
+		{
+			XmlDocument doc = new XmlDocument();
+			XmlElement root = (XmlElement)doc.AppendChild(doc.CreateElement("Project"));
+			WriteProperties(this, root, SettingNames);
+			WriteProperties(UserFields, AddElement(root, "UserFields"), UserFieldNames);
+			SaveKeyNode(root);
+			foreach (Profile profile in Profiles)
+				WriteProperties(profile, AddElement(root, "Profile"), ProfileNames);
+			foreach (string feature in FeatureNames)
+				AddElement(root, "Feature").SetAttribute("Name", feature);
+			foreach (LicenseItem item in Classes)
+			{
+				XmlElement node = AddElement(root, "Class");
+				node.SetAttribute("Type", item.TypeName);
+				if (item.FileName != null)
+					node.SetAttribute("File", item.FileName);
+				if (item.Plugin != null)
+					item.Plugin.SaveSettings(node);
+			}
+			doc.Save(path);
+			ProjectFilePath = path;
+		}
+
+		/// <summary>
+		/// Reads a project file that Save wrote into this (new) generator.
+		/// </summary>
+		public void Load(string path)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.Load(path);
+			XmlElement root = doc.DocumentElement;
+			ReadProperties(this, root, SettingNames);
+			ReadProperties(UserFields, root["UserFields"], UserFieldNames);
+			foreach (XmlElement node in root["Keys"].SelectNodes("Key"))
+				KeyList.Add(new RSAKey(node.GetAttribute("Name"), node.GetAttribute("Value")));
+			ActiveKeyIndex = int.Parse(root["Keys"].GetAttribute("Active"), CultureInfo.InvariantCulture);
+			foreach (XmlElement node in root.SelectNodes("Profile"))
+				ReadProperties(AddNewProfile(null), node, ProfileNames);
+			foreach (XmlElement node in root.SelectNodes("Feature"))
+				FeatureNames.Add(node.GetAttribute("Name"));
+			foreach (XmlElement node in root.SelectNodes("Class"))
+			{
+				LicenseItem item = new LicenseItem(node.HasAttribute("File") ? node.GetAttribute("File") : null, node.GetAttribute("Type"), this);
+				Classes.Add(item);
+				if (item.Plugin != null)
+					item.Plugin.LoadSettings(node);
+			}
+			ProjectFilePath = path;
+		}
+
+		private static XmlElement AddElement(XmlElement parent, string name)
+		{
+			return (XmlElement)parent.AppendChild(parent.OwnerDocument.CreateElement(name));
+		}
+
+		/// <summary>
+		/// Writes the named properties of owner as attributes of node; null values are left out.
+		/// </summary>
+		private static void WriteProperties(object owner, XmlElement node, string[] names)
+		{
+			foreach (string name in names)
+			{
+				object value = owner.GetType().GetProperty(name).GetValue(owner, null);
+				if (value != null)
+					node.SetAttribute(name, Convert.ToString(value, CultureInfo.InvariantCulture));
+			}
+		}
+
+		private static void ReadProperties(object owner, XmlElement node, string[] names)
+		{
+			foreach (string name in names)
+			{
+				PropertyInfo property = owner.GetType().GetProperty(name);
+				if (node.HasAttribute(name))
+					property.SetValue(owner, TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(node.GetAttribute(name)), null);
+			}
 		}
 		#endregion
 

@@ -21,6 +21,17 @@ namespace LogicNP.CryptoLicensing
 			Name = name;
 		}
 
+		/// <summary>
+		/// A key pair read back from its private CSP blob (PrivateKey).
+		/// </summary>
+		internal RSAKey(string name, string privateKey)
+		{
+			rsa = new RSACryptoServiceProvider();
+			rsa.PersistKeyInCsp = false;
+			rsa.ImportCspBlob(Convert.FromBase64String(privateKey));
+			Name = name;
+		}
+
 		public string Name { get; set; }
 
 		/// <summary>
@@ -90,6 +101,11 @@ namespace LogicNP.CryptoLicensing
 			RSAKey key = new RSAKey(strength, name);
 			keys.Add(key);
 			return key;
+		}
+
+		internal void Add(RSAKey key)
+		{
+			keys.Add(key);
 		}
 
 		/// <summary>
