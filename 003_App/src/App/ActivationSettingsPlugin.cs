@@ -65,7 +65,7 @@ namespace App
 			Helpers.SetAttribute(node, "Url", url);
 			for (int i = 0; i < entries.Length; i++)
 			{
-				XmlNode itemNode = Helpers.AddChildNode(node, "Item");
+				XmlNode itemNode = Helpers.AddElement(node, "Item");
 				Helpers.SetAttribute(itemNode, "Value", entries[i]);
 			}
 

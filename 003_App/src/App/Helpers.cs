@@ -22,22 +22,7 @@ namespace App
 			return string.IsNullOrEmpty(s);
 		}
 
-		internal static bool IsEmptyString(string s)
-		{
-			return string.IsNullOrEmpty(s);
-		}
-
-		internal static bool IsEmpty(string s)
-		{
-			return string.IsNullOrEmpty(s);
-		}
-
 		internal static bool IsNullOrEmpty(Array a)
-		{
-			return IsEmpty(a);
-		}
-
-		internal static bool IsEmpty(Array a)
 		{
 			return a == null || a.Length == 0;
 		}
@@ -173,20 +158,10 @@ namespace App
 		#endregion
 
 		#region Icons
-		internal static Icon ToIcon(Image image)
+		internal static Icon CreateIconFromResource(Image image)
 		{
 			using (Bitmap bitmap = new Bitmap(image))
 				return Icon.FromHandle(bitmap.GetHicon());
-		}
-
-		internal static Icon GetIcon(Image image)
-		{
-			return ToIcon(image);
-		}
-
-		internal static Icon CreateIconFromResource(Image image)
-		{
-			return ToIcon(image);
 		}
 		#endregion
 
@@ -214,14 +189,9 @@ namespace App
 			return SetAttribute(node, name, value.ToString(CultureInfo.InvariantCulture));
 		}
 
-		internal static XmlNode AddChildNode(XmlNode node, string name)
-		{
-			return node.AppendChild(node.OwnerDocument.CreateElement(name));
-		}
-
 		internal static XmlNode AddElement(XmlNode node, string name)
 		{
-			return AddChildNode(node, name);
+			return node.AppendChild(node.OwnerDocument.CreateElement(name));
 		}
 
 		internal static XmlAttribute SettingsSave(XmlNode node, string name, string value)

@@ -338,7 +338,7 @@ namespace App
 		{
 			try
 			{
-				this.Icon = Helpers.ToIcon(IconResources.key);
+				this.Icon = Helpers.CreateIconFromResource(IconResources.key);
 
 				if ((flags & (ImportFlags.KeyFilePage | ImportFlags.TransferPage)) == (ImportFlags.KeyFilePage | ImportFlags.TransferPage))
 					Text = "Create License Key";

@@ -187,7 +187,7 @@ namespace App {
                 an.Version = new Version(int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue);
             }
 
-            if (!Helpers.IsEmpty(an.Name)) {
+            if (!Helpers.IsNullOrEmpty(an.Name)) {
                 fallbackCheckBox.Checked = true;
                 productIdTextBox.Text = an.Name;
             } else {
@@ -230,7 +230,7 @@ namespace App {
             }
 
             byte[] token = an.GetPublicKeyToken();
-            if (!Helpers.IsEmpty((Array)token)) {
+            if (!Helpers.IsNullOrEmpty((Array)token)) {
                 netCheckBox.Checked = true;
                 addressTextBox.Text = Helpers.ToTokenString(token);
             } else {

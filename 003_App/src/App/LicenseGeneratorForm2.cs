@@ -53,7 +53,7 @@ namespace App
 		private void LicenseGeneratorForm2_Load(object sender, System.EventArgs e)
 		{
 			languageCombo.SelectedIndex = 0;
-			Icon = Helpers.GetIcon(IconResources.server);
+			Icon = Helpers.CreateIconFromResource(IconResources.server);
 			// The size at load becomes the minimum, so the dialog can grow but never shrink below
 			// its designed layout.
 			MinimumSize = this.Size;

@@ -248,7 +248,7 @@ namespace App
             this.checkBoxGetLicenseFromProfileReturnsSameLicensePerMachine.Checked = this.LicenseProfile.GetLicenseFromProfileReturnsSameLicensePerMachine;
             this.UpdateEnabledStates();
             this.licenseGenerator.HonorSettingsChangedNotifications = true;
-            base.Icon = Helpers.ToIcon(IconResources.PropertiesHS);
+            base.Icon = Helpers.CreateIconFromResource(IconResources.PropertiesHS);
 			this.MinimumSize = base.Size;
 		}
 

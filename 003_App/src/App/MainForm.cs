@@ -106,7 +106,7 @@ namespace App
                 this.labelWarning.Text = StringLookup.GetString(93019);
                 // The warning always starts with the same text and ends with either a fixed text
                 // or the configured custom error image URL.
-                if (Helpers.IsEmptyString(this.LicenseGenerator.CustomErrorImageURL))
+                if (Helpers.IsNullOrEmpty(this.LicenseGenerator.CustomErrorImageURL))
                     this.labelWarning.Text += StringLookup.GetString(93231);
                 else
                     this.labelWarning.Text += this.LicenseGenerator.CustomErrorImageURL;

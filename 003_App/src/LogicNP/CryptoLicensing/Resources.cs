@@ -10,7 +10,7 @@ namespace LogicNP.CryptoLicensing
 	{
 		internal static Icon _lock
 		{
-			get { return App.Helpers.ToIcon(new Bitmap(16, 16)); }
+			get { return App.Helpers.CreateIconFromResource(new Bitmap(16, 16)); }
 		}
 	}
 }
