@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -14,8 +15,9 @@ using LogicNP.CryptoLicensing;
 using Npgsql;
 using Xunit;
 
-// The screens of the program (issues 6 and 7), driven through their own controls and handlers.
-// Only paths that open no modal dialog are taken.
+// The screens of the program, driven through their own controls and handlers; modal windows
+// and message boxes are answered by Answering. The evaluation edition refuses classes, so a
+// plugin is made and called on its own, never put into a project.
 public class AppScreensTests
 {
     private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
@@ -38,6 +40,36 @@ public class AppScreensTests
         form.Controls.Add(page);
         form.Show();
         return form;
+    }
+
+    // Runs action; each modal window that it opens goes to answer, and each message box is read
+    // and closed. Returns the texts of the message boxes.
+    private static List<string> Answering(Action action, Action<Form> answer = null)
+    {
+        List<string> shown = new List<string>();
+        List<Form> answered = new List<Form>();
+        FieldInfo text = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic).GetField("msgbox_text", Any);
+        using (Timer timer = new Timer())
+        {
+            timer.Interval = 50;
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && !answered.Contains(f)).ToArray())
+                {
+                    answered.Add(form);
+                    if (!text.DeclaringType.IsInstanceOfType(form))
+                        answer(form);
+                    else
+                    {
+                        shown.Add((string)text.GetValue(form));
+                        form.Close();
+                    }
+                }
+            };
+            timer.Start();
+            action();
+        }
+        return shown;
     }
 
     private static CryptoLicenseGenerator NewGenerator()
@@ -103,23 +135,15 @@ public class AppScreensTests
     }
 
     [Fact]
-    public void MainFormRemovingTheActiveUserDataClassLeavesADefaultPlugin()
+    public void MainFormRefusesToAddAClassInTheEvaluation()
     {
         CryptoLicenseGenerator generator = NewGenerator();
-        LicenseItem item = new LicenseItem("App.NoteState, App", generator);
-        generator.Classes.Add(item);
-        generator.ActiveUserDataPlugin = (CryptoLicenseGeneratorUserDataPlugin)item.Plugin;
         using (MainForm form = new MainForm())
         {
             form.LicenseGenerator = generator;
             form.Show();
-            ListBox classes = Get<ListBox>(form, "listBoxClasses");
-            classes.SelectedIndex = 0;
-            Call(form, "toolStripMenuItemRemoveClass_Click");
+            Assert.Single(Answering(() => Call(form, "toolStripMenuItemAddFromFile_Click")));
             Assert.Empty(generator.Classes);
-            Assert.Equal(0, classes.Items.Count);
-            Assert.NotNull(generator.ActiveUserDataPlugin);
-            Assert.NotSame(item.Plugin, generator.ActiveUserDataPlugin);
         }
     }
 
@@ -127,7 +151,7 @@ public class AppScreensTests
     public void LicenseSettingsFormSavesIntoTheProfileAndShowsItAgain()
     {
         CryptoLicenseGenerator generator = NewGenerator();
-        Profile profile = generator.AddNewProfile("p");
+        Profile profile = generator.Profiles[0];
         using (LicenseSettingsForm form = new LicenseSettingsForm())
         {
             form.licenseGenerator = generator;
@@ -196,98 +220,150 @@ public class AppScreensTests
         Assert.Equal(settings.HostMachineCode, generator.MachineCodeAsString);
     }
 
+    private static T Reload<T>(T saved) where T : CryptoLicenseGeneratorPlugin, new()
+    {
+        XmlDocument doc = new XmlDocument();
+        XmlNode node = doc.AppendChild(doc.CreateElement("Class"));
+        saved.SaveSettings(node);
+        T loaded = saved.Generator.CreatePlugin<T>();
+        loaded.LoadSettings(node);
+        return loaded;
+    }
+
     [Fact]
-    public void HttpPluginSettingsGoThroughXmlAndShowLockedInTheEvaluation()
+    public void PluginSettingsGoThroughXml()
+    {
+        LicenseSettingsPlugin keys = NewGenerator().CreatePlugin<LicenseSettingsPlugin>();
+        keys.IsEnabled = false;
+        keys.TemplatePath = "private.snk";
+        keys.OutputPath = "public.snk";
+        keys.OutputKind = OutputMode.InMemory;
+        keys.WriteBehavior = WriteMode.VBPowerPacks;
+        LicenseSettingsPlugin keysLoaded = Reload(keys);
+        Assert.False(keysLoaded.IsEnabled);
+        Assert.Equal(new object[] { "private.snk", "public.snk", OutputMode.InMemory, WriteMode.VBPowerPacks },
+            new object[] { keysLoaded.TemplatePath, keysLoaded.OutputPath, keysLoaded.OutputKind, keysLoaded.WriteBehavior });
+
+        ActivationSettingsPlugin http = NewGenerator().CreatePlugin<ActivationSettingsPlugin>();
+        http.url = "http://127.0.0.1/page";
+        http.entries = new[] { "code={LicenseCode}", "user={UserData}" };
+        ActivationSettingsPlugin httpLoaded = Reload(http);
+        Assert.Equal(http.url, httpLoaded.url);
+        Assert.Equal(http.entries, httpLoaded.entries);
+    }
+
+    [Fact]
+    public void HttpPluginIsLockedAndOffInTheEvaluation()
     {
         CryptoLicenseGenerator generator = NewGenerator();
-        ActivationSettingsPlugin saved = (ActivationSettingsPlugin)new LicenseItem("App.ActivationSettingsPlugin, App", generator).Plugin;
-        saved.url = "http://127.0.0.1/page";
-        saved.entries = new[] { "code={LicenseCode}", "user={UserData}" };
-        XmlDocument doc = new XmlDocument();
-        XmlNode node = doc.AppendChild(doc.CreateElement("Plugin"));
-        saved.SaveSettings(node);
-
-        ActivationSettingsPlugin loaded = (ActivationSettingsPlugin)new LicenseItem("App.ActivationSettingsPlugin, App", generator).Plugin;
-        loaded.LoadSettings(node);
-        Assert.Equal(saved.url, loaded.url);
-        Assert.Equal(saved.entries, loaded.entries);
-        using (Form form = Host(loaded.GetSettingsUI()))
+        ActivationSettingsPlugin plugin = (ActivationSettingsPlugin)new LicenseItem("App.ActivationSettingsPlugin, App", generator).Plugin;
+        // Nothing listens there: a post would fail and stop the generation.
+        plugin.url = "http://127.0.0.1:9/";
+        plugin.entries = new[] { "code={LicenseCode}" };
+        using (Form form = Host(plugin.GetSettingsUI()))
         {
-            TextBox url = Get<TextBox>(loaded.GetSettingsUI(), "urlTextBox");
-            Assert.Equal(saved.url, url.Text);
-            Assert.False(url.Enabled);
+            Assert.False(Get<TextBox>(plugin.GetSettingsUI(), "urlTextBox").Enabled);
+            Assert.False(Get<CheckBox>(plugin.GetSettingsUI(), "enabledCheckBox").Checked);
         }
+        generator.Generate();
+        plugin.OnAfterGenerate();
     }
 
-    [Fact]
-    public void HttpPluginPostsEachCodeAndARefusalStopsTheGeneration()
+    private static object Scalar(string connectionString, string sql)
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        string page = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
-        List<string> posts = new List<string>();
-        using (HttpListener listener = new HttpListener())
-        {
-            listener.Prefixes.Add(page);
-            listener.Start();
-            Task.Run(() =>
-            {
-                while (true)
-                {
-                    HttpListenerContext c = listener.GetContext();
-                    lock (posts)
-                        posts.Add(new StreamReader(c.Request.InputStream).ReadToEnd());
-                    bool refuse = c.Request.Url.AbsolutePath.Contains("refuse");
-                    c.Response.StatusCode = refuse ? 500 : 200;
-                    byte[] body = Encoding.UTF8.GetBytes(refuse ? "no" : "OK");
-                    c.Response.OutputStream.Write(body, 0, body.Length);
-                    c.Response.Close();
-                }
-            });
-
-            CryptoLicenseGenerator generator = NewGenerator();
-            LicenseItem item = new LicenseItem("App.ActivationSettingsPlugin, App", generator);
-            ActivationSettingsPlugin plugin = (ActivationSettingsPlugin)item.Plugin;
-            plugin.IsEnabled = true;
-            plugin.url = page;
-            plugin.entries = new[] { "code={LicenseCode}" };
-            generator.Classes.Add(item);
-            generator.CodesToGenerate = 2;
-            string[] codes = generator.Generate().Split(new[] { "\r\n" }, StringSplitOptions.None);
-            Assert.Equal(new[] { "code=" + Uri.EscapeDataString(codes[0]), "code=" + Uri.EscapeDataString(codes[1]) }, posts);
-
-            plugin.url = page + "refuse";
-            Assert.ThrowsAny<Exception>(() => generator.Generate());
-        }
-    }
-
-    [Fact]
-    public void PrimaryDBWorkerAddsLicensesToTheDatabase()
-    {
-        PrimaryDBWorker worker = (PrimaryDBWorker)new PrimaryDBWorkerPlugin().GetDBWorker();
-        worker.InitializeDatabase();
-        Assert.True(worker.IsDatabaseInitialized());
-        string company = "O'Brien'); DROP TABLE licenses; -- " + Guid.NewGuid();
-        worker.AddLicense("CODE", company, "notes");
-        using (NpgsqlConnection connection = new NpgsqlConnection(worker.ConnectionString))
+        using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
         {
             connection.Open();
-            NpgsqlCommand command = new NpgsqlCommand("SELECT code || '/' || notes FROM licenses WHERE company = @company", connection);
-            command.Parameters.AddWithValue("company", company);
-            Assert.Equal("CODE/notes", command.ExecuteScalar());
+            return new NpgsqlCommand(sql, connection).ExecuteScalar();
         }
     }
 
     [Fact]
-    public void NoteTypedInTheEditorBecomesTheUserDataOfTheLicense()
+    public void MainWindowAddsGeneratedCodesToAFreshDatabase()
+    {
+        PrimaryDBWorker worker = (PrimaryDBWorker)new PrimaryDBWorkerPlugin().GetDBWorker();
+        string schema = "fresh" + Guid.NewGuid().ToString("N");
+        Scalar(worker.ConnectionString, "CREATE SCHEMA " + schema);
+        worker.ConnectionString += ";Search Path=" + schema;
+        using (LicenseGeneratorForm form = new LicenseGeneratorForm(null))
+        {
+            form.Generator = NewGenerator();
+            form.Generator.UserFields.Company = "O'Brien'); DROP TABLE licenses; --";
+            form.Generator.UserFields.Notes = "notes";
+            List<string> shown = Answering(() => typeof(LicenseGeneratorForm).GetMethod("AddToDatabase", Any).Invoke(form, new object[] { worker, "A\r\nB" }));
+            Assert.Empty(shown);
+        }
+        Assert.Equal("A O'Brien'); DROP TABLE licenses; -- notes,B O'Brien'); DROP TABLE licenses; -- notes",
+            Scalar(worker.ConnectionString, "SELECT string_agg(concat_ws(' ', code, company, notes), ',' ORDER BY id) FROM licenses"));
+        Scalar(worker.ConnectionString, "DROP SCHEMA " + schema + " CASCADE");
+    }
+
+    [Fact]
+    public void ExportWithAnEmptyPathShowsItsErrorAndTheProgramGoesOn()
+    {
+        using (LicenseGeneratorForm form = new LicenseGeneratorForm(null))
+        {
+            form.Generator = NewGenerator();
+            List<string> shown = Answering(() => Call(form, "OnReportsItemClick"), f =>
+            {
+                ImportForm export = (ImportForm)f;
+                export.Tabs.SelectedTab = export.SavePage;
+                export.PathBox.Text = string.Empty;
+                export.DialogResult = DialogResult.OK;
+            });
+            Assert.StartsWith(ErrorMessages.ExportErrorPrefix, Assert.Single(shown));
+        }
+    }
+
+    [Fact]
+    public void NewProjectsProfileSettingsOpenFromTheMenuAndTheButton()
+    {
+        using (LicenseGeneratorForm form = new LicenseGeneratorForm(null))
+        {
+            Call(form, "OnEditMenuItemClick"); // File > New
+            List<Profile> opened = new List<Profile>();
+            Answering(() => { Call(form, "OnSendItemClick"); Call(form, "OnUpdateButtonClick"); }, f =>
+            {
+                opened.Add(((LicenseSettingsForm)f).LicenseProfile);
+                f.Close();
+            });
+            Assert.Equal(new[] { form.Generator.Profiles[0], form.Generator.Profiles[0] }, opened);
+        }
+    }
+
+    [Fact]
+    public void OpenAgainReopensTheLastProjectAndRefusesWhatTheEditionRefuses()
+    {
+        string path = Path.GetTempFileName();
+        CryptoLicenseGenerator generator = NewGenerator();
+        generator.Name = "Saved";
+        generator.ProjectFilePath = path;
+        using (LicenseGeneratorForm form = new LicenseGeneratorForm(null))
+        {
+            form.Generator = generator;
+            Call(form, "OnHelpMenuItemClick"); // Save
+            generator.Name = "Changed";
+            Call(form, "OnRefreshItemClick");
+            Assert.Equal("Saved", form.Generator.Name);
+
+            XmlDocument doc = new XmlDocument();
+            doc.Load(path);
+            ((XmlElement)doc.DocumentElement.AppendChild(doc.CreateElement("Class"))).SetAttribute("Type", "App.NoteState, App");
+            doc.Save(path);
+            CryptoLicenseGenerator open = form.Generator;
+            Assert.EndsWith(ErrorMessages.PluginsEnterpriseOnly, Assert.Single(Answering(() => Call(form, "OnRefreshItemClick"))));
+            Assert.Same(open, form.Generator);
+        }
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void NoteTypedInTheEditorIsThePluginsUserData()
     {
         CryptoLicenseGenerator generator = NewGenerator();
         NoteState note = (NoteState)new LicenseItem("App.NoteState, App", generator).Plugin;
         ((NoteEditorControl)note.GetUserDataUI()).Editor.Text = "Order 42";
-        generator.ActiveUserDataPlugin = note;
-        string code = generator.Generate();
-        Assert.Equal("Order 42", new CryptoLicense(code, generator.GetValidationKey()).UserData);
+        Assert.Equal("Order 42", note.GetUserData());
     }
 
     [Fact]
@@ -335,8 +411,7 @@ public class AppScreensTests
         plugin.CompanyName = "Example";
         plugin.CustomProperties.Add(new Property("Seats", LogicNP.CryptoLicensing.PropertyType.Int, 5));
         plugin.CustomProperties.Add(new Property("Until", LogicNP.CryptoLicensing.PropertyType.Date, DateTime.Today));
-        LicenseSettingsPanel2 panel = new LicenseSettingsPanel2();
-        panel.Plugin = plugin;
+        LicenseSettingsPanel2 panel = (LicenseSettingsPanel2)plugin.GetUserDataUI();
         using (Form form = Host(panel))
         {
             PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(panel.Grid.SelectedObject);

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Xml;
+using App;
 using LogicNP.CryptoLicensing;
 using Xunit;
 
@@ -71,7 +74,7 @@ public class GeneratorTests
         generator.KeyList.Add(384, "main");
         generator.Name = "Saved project";
         generator.SetFeatureName(1, "Reports");
-        generator.AddNewProfile("Pro").ActivationKeyCount = 3;
+        generator.Profiles[0].ActivationKeyCount = 3;
         string code = generator.Generate();
         string path = Path.GetTempFileName();
         generator.Save(path);
@@ -82,7 +85,48 @@ public class GeneratorTests
         Assert.Equal("Saved project", loaded.Name);
         Assert.Equal(new[] { "Reports" }, loaded.FeatureNames);
         Assert.Equal("main", loaded.KeyList[0].Name);
-        Assert.Equal(3, loaded.Profiles[0].ActivationKeyCount);
+        Assert.Equal(3, Assert.Single(loaded.Profiles).ActivationKeyCount);
         Assert.Equal(LicenseStatus.Valid, new CryptoLicense(code, loaded.GetValidationKey()).Status);
+    }
+
+    [Fact]
+    public void EachCodeOfOneGenerationHasItsOwnRunTimeCode()
+    {
+        CryptoLicenseGenerator generator = new CryptoLicenseGenerator();
+        generator.KeyList.Add(384, "k");
+        generator.HasSeparateRuntimeLicense = true;
+        generator.CodesToGenerate = 2;
+        foreach (string code in generator.Generate().Split(new[] { "\r\n" }, StringSplitOptions.None))
+        {
+            string runTimeCode = new CryptoLicense(code, generator.GetValidationKey()).GetRunTimeLicenseCode();
+            Assert.Equal(LicenseStatus.Valid, new CryptoLicense(runTimeCode, generator.GetValidationKey()).Status);
+        }
+    }
+
+    // Load refuses a saved project with one element more, under parent (the root where null).
+    private static void AssertRefused(string saved, string parent, string name, string attribute, string value, string message)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.Load(saved);
+        XmlElement node = doc.CreateElement(name);
+        node.SetAttribute(attribute, value);
+        (parent == null ? doc.DocumentElement : doc.DocumentElement[parent]).AppendChild(node);
+        string path = Path.GetTempFileName();
+        doc.Save(path);
+        Assert.Equal(message, Assert.ThrowsAny<Exception>(() => new CryptoLicenseGenerator().Load(path)).Message);
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void ProjectFileIsRefusedWhereTheEvaluationRefuses()
+    {
+        CryptoLicenseGenerator generator = new CryptoLicenseGenerator();
+        generator.KeyList.Add(384, "k");
+        string path = Path.GetTempFileName();
+        generator.Save(path);
+        using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(512))
+            AssertRefused(path, "Keys", "Key", "Value", Convert.ToBase64String(rsa.ExportCspBlob(true)), ErrorMessages.EvaluationKeySizeLimit);
+        AssertRefused(path, null, "Profile", "Name", "Second", ErrorMessages.NewProfileProfessionalOnly);
+        File.Delete(path);
     }
 }

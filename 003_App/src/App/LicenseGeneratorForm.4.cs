@@ -518,6 +518,32 @@ namespace App
 			}
 		}
 
+		/// <summary>
+		/// Import/export (Ctrl+K): the save page writes newly generated codes to its file, the
+		/// open page imports the machine codes of a file or takes the machine code entered.
+		/// </summary>
+		private void OnReportsItemClick(object sender, EventArgs e)
+		{
+			using (ImportForm form = new ImportForm(this, ImportFlags.KeyFilePage | ImportFlags.TransferPage | ImportFlags.AutoSelectPage))
+			{
+				if (form.ShowDialog(this) != DialogResult.OK) return;
+				try
+				{
+					if (form.Tabs.SelectedTab == form.SavePage) File.WriteAllText(form.PathBox.Text, Generator.Generate());
+					else if (File.Exists(form.SelectedPath)) Settings.ImportMachineCodes(form.SelectedPath);
+					else Generator.MachineCodeAsString = form.SelectedPath;
+				}
+				catch (Exception ex)
+				{
+					ShowError(ex, form.Tabs.SelectedTab == form.SavePage ? ErrorMessages.ExportErrorPrefix : string.Empty, string.Empty);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The license settings of the selected profile; the bottom row's button with the
+		/// view_license_settings icon opens them too.
+		/// </summary>
 		private void OnSendItemClick(object sender, EventArgs e)
 		{
 			Profile profile = productComboBox.SelectedItem as Profile;
@@ -529,6 +555,11 @@ namespace App
 				form.LicenseProfile = profile;
 				form.ShowDialog(this);
 			}
+		}
+
+		private void OnUpdateButtonClick(object sender, EventArgs e)
+		{
+			OnSendItemClick(sender, e);
 		}
 
 		private void OnCloseItemClick(object sender, EventArgs e)
@@ -590,18 +621,31 @@ namespace App
 		private void OnViewMenuItemClick(object sender, EventArgs e)
 		{
 			OpenFileDialog ofd = new OpenFileDialog();
-			if (ofd.ShowDialog(this) != DialogResult.OK)
-				return;
+			if (ofd.ShowDialog(this) == DialogResult.OK)
+				OpenProject(ofd.FileName);
+		}
+
+		/// <summary>
+		/// Open again (Ctrl+Shift+O): the most recent project, read from its file again.
+		/// </summary>
+		private void OnRefreshItemClick(object sender, EventArgs e)
+		{
+			if (Settings.RecentEntries.Count > 0)
+				OpenProject(Settings.RecentEntries[0]);
+		}
+
+		private void OpenProject(string path)
+		{
 			try
 			{
 				CryptoLicenseGenerator generator = new CryptoLicenseGenerator();
-				generator.Load(ofd.FileName);
+				generator.Load(path);
 				Generator = generator;
 				LoadProject();
 			}
 			catch (Exception ex)
 			{
-				ShowError(ex, string.Format(ErrorMessages.CannotOpenProjectFormat, ofd.FileName), string.Empty);
+				ShowError(ex, string.Format(ErrorMessages.CannotOpenProjectFormat, path), string.Empty);
 			}
 		}
 
@@ -633,19 +677,7 @@ namespace App
 		#endregion
 
 		#region Handlers that nothing in the program gives work
-		// Open again (Ctrl+Shift+O).
-		private void OnRefreshItemClick(object sender, EventArgs e) { }
 		private void OnPrintSetupDropDownOpening(object sender, EventArgs e) { }
-		private void OnReportsItemClick(object sender, EventArgs e)
-		{
-			using (ImportForm form = new ImportForm(this, ImportFlags.KeyFilePage | ImportFlags.TransferPage | ImportFlags.AutoSelectPage))
-			{
-				if (form.ShowDialog(this) != DialogResult.OK) return;
-				if (form.Tabs.SelectedTab == form.SavePage) File.WriteAllText(form.PathBox.Text, Generator.Generate());
-				else if (File.Exists(form.SelectedPath)) Settings.ImportMachineCodes(form.SelectedPath);
-				else Generator.MachineCodeAsString = form.SelectedPath;
-			}
-		}
 		private void OnAboutItemClick(object sender, EventArgs e) { }
 		private void OnExportDropDownOpening(object sender, EventArgs e) { }
 		private void OnPrintItemClick(object sender, EventArgs e) { }
@@ -668,7 +700,6 @@ namespace App
 		private void OnRegionSelected(object sender, EventArgs e) { }
 		private void OnHintPopup(object sender, PopupEventArgs e) { }
 		private void OnCloseButtonClick(object sender, EventArgs e) { }
-		private void OnUpdateButtonClick(object sender, EventArgs e) { }
 		private void OnApplyButtonClick(object sender, EventArgs e) { }
 		private void OnFeatureTreeAfterSelect(object sender, TreeViewEventArgs e) { }
 		private void OnRefreshButtonClick(object sender, EventArgs e) { }

@@ -265,8 +265,7 @@ namespace App
 				ShowGenerationResult ();
 				PrimaryDBWorker worker = Generator.UserFields.AddToDatabase && Generator.ActiveDBWorkerPlugin is LogicNP.CryptoLicensing.CryptoLicenseGeneratorDBWorkerPlugin ? ((LogicNP.CryptoLicensing.CryptoLicenseGeneratorDBWorkerPlugin)Generator.ActiveDBWorkerPlugin).GetDBWorker () as PrimaryDBWorker : null;
 				if (worker != null)
-					try { foreach (string code in i.Split (new string[] { ErrorMessages.NewLine }, System.StringSplitOptions.None)) worker.AddLicense (code, Generator.UserFields.Company, Generator.UserFields.Notes); }
-					catch (System.Exception ex) { System.Windows.Forms.MessageBox.Show (string.Format (ErrorMessages.LicenseDatabaseAddError, ex.Message), ErrorMessages.ProductCaption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation); }
+					AddToDatabase (worker, i);
 				// A warning does not stop generation. It is only reported afterwards, with an
 				// exclamation icon.
 				if (Generator.LastGenerationState.Warning != null) {
@@ -281,6 +280,21 @@ namespace App
 					System.Windows.Forms.Clipboard.SetText (f.ToString ());
 				} catch {
 				}
+			}
+		}
+
+		/// <summary>
+		/// Adds each generated code, with the company and notes, to the worker's database; a
+		/// database without the table is initialized first.
+		/// </summary>
+		private void AddToDatabase (PrimaryDBWorker worker, string codes)
+		{
+			try {
+				if (!worker.IsDatabaseInitialized ())
+					worker.InitializeDatabase ();
+				foreach (string code in codes.Split (new string[] { ErrorMessages.NewLine }, System.StringSplitOptions.None)) worker.AddLicense (code, Generator.UserFields.Company, Generator.UserFields.Notes);
+			} catch (System.Exception ex) {
+				System.Windows.Forms.MessageBox.Show (string.Format (ErrorMessages.LicenseDatabaseAddError, ex.Message), ErrorMessages.ProductCaption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 			}
 		}
 

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using System.Xml;
 using LogicNP.CryptoLicensing;
 
 namespace App
@@ -35,6 +36,24 @@ namespace App
 				control.Settings = this;
 			}
 			return control;
+		}
+
+		public override bool SaveSettings(XmlNode node)
+		{
+			Helpers.SettingsSave(node, "TemplatePath", TemplatePath);
+			Helpers.SettingsSave(node, "OutputPath", OutputPath);
+			Helpers.SettingsSave(node, "OutputKind", (int)OutputKind);
+			Helpers.SettingsSave(node, "WriteBehavior", (int)WriteBehavior);
+			return base.SaveSettings(node);
+		}
+
+		public override bool LoadSettings(XmlNode node)
+		{
+			TemplatePath = Helpers.SettingsLoad(node, "TemplatePath", TemplatePath);
+			OutputPath = Helpers.SettingsLoad(node, "OutputPath", OutputPath);
+			OutputKind = (OutputMode)Helpers.SettingsLoad(node, "OutputKind", (int)OutputKind);
+			WriteBehavior = (WriteMode)Helpers.SettingsLoad(node, "WriteBehavior", (int)WriteBehavior);
+			return base.LoadSettings(node);
 		}
 	}
 

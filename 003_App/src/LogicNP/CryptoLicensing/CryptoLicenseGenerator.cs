@@ -24,6 +24,8 @@ namespace LogicNP.CryptoLicensing
 			KeyList = new RSAKeyList(this);
 			// The settings screen refuses an empty generator name.
 			Name = App.ErrorMessages.DefaultLicenseName;
+			// A project has at least one profile (ErrorMessages.ProjectNeedsProfile): its own.
+			AddNewProfile(Name);
 		}
 
 		#region Edition
@@ -271,7 +273,9 @@ namespace LogicNP.CryptoLicensing
 		}
 
 		/// <summary>
-		/// Reads a project file that Save wrote into this (new) generator.
+		/// Reads a project file that Save wrote into this (new) generator: the first profile into
+		/// the project's own one. What the edition refuses in the program (longer keys, more
+		/// profiles, classes) is refused here with the edition's message.
 		/// </summary>
 		public void Load(string path)
 		{
@@ -283,12 +287,19 @@ namespace LogicNP.CryptoLicensing
 			foreach (XmlElement node in root["Keys"].SelectNodes("Key"))
 				KeyList.Add(new RSAKey(node.GetAttribute("Name"), node.GetAttribute("Value")));
 			ActiveKeyIndex = int.Parse(root["Keys"].GetAttribute("Active"), CultureInfo.InvariantCulture);
-			foreach (XmlElement node in root.SelectNodes("Profile"))
-				ReadProperties(AddNewProfile(null), node, ProfileNames);
+			XmlNodeList profiles = root.SelectNodes("Profile");
+			for (int i = 0; i < profiles.Count; i++)
+			{
+				if (i > 0 && !IsFeatureLicensed(Feature.Profiles))
+					throw new Exception(App.ErrorMessages.NewProfileProfessionalOnly);
+				ReadProperties(i == 0 ? Profiles[0] : AddNewProfile(null), (XmlElement)profiles[i], ProfileNames);
+			}
 			foreach (XmlElement node in root.SelectNodes("Feature"))
 				FeatureNames.Add(node.GetAttribute("Name"));
 			foreach (XmlElement node in root.SelectNodes("Class"))
 			{
+				if (!CheckForLicense(Feature.ManageLicenses))
+					throw new Exception(App.ErrorMessages.PluginsEnterpriseOnly);
 				LicenseItem item = new LicenseItem(node.HasAttribute("File") ? node.GetAttribute("File") : null, node.GetAttribute("Type"), this);
 				Classes.Add(item);
 				if (item.Plugin != null)
@@ -356,7 +367,6 @@ namespace LogicNP.CryptoLicensing
 			// The private key signs the codes (and, in SerializeLicense, a separate runtime
 			// license's activation data).
 			KeyBytes = Convert.FromBase64String(key.PrivateKey);
-			ActivationData = null;
 			// A code carries the time it was issued (its ID); where no ID is set, each code gets
 			// the time it is made.
 			bool stampIssueTime = IssuedOn == DateTime.MinValue;
@@ -365,6 +375,7 @@ namespace LogicNP.CryptoLicensing
 			{
 				if (stampIssueTime)
 					IssuedOn = DateTime.Now;
+				ActivationData = null;
 				byte[] licenseData = SerializeLicense();
 				codes[i] = HashProvider.RawEncode(licenseData, HashProvider.ComputeHash(KeyBytes, licenseData));
 			}

@@ -69,6 +69,23 @@ namespace LogicNP.CryptoLicensing
 		{
 			return null;
 		}
+
+		/// <summary>
+		/// Writes IsEnabled; a plugin writes its own settings beside it.
+		/// </summary>
+		public override bool SaveSettings(XmlNode node)
+		{
+			((XmlElement)node).SetAttribute("IsEnabled", XmlConvert.ToString(IsEnabled));
+			return base.SaveSettings(node);
+		}
+
+		public override bool LoadSettings(XmlNode node)
+		{
+			XmlAttribute enabled = node.Attributes["IsEnabled"];
+			if (enabled != null)
+				IsEnabled = XmlConvert.ToBoolean(enabled.Value);
+			return base.LoadSettings(node);
+		}
 	}
 
 	/// <summary>

@@ -13,12 +13,27 @@ namespace LogicNP.CryptoLicensing
 	[ComVisible(false)]
 	public class PropertiesPlugin : CryptoLicenseGeneratorUserDataPlugin
 	{
+		private App.LicenseSettingsPanel2 panel;
+
 		/// <summary>
 		/// The Property items.
 		/// </summary>
 		public ArrayList CustomProperties { get; } = new ArrayList();
 		public string CompanyName { get; set; }
 		public bool HonorSettingsChangedNotifications { get; set; } = true;
+
+		/// <summary>
+		/// The property grid page (LicenseSettingsPanel2), made once.
+		/// </summary>
+		public override System.Windows.Forms.Control GetUserDataUI()
+		{
+			if (panel == null)
+			{
+				panel = new App.LicenseSettingsPanel2();
+				panel.Plugin = this;
+			}
+			return panel;
+		}
 
 		public override string GetUserData()
 		{

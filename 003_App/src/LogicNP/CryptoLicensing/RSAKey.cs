@@ -96,16 +96,25 @@ namespace LogicNP.CryptoLicensing
 		{
 			if (strength < 384 || strength > 3072 || strength % 8 != 0)
 				throw new ArgumentException(App.ErrorMessages.KeyStrengthInvalid);
-			if (strength > 384 && CryptoLicenseGenerator.IsKeyLengthRestricted())
-				throw new ArgumentException(App.ErrorMessages.EvaluationKeySizeLimit);
+			CheckEditionKeyLength(strength);
 			RSAKey key = new RSAKey(strength, name);
 			keys.Add(key);
 			return key;
 		}
 
+		/// <summary>
+		/// Adds a key pair read from a project file, within the edition's key length.
+		/// </summary>
 		internal void Add(RSAKey key)
 		{
+			CheckEditionKeyLength(key.Strength);
 			keys.Add(key);
+		}
+
+		private static void CheckEditionKeyLength(int strength)
+		{
+			if (strength > 384 && CryptoLicenseGenerator.IsKeyLengthRestricted())
+				throw new ArgumentException(App.ErrorMessages.EvaluationKeySizeLimit);
 		}
 
 		/// <summary>

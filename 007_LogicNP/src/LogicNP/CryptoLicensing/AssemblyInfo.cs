@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("LogicNP.CryptoLicensing.Generator")]
+[assembly: InternalsVisibleTo("App")]
 [assembly: InternalsVisibleTo("Tests")]
