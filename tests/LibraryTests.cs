@@ -33,4 +33,17 @@ public class LibraryTests
             Assert.Equal(LicenseStatus.SignatureInvalid, new CryptoLicense(Convert.ToBase64String(bytes), key).Status);
         }
     }
+
+    [Fact]
+    public void ClearedUserDataGivesACodeWithoutIt()
+    {
+        CryptoLicenseGenerator generator = new CryptoLicenseGenerator();
+        generator.KeyList.Add(384, "k");
+        generator.UserData = "Company=Example";
+        generator.Generate();
+        generator.UserData = "";
+        CryptoLicense license = new CryptoLicense(generator.Generate(), generator.GetValidationKey());
+        Assert.Equal(LicenseStatus.Valid, license.Status);
+        Assert.Equal("", license.UserData);
+    }
 }

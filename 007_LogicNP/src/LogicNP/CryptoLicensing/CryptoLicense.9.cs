@@ -116,6 +116,8 @@ namespace LogicNP.CryptoLicensing
                 if (!IsConfigured)
                     throw new InvalidOperationException(EmbeddedResourceReader.ReadString(1563));
                 CustomerName = value;
+                if (string.IsNullOrEmpty(value))
+                    Features &= ~LicenseFlags.CustomerName;
             }
         }
 
