@@ -1,5 +1,6 @@
 using System;
 using System.Security.Cryptography;
+using System.Text;
 using LogicNP.CryptoLicensing;
 using Xunit;
 
@@ -45,5 +46,17 @@ public class LibraryTests
         CryptoLicense license = new CryptoLicense(generator.Generate(), generator.GetValidationKey());
         Assert.Equal(LicenseStatus.Valid, license.Status);
         Assert.Equal("", license.UserData);
+    }
+
+    [Fact]
+    public void CodeLockedToThisMachinesNameIsValidAndOneLockedToANamelessMachineIsNot()
+    {
+        using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(512))
+        {
+            string key = Convert.ToBase64String(rsa.ExportCspBlob(false));
+            Func<string, string> lockedTo = name => MakeCode(rsa, l => l.MachineCode = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(name)));
+            Assert.Equal(LicenseStatus.Valid, new CryptoLicense(lockedTo(Environment.MachineName), key).Status);
+            Assert.Equal(LicenseStatus.MachineCodeInvalid, new CryptoLicense(lockedTo(""), key).Status);
+        }
     }
 }

@@ -227,6 +227,13 @@ namespace LogicNP.CryptoLicensing
                     return ea.MachineCodeData;
             }
             string mc_input = string.Empty;
+            try
+            {
+                mc_input = Environment.MachineName;
+            }
+            catch
+            {
+            }
             byte[] machine_code = Encoding.UTF8.GetBytes(mc_input + (this.isInitialized ? StartTick.ToString() : ""));
             if (this.autoValidate)
                 machine_code = HashProvider.ComputeHash(machine_code, 0x8003u);
