@@ -181,4 +181,26 @@ public class LibraryServiceTests
             Assert.False(new CryptoLicense(ahead, key).TryGetCustomInfo("Seat", out value));
         }
     }
+
+    [Fact]
+    public void RunTimeTimerFiresAtItsLimitAndACumulativeTotalStoredAtItsLimitIsExceeded()
+    {
+        using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(512))
+        {
+            // The run-time timer is due after MaxRuntime minutes; a record holding 0 (which the
+            // setter would take as no limit) makes it due at once.
+            CryptoLicense run = new CryptoLicense(LibraryTests.MakeCode(rsa, l =>
+                { l.DeviceLimit = 0; l.Features |= LicenseFlags.DeviceLimit; }), Key(rsa));
+            ManualResetEvent exceeded = new ManualResetEvent(false);
+            run.RunTimeExceeded += (s, e) => exceeded.Set();
+            Assert.NotEqual(LicenseStatus.NotValidated, run.Status); // validation starts the timer
+            Assert.True(exceeded.WaitOne(10000));
+            Assert.Equal(LicenseStatus.RunTimeExceeded, run.Status);
+
+            // Evaluation data (UsageTracker's record) whose cumulative run time is 1 minute.
+            CryptoLicense cumulative = new CryptoLicense(LibraryTests.MakeCode(rsa, l => l.MaxCumulativeRuntime = 1), Key(rsa));
+            cumulative.OnLoadEvaluationInfo += (s, e) => { e.Data = new byte[28]; e.Data[24] = 1; e.Handled = true; };
+            Assert.Equal(LicenseStatus.CumulativeRunTimeExceeded, cumulative.Status);
+        }
+    }
 }

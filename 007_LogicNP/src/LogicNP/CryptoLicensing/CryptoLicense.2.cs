@@ -400,6 +400,39 @@ namespace LogicNP.CryptoLicensing
                         LicenseStatus |= LicenseStatus.ExecutionsExceeded;
                 }
 
+                // run time qualifier
+                if ((Features & LicenseFlags.DeviceLimit) != 0)
+                {
+                    try
+                    {
+                        verifyRequest = new RepeatingTimer((uint)((long)DeviceLimit * 1000 * 60), 0, new EventHandler(OnRunTimeLimitReached));
+                    }
+                    catch (Exception x)
+                    {
+                        StopRunTimeCounter();
+                        ErrorsByStatus[LicenseStatus.RunTimeExceeded] = x;
+                        LicenseStatus |= LicenseStatus.RunTimeExceeded;
+                    }
+                }
+
+                // cumulative run time qualifier
+                if ((Features & LicenseFlags.MaxUsers) != 0)
+                {
+                    try
+                    {
+                        if (MaxUsers - FileTimeMeasure.CumulativeRunTime <= 0)
+                            LicenseStatus |= LicenseStatus.CumulativeRunTimeExceeded;
+                        else
+                            verifyResponse = new RepeatingTimer((uint)(FormatVersion * 1000 * 60), (uint)(FormatVersion * 1000 * 60), new EventHandler(OnCumulativeTimerTick));
+                    }
+                    catch (Exception x)
+                    {
+                        StopCumulativeCounter();
+                        ErrorsByStatus[LicenseStatus.CumulativeRunTimeExceeded] = x;
+                        LicenseStatus |= LicenseStatus.CumulativeRunTimeExceeded;
+                    }
+                }
+
                 // domain qualifier
                 if ((Features & LicenseFlags.Domain) != 0 && !IsDomainAllowed())
                 {
