@@ -203,4 +203,22 @@ public class LibraryServiceTests
             Assert.Equal(LicenseStatus.CumulativeRunTimeExceeded, cumulative.Status);
         }
     }
+
+    [Fact]
+    public void CustomInfoKeptThroughTheSaveEventLoadsThroughTheLoadEvent()
+    {
+        using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(512))
+        {
+            string code = LibraryTests.MakeCode(rsa, null);
+            byte[] kept = null;
+            CryptoLicense license = new CryptoLicense(code, Key(rsa));
+            license.OnSaveCustomInfo += (s, e) => { kept = e.Data; e.Handled = true; };
+            license.SetCustomInfo("Seat", "7");
+            CryptoLicense again = new CryptoLicense(code, Key(rsa));
+            again.OnLoadCustomInfo += (s, e) => { e.Data = kept; e.Handled = true; };
+            string value;
+            Assert.True(again.TryGetCustomInfo("Seat", out value));
+            Assert.Equal("7", value);
+        }
+    }
 }

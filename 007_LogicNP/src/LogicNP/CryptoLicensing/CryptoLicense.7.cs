@@ -42,6 +42,34 @@ namespace LogicNP.CryptoLicensing
             return null;
         }
 
+        public event LoadSaveCustomInfoEventHandler OnLoadCustomInfo
+        {
+            add
+            {
+                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler;
+                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler1 = this.customInfoLoader;
+                do
+                {
+                    loadSaveInfoEventHandler = loadSaveInfoEventHandler1;
+                    LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler2 = (LoadSaveCustomInfoEventHandler)Delegate.Combine(loadSaveInfoEventHandler, value);
+                    loadSaveInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoLoader, loadSaveInfoEventHandler2, loadSaveInfoEventHandler);
+                }
+                while (loadSaveInfoEventHandler1 != loadSaveInfoEventHandler);
+            }
+            remove
+            {
+                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler;
+                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler1 = this.customInfoLoader;
+                do
+                {
+                    loadSaveInfoEventHandler = loadSaveInfoEventHandler1;
+                    LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler2 = (LoadSaveCustomInfoEventHandler)Delegate.Remove(loadSaveInfoEventHandler, value);
+                    loadSaveInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoLoader, loadSaveInfoEventHandler2, loadSaveInfoEventHandler);
+                }
+                while (loadSaveInfoEventHandler1 != loadSaveInfoEventHandler);
+            }
+        }
+
         public event LoadSaveCustomInfoEventHandler OnSaveCustomInfo
         {
             add
