@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 using LogicNP.CryptoLicensing;
+using Microsoft.Win32;
 using Xunit;
 
 public class LibraryTests
@@ -57,6 +58,21 @@ public class LibraryTests
             Func<string, string> lockedTo = name => MakeCode(rsa, l => l.MachineCode = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(name)));
             Assert.Equal(LicenseStatus.Valid, new CryptoLicense(lockedTo(Environment.MachineName), key).Status);
             Assert.Equal(LicenseStatus.MachineCodeInvalid, new CryptoLicense(lockedTo(""), key).Status);
+        }
+    }
+
+    [Fact]
+    public void DeactivationRecordUnderClassesRootIsFoundAndDeleted()
+    {
+        using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(512))
+        {
+            string code = MakeCode(rsa, null);
+            Registry.ClassesRoot.CreateSubKey("CLSID\\{" + Base64Codec.Encode(code).Trim('{', '}')).Close();
+            CryptoLicense license = new CryptoLicense(code, Convert.ToBase64String(rsa.ExportCspBlob(false)));
+            Assert.Equal(LicenseStatus.Deactivated, license.Status);
+            Assert.True(license.DeleteDeactivationRecord());
+            license.ResetStatus();
+            Assert.Equal(LicenseStatus.Valid, license.Status);
         }
     }
 }

@@ -376,6 +376,19 @@ namespace LogicNP.CryptoLicensing
         {
             try
             {
+                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("CLSID\\{" + recordID);
+                if (key != null)
+                {
+                    key.Close();
+                    return true;
+                }
+            }
+            catch
+            {
+            }
+
+            try
+            {
                 Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Classes\\CLSID\\{" + recordID);
                 if (key != null)
                 {
@@ -404,15 +417,30 @@ namespace LogicNP.CryptoLicensing
 
         public virtual bool DeleteDeactivationRecord(string recordID)
         {
+            bool successful1 = false;
+
+            bool successful2 = false;
             try
             {
-                Microsoft.Win32.Registry.CurrentUser.DeleteSubKey("Software\\Classes\\CLSID\\{" + recordID, false);
-                return true;
+                Microsoft.Win32.Registry.ClassesRoot.DeleteSubKey("CLSID\\{" + recordID, false);
+                successful1 = true;
             }
             catch
             {
             }
-            return false;
+
+            try
+            {
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKey("Software\\Classes\\CLSID\\{" + recordID, false);
+                successful2 = true;
+            }
+            catch
+            {
+            }
+
+            if (!successful1) return successful2;
+
+            return true;
         }
 
         public int GetCurrentActivationCount()
