@@ -119,7 +119,7 @@ namespace LogicNP.CryptoLicensing
 		/// </summary>
 		private void UsageReportingDialog_Load(object sender, EventArgs e)
 		{
-			string strMessage = "A new version of (mstrProductName) is now available and we're again having to make a choice what goes in and what should wait for a later version.\n\nAs CryptoLicensing is our only source of feedback & feature requests, we kindly ask you to simply click 'Yes' to serve that purpose.";
+			string strMessage = "A new version of {0} is now available and we're again having to make a choice what goes in and what should wait for a later version.\n\nAs CryptoLicensing is our only source of feedback & feature requests, we kindly ask you to simply click 'Yes' to serve that purpose.";
 			lbMessage.Text = string.Format(strMessage, productName);
 			string strFormText = "Your Feedback and Suggestions are Valuable! - ({0})";
 			this.Text = string.Format(strFormText, productName);
