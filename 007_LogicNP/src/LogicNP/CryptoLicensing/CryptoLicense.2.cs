@@ -227,6 +227,13 @@ namespace LogicNP.CryptoLicensing
                     return ea.MachineCodeData;
             }
             string mc_input = string.Empty;
+            try
+            {
+                mc_input = Environment.MachineName;
+            }
+            catch
+            {
+            }
             byte[] machine_code = Encoding.UTF8.GetBytes(mc_input + (this.isInitialized ? StartTick.ToString() : ""));
             if (this.autoValidate)
                 machine_code = HashProvider.ComputeHash(machine_code, 0x8003u);
@@ -391,6 +398,39 @@ namespace LogicNP.CryptoLicensing
                 {
                     if (UsageInfo.Executions > MaxRevisionNumber)
                         LicenseStatus |= LicenseStatus.ExecutionsExceeded;
+                }
+
+                // run time qualifier
+                if ((Features & LicenseFlags.DeviceLimit) != 0)
+                {
+                    try
+                    {
+                        verifyRequest = new RepeatingTimer((uint)((long)DeviceLimit * 1000 * 60), 0, new EventHandler(OnRunTimeLimitReached));
+                    }
+                    catch (Exception x)
+                    {
+                        StopRunTimeCounter();
+                        ErrorsByStatus[LicenseStatus.RunTimeExceeded] = x;
+                        LicenseStatus |= LicenseStatus.RunTimeExceeded;
+                    }
+                }
+
+                // cumulative run time qualifier
+                if ((Features & LicenseFlags.MaxUsers) != 0)
+                {
+                    try
+                    {
+                        if (MaxUsers - FileTimeMeasure.CumulativeRunTime <= 0)
+                            LicenseStatus |= LicenseStatus.CumulativeRunTimeExceeded;
+                        else
+                            verifyResponse = new RepeatingTimer((uint)(FormatVersion * 1000 * 60), (uint)(FormatVersion * 1000 * 60), new EventHandler(OnCumulativeTimerTick));
+                    }
+                    catch (Exception x)
+                    {
+                        StopCumulativeCounter();
+                        ErrorsByStatus[LicenseStatus.CumulativeRunTimeExceeded] = x;
+                        LicenseStatus |= LicenseStatus.CumulativeRunTimeExceeded;
+                    }
                 }
 
                 // domain qualifier
