@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using LogicNP.CryptoLicensing;
 using Microsoft.Win32;
+using System.Windows.Forms;
 using Xunit;
 
 public class LibraryTests
@@ -73,6 +75,17 @@ public class LibraryTests
             Assert.True(license.DeleteDeactivationRecord());
             license.ResetStatus();
             Assert.Equal(LicenseStatus.Valid, license.Status);
+        }
+    }
+
+    [Fact]
+    public void ConsentFormShowsTheProductName()
+    {
+        using (UsageReportingConsentForm form = new UsageReportingConsentForm())
+        {
+            form.ProductName = "Example";
+            form.Show();
+            Assert.Contains(form.Controls.OfType<Label>(), label => label.Text.StartsWith("A new version of Example is"));
         }
     }
 }
