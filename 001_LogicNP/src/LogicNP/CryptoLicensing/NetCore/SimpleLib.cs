@@ -122,6 +122,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
             manager.ChangeDirectory(false, rsaParams);
  
             int outBlockSize = manager.HideDockingPane();
+            int plainBlockSize = manager.AllocateGroup();
 
             ArrayList block = new ArrayList();
 
@@ -129,7 +130,11 @@ namespace LogicNP.CryptoLicensing.NetCore {
 
             while (inOff < data.Length) {
                 int length = Math.Min(outBlockSize, data.Length - inOff);
-                block.AddRange(manager.JoinGroup(data, inOff, length));
+                byte[] plain = manager.JoinGroup(data, inOff, length);
+                if (inOff + outBlockSize < data.Length && plain.Length < plainBlockSize) {
+                    block.AddRange(SolutionAttribute.ResolveFunction(plainBlockSize - plain.Length));
+                }
+                block.AddRange(plain);
                 inOff += outBlockSize;
             }
 
