@@ -132,8 +132,9 @@ namespace App
 				// current selection match the newly loaded project.
 				this.OnSelectionChanged(null, null);
 			}
-			catch
+			catch(Exception ex)
 			{
+				this.ShowError(ex, string.Empty, string.Empty);
 			}
 		}
 		
