@@ -294,10 +294,10 @@ namespace App
 				decoderProjFile = Path.Combine(templateFolder, StringLookup.GetString(83741));
                 if (!File.Exists(decoderProjFile))
                     decoderProjFile = Path.Combine(templateFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(83784)));
-				// These two copies pass no overwrite flag, so they throw if the target files
-				// already exist from an earlier run.
-				File.Copy(decoderProjFile, Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(83863))));
-				File.Copy(decoderProjFile, Path.Combine(settings.OutputFolder, StringLookup.GetString(83741)));
+				// These two copies pass the overwrite flag, so files left by an earlier run are
+				// replaced.
+				File.Copy(decoderProjFile, Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(83863))), true);
+				File.Copy(decoderProjFile, Path.Combine(settings.OutputFolder, StringLookup.GetString(83741)), true);
 
 				// finally, delete unnecessary sub-folders
 				try
@@ -316,9 +316,15 @@ namespace App
 					// output even though its template contents are removed.
 					Directory.CreateDirectory(Path.Combine(settings.OutputFolder, StringLookup.GetString(84222)));
 					if(settings.Language == LicenseServiceLanguage.CS)
+					{
+						File.Delete(Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84239))));
 						File.Move(Path.Combine(settings.OutputFolder, StringLookup.GetString(82982)), Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84239))));
+					}
 					else
+					{
+						File.Delete(Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84292))));
 						File.Move(Path.Combine(settings.OutputFolder, StringLookup.GetString(82947)), Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84292))));
+					}
 					File.Delete(Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84345))));
 				}
 
