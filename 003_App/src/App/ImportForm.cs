@@ -452,9 +452,9 @@ namespace App
 					this.PathBox.Text = fd.FileName;
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-
+				MessageBox.Show(this, ex.Message, "Browse", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
@@ -472,9 +472,9 @@ namespace App
 					Close();
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-
+				MessageBox.Show(this, ex.Message, "Browse", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 

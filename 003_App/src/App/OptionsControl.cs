@@ -269,8 +269,9 @@ namespace App
 				if (dlg.ShowDialog(this) == DialogResult.OK)
 					this.textBoxPublicKeyFilePath.Text = dlg.FileName;
 			}
-			catch
+			catch (Exception ex)
 			{
+				MessageBox.Show(this, ex.Message, "Browse", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
@@ -284,8 +285,9 @@ namespace App
 				if (dlg.ShowDialog(this) == DialogResult.OK)
 					this.textBoxPrivateKeyFilePath.Text = dlg.FileName;
 			}
-			catch
+			catch (Exception ex)
 			{
+				MessageBox.Show(this, ex.Message, "Browse", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
