@@ -200,7 +200,7 @@ namespace LogicNP.CryptoLicensing
         private float ToFloatVersion(Version version)
         {
             float num = version.Major;
-            if (version.Minor <= 10)
+            if (version.Minor < 10)
             {
                 return (num + (((float) version.Minor) / 10f));
             }

@@ -226,7 +226,7 @@ namespace LogicNP.CryptoLicensing
         private float VersionToFloat(Version ver)
         {
             float version = ver.Major;
-            if (ver.Minor <= 10)
+            if (ver.Minor < 10)
                 version += ((float)ver.Minor) / 10.0f;
             else
                 version += ((float)ver.Minor) / 100.0f;

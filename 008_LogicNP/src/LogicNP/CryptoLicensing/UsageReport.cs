@@ -211,7 +211,7 @@ namespace LogicNP.CryptoLicensing
         private float ToVersionNumber(Version version)
         {
             float result = version.Major;
-            if (version.Minor <= 10)
+            if (version.Minor < 10)
             {
                 result += (version.Minor / 10f);
             }
