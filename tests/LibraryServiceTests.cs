@@ -94,6 +94,8 @@ public class LibraryServiceTests
             report.AssociatedLicense = license;
             Assert.False(report.SendToService());
             Assert.Throws<ArgumentException>(() => report.SendToServiceFromBuffer(new byte[] { 1 }));
+            // A stream left at its end, as after writing it, is sent whole: it gets as far as the post.
+            Assert.Throws<ArgumentException>(() => report.SendToServiceFromStream(new MemoryStream(new byte[] { 1 }) { Position = 1 }));
             Assert.Equal(0, service.Requests);
         }
     }

@@ -428,7 +428,11 @@ namespace LogicNP.CryptoLicensing
         public bool SendToServiceFromStream(Stream st)
         {
             byte[] buffer = new byte[st.Length];
-            if (st.Read(buffer, 0, buffer.Length) == buffer.Length)
+            st.Position = 0;
+            int total = 0, n;
+            while (total < buffer.Length && (n = st.Read(buffer, total, buffer.Length - total)) > 0)
+                total += n;
+            if (total == buffer.Length)
             {
                 return this.UploadBuffer(buffer);
             }

@@ -502,8 +502,13 @@ namespace LogicNP.CryptoLicensing
         public bool SendToServiceFromStream(Stream st)
         {
             byte[] buffer = new byte[st.Length];
+            st.Position = 0;
 
-            if (st.Read(buffer, 0, buffer.Length) == buffer.Length)
+            int total = 0, n;
+            while (total < buffer.Length && (n = st.Read(buffer, total, buffer.Length - total)) > 0)
+                total += n;
+
+            if (total == buffer.Length)
                 return SendBufferToService(buffer);
 
             return false;

@@ -451,7 +451,11 @@ namespace LogicNP.CryptoLicensing
         public bool SendToServiceFromStream(Stream st)
         {
             byte[] buf = new byte[st.Length];
-            if (st.Read(buf, 0, buf.Length) == buf.Length)
+            st.Position = 0;
+            int total = 0, n;
+            while (total < buf.Length && (n = st.Read(buf, total, buf.Length - total)) > 0)
+                total += n;
+            if (total == buf.Length)
             {
                 return (PostReport(buf));
             }
