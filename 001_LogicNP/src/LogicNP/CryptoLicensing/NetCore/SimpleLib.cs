@@ -18,17 +18,17 @@ namespace LogicNP.CryptoLicensing.NetCore {
     /// The main RSA manager class responsible for creating the RSA keys,
     /// fragment data into blocks and perform encryption and decryption.
     /// </summary>
-    class XmlFileManager {
+    class RsaManager {
 
-        OutlineCollection rootUserData;
+        RsaEngine engine;
 
-        public XmlFileManager() { 
+        public RsaManager() { 
         }
 
         //==========================================================================
         // Algorithm name.
         //==========================================================================
-        internal string ListRegistry {
+        internal string AlgorithmName {
             get {
                 return "RSA";
             }
@@ -38,51 +38,51 @@ namespace LogicNP.CryptoLicensing.NetCore {
         // Initialise engine.
         // Engine is reset with key param settings.
         //==========================================================================
-        internal void ChangeDirectory(bool forEncryption, NodeConverter keyParams) {
+        internal void Init(bool forEncryption, NodeConverter keyParams) {
 
-            if (rootUserData == null) {
-                rootUserData = new OutlineCollection();
+            if (engine == null) {
+                engine = new RsaEngine();
             }
 
-            rootUserData.HideDockingPane(forEncryption, keyParams);
+            engine.Init(forEncryption, keyParams);
         }
 
         //==========================================================================
         // Returns the input block size of the engine.
         //==========================================================================
-        internal int HideDockingPane() {
-            return rootUserData.AllocateGroup();
+        internal int GetInputBlockSize() {
+            return engine.GetInputBlockSize();
         }
 
         //==========================================================================
         // Returns the output block size of the engine.
         //==========================================================================
-        internal int AllocateGroup() {
-            return rootUserData.JoinGroup();
+        internal int GetOutputBlockSize() {
+            return engine.GetOutputBlockSize();
         }
 
         //==========================================================================
         // Take an arbitrary block of data and run it through the
         // engine, returning the processed bytes.
         //==========================================================================
-        internal byte[] JoinGroup(byte[] input, int offset, int length) {
+        internal byte[] ProcessBlock(byte[] input, int offset, int length) {
 
-            if (rootUserData == null) {
+            if (engine == null) {
                 throw new InvalidOperationException("RSA engine not initialised");
             }
-            return rootUserData.ProcessAssembly(rootUserData.ReduceMenu(rootUserData.AllocateSelection(input, offset, length)));
+            return engine.ConvertOutput(engine.ProcessBlock(engine.ConvertInput(input, offset, length)));
         }
 
-        internal static ContextInfo AllocateSelection(int keySize) {
+        internal static ContextInfo GenerateKeyPair(int keySize) {
             
             ViewProvider rsaProvider = new ViewProvider();
             rsaProvider.HideDockingPane(new BookmarkManager(new RNGCryptoServiceProvider(), keySize));
             return rsaProvider.AllocateGroup();
         }
 
-        internal static byte[] ProcessAssembly(byte[] data, byte[] key) {
+        internal static byte[] Encrypt(byte[] data, byte[] key) {
             
-            XmlFileManager manager = new XmlFileManager();
+            RsaManager manager = new RsaManager();
             NodeConverter rsaParams;
 
             if (key[0] == 0) {
@@ -91,26 +91,26 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 rsaParams = PcitureQueue.FormatSelection(key);
             }
             
-            manager.ChangeDirectory(true, rsaParams);
+            manager.Init(true, rsaParams);
  
-            int outBlockSize = manager.HideDockingPane();
+            int inBlockSize = manager.GetInputBlockSize();
 
             ArrayList block = new ArrayList();
 
             int inOff = 0;
 
             while (inOff < data.Length) {
-                int length = Math.Min(outBlockSize, data.Length - inOff);
-                block.AddRange(manager.JoinGroup(data, inOff, length));
-                inOff += outBlockSize;
+                int length = Math.Min(inBlockSize, data.Length - inOff);
+                block.AddRange(manager.ProcessBlock(data, inOff, length));
+                inOff += inBlockSize;
             } 
 
             return (byte[])block.ToArray(Type.GetTypeFromHandle(PageAttribute.ResolveFunction()));
         }
 
-        internal static byte[] ReduceMenu(byte[] data, byte[] key) {
+        internal static byte[] Decrypt(byte[] data, byte[] key) {
                      
-            XmlFileManager manager = new XmlFileManager();
+            RsaManager manager = new RsaManager();
             NodeConverter rsaParams;
 
             if (key[0] == 0) {
@@ -119,23 +119,23 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 rsaParams = PcitureQueue.FormatSelection(key);
             }
             
-            manager.ChangeDirectory(false, rsaParams);
+            manager.Init(false, rsaParams);
  
-            int outBlockSize = manager.HideDockingPane();
-            int plainBlockSize = manager.AllocateGroup();
+            int inBlockSize = manager.GetInputBlockSize();
+            int plainBlockSize = manager.GetOutputBlockSize();
 
             ArrayList block = new ArrayList();
 
             int inOff = 0;
 
             while (inOff < data.Length) {
-                int length = Math.Min(outBlockSize, data.Length - inOff);
-                byte[] plain = manager.JoinGroup(data, inOff, length);
-                if (inOff + outBlockSize < data.Length && plain.Length < plainBlockSize) {
+                int length = Math.Min(inBlockSize, data.Length - inOff);
+                byte[] plain = manager.ProcessBlock(data, inOff, length);
+                if (inOff + inBlockSize < data.Length && plain.Length < plainBlockSize) {
                     block.AddRange(SolutionAttribute.ResolveFunction(plainBlockSize - plain.Length));
                 }
                 block.AddRange(plain);
-                inOff += outBlockSize;
+                inOff += inBlockSize;
             }
 
             return (byte[])block.ToArray(Type.GetTypeFromHandle(PageAttribute.ResolveFunction()));
@@ -145,50 +145,50 @@ namespace LogicNP.CryptoLicensing.NetCore {
     /// <summary>
     /// Encrypt and decrypt methods use this class.
     /// </summary>
-    class OutlineCollection {
-        EmulatorSet rootUserData;
-        bool rootFilter;
-        int pathMap;
+    class RsaEngine {
+        EmulatorSet key;
+        bool encrypting;
+        int bitSize;
         
-        public OutlineCollection() {
+        public RsaEngine() {
         }
 
         //==========================================================================
         // Initialise the RSA engine.
         //==========================================================================
-        internal void HideDockingPane(bool forEncryption, NodeConverter keyParams) {
-            rootUserData = (EmulatorSet)keyParams;
-            rootFilter = forEncryption;
+        internal void Init(bool forEncryption, NodeConverter keyParams) {
+            key = (EmulatorSet)keyParams;
+            encrypting = forEncryption;
 
-            pathMap = rootUserData.BuildAssembly.EditToolbar;
+            bitSize = key.BuildAssembly.EditToolbar;
         }
 
         //==========================================================================
         // Determines RSA input block size.
         //==========================================================================
-        internal int AllocateGroup() {
-            if (rootFilter) {
-                return (pathMap - 1) / 8;
+        internal int GetInputBlockSize() {
+            if (encrypting) {
+                return (bitSize - 1) / 8;
             }
 
-            return (pathMap + 7) / 8;
+            return (bitSize + 7) / 8;
         }
 
         //==========================================================================
         // Determines RSA output block size.
         //==========================================================================
-        internal int JoinGroup() {
-            if (rootFilter) {
-                return (pathMap + 7) / 8;
+        internal int GetOutputBlockSize() {
+            if (encrypting) {
+                return (bitSize + 7) / 8;
             }
 
-            return (pathMap - 1) / 8;
+            return (bitSize - 1) / 8;
         }
 
         //==========================================================================
         // Convert byte[] into BigInteger for processing.
         //==========================================================================
-        internal MethodInvoker AllocateSelection(byte[] input, int offset, int length) {
+        internal MethodInvoker ConvertInput(byte[] input, int offset, int length) {
 
             byte[] temp;
 
@@ -204,12 +204,12 @@ namespace LogicNP.CryptoLicensing.NetCore {
         //==========================================================================
         // Return input bigint in bytes after applying RSA operation is applied.
         //==========================================================================
-        internal byte[] ProcessAssembly(MethodInvoker input) {
+        internal byte[] ConvertOutput(MethodInvoker input) {
             
             byte[] bigArr = input.UncheckForm();
  
-            if (rootFilter) {
-                int outputSize = JoinGroup();
+            if (encrypting) {
+                int outputSize = GetOutputBlockSize();
 
                 if (bigArr.Length < outputSize) {
                     byte[] temp = SolutionAttribute.ResolveFunction(outputSize);
@@ -223,10 +223,10 @@ namespace LogicNP.CryptoLicensing.NetCore {
         //==========================================================================
         // Perform RSA operation on block of data.
         //==========================================================================
-        internal MethodInvoker ReduceMenu(MethodInvoker input) {
+        internal MethodInvoker ProcessBlock(MethodInvoker input) {
             
-            if (rootUserData is PcitureQueue) {
-                PcitureQueue rsaKeyParams = (PcitureQueue)rootUserData;
+            if (key is PcitureQueue) {
+                PcitureQueue rsaKeyParams = (PcitureQueue)key;
 
                 MethodInvoker p = rsaKeyParams.ExitToolbox;
                 MethodInvoker q = rsaKeyParams.NavigateCommand;
@@ -239,7 +239,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 return res1.ResolveEmulator(res2).OrderSolution(u).CopyMenu(p).OrderSolution(q).BatchBuildConnection(res2);
             }
             
-            return input.DeployDeployment(rootUserData.TestReference, rootUserData.BuildAssembly);
+            return input.DeployDeployment(key.TestReference, key.BuildAssembly);
         }
     }
 
