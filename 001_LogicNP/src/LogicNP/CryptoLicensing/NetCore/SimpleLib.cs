@@ -38,7 +38,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
         // Initialise engine.
         // Engine is reset with key param settings.
         //==========================================================================
-        internal void Init(bool forEncryption, NodeConverter keyParams) {
+        internal void Init(bool forEncryption, KeyParameters keyParams) {
 
             if (engine == null) {
                 engine = new RsaEngine();
@@ -73,22 +73,22 @@ namespace LogicNP.CryptoLicensing.NetCore {
             return engine.ConvertOutput(engine.ProcessBlock(engine.ConvertInput(input, offset, length)));
         }
 
-        internal static ContextInfo GenerateKeyPair(int keySize) {
+        internal static KeyPair GenerateKeyPair(int keySize) {
             
-            ViewProvider rsaProvider = new ViewProvider();
-            rsaProvider.HideDockingPane(new BookmarkManager(new RNGCryptoServiceProvider(), keySize));
-            return rsaProvider.AllocateGroup();
+            RsaKeyPairGenerator rsaProvider = new RsaKeyPairGenerator();
+            rsaProvider.Init(new KeyGenerationParameters(new RNGCryptoServiceProvider(), keySize));
+            return rsaProvider.GenerateKeyPair();
         }
 
         internal static byte[] Encrypt(byte[] data, byte[] key) {
             
             RsaManager manager = new RsaManager();
-            NodeConverter rsaParams;
+            KeyParameters rsaParams;
 
             if (key[0] == 0) {
-                rsaParams = EmulatorSet.FormatSelection(key);
+                rsaParams = RsaKeyParameters.FromBytes(key);
             } else {
-                rsaParams = PcitureQueue.FormatSelection(key);
+                rsaParams = RsaPrivateCrtKeyParameters.FromBytes(key);
             }
             
             manager.Init(true, rsaParams);
@@ -111,12 +111,12 @@ namespace LogicNP.CryptoLicensing.NetCore {
         internal static byte[] Decrypt(byte[] data, byte[] key) {
                      
             RsaManager manager = new RsaManager();
-            NodeConverter rsaParams;
+            KeyParameters rsaParams;
 
             if (key[0] == 0) {
-                rsaParams = EmulatorSet.FormatSelection(key);
+                rsaParams = RsaKeyParameters.FromBytes(key);
             } else {
-                rsaParams = PcitureQueue.FormatSelection(key);
+                rsaParams = RsaPrivateCrtKeyParameters.FromBytes(key);
             }
             
             manager.Init(false, rsaParams);
@@ -146,7 +146,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
     /// Encrypt and decrypt methods use this class.
     /// </summary>
     class RsaEngine {
-        EmulatorSet key;
+        RsaKeyParameters key;
         bool encrypting;
         int bitSize;
         
@@ -156,11 +156,11 @@ namespace LogicNP.CryptoLicensing.NetCore {
         //==========================================================================
         // Initialise the RSA engine.
         //==========================================================================
-        internal void Init(bool forEncryption, NodeConverter keyParams) {
-            key = (EmulatorSet)keyParams;
+        internal void Init(bool forEncryption, KeyParameters keyParams) {
+            key = (RsaKeyParameters)keyParams;
             encrypting = forEncryption;
 
-            bitSize = key.BuildAssembly.EditToolbar;
+            bitSize = key.Modulus.BitLength;
         }
 
         //==========================================================================
@@ -188,7 +188,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
         //==========================================================================
         // Convert byte[] into BigInteger for processing.
         //==========================================================================
-        internal MethodInvoker ConvertInput(byte[] input, int offset, int length) {
+        internal BigInteger ConvertInput(byte[] input, int offset, int length) {
 
             byte[] temp;
 
@@ -198,15 +198,15 @@ namespace LogicNP.CryptoLicensing.NetCore {
             } else {
                 temp = input;
             }
-            return new MethodInvoker(1, temp);
+            return new BigInteger(1, temp);
         }
 
         //==========================================================================
         // Return input bigint in bytes after applying RSA operation is applied.
         //==========================================================================
-        internal byte[] ConvertOutput(MethodInvoker input) {
+        internal byte[] ConvertOutput(BigInteger input) {
             
-            byte[] bigArr = input.UncheckForm();
+            byte[] bigArr = input.ToByteArrayUnsigned();
  
             if (encrypting) {
                 int outputSize = GetOutputBlockSize();
@@ -223,23 +223,23 @@ namespace LogicNP.CryptoLicensing.NetCore {
         //==========================================================================
         // Perform RSA operation on block of data.
         //==========================================================================
-        internal MethodInvoker ProcessBlock(MethodInvoker input) {
+        internal BigInteger ProcessBlock(BigInteger input) {
             
-            if (key is PcitureQueue) {
-                PcitureQueue rsaKeyParams = (PcitureQueue)key;
+            if (key is RsaPrivateCrtKeyParameters) {
+                RsaPrivateCrtKeyParameters rsaKeyParams = (RsaPrivateCrtKeyParameters)key;
 
-                MethodInvoker p = rsaKeyParams.ExitToolbox;
-                MethodInvoker q = rsaKeyParams.NavigateCommand;
-                MethodInvoker d_p = rsaKeyParams.CloneClient;
-                MethodInvoker d_q = rsaKeyParams.SearchDrive;
-                MethodInvoker u = rsaKeyParams.AddView;
-                MethodInvoker res1 = input.BatchBuildDisk(p).DeployDeployment(d_p, p);
-                MethodInvoker res2 = input.BatchBuildDisk(q).DeployDeployment(d_q, q);
+                BigInteger p = rsaKeyParams.P;
+                BigInteger q = rsaKeyParams.Q;
+                BigInteger d_p = rsaKeyParams.DP;
+                BigInteger d_q = rsaKeyParams.DQ;
+                BigInteger u = rsaKeyParams.InverseQ;
+                BigInteger res1 = input.Remainder(p).ModPow(d_p, p);
+                BigInteger res2 = input.Remainder(q).ModPow(d_q, q);
 
-                return res1.ResolveEmulator(res2).OrderSolution(u).CopyMenu(p).OrderSolution(q).BatchBuildConnection(res2);
+                return res1.Subtract(res2).Multiply(u).Mod(p).Multiply(q).Add(res2);
             }
             
-            return input.DeployDeployment(key.TestReference, key.BuildAssembly);
+            return input.ModPow(key.Exponent, key.Modulus);
         }
     }
 
@@ -680,8 +680,8 @@ namespace LogicNP.CryptoLicensing.NetCore {
     }
 
     internal sealed class MemoryService {
-        internal static MethodInvoker[] ResolveFunction(int size) {
-            return new MethodInvoker[size];
+        internal static BigInteger[] ResolveFunction(int size) {
+            return new BigInteger[size];
         }
     }
     
@@ -815,7 +815,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
 
     internal sealed class ToolbarInfo {
 
-        internal static MethodInvoker rootUserData;
+        internal static BigInteger rootUserData;
     }
 
     internal sealed class TreeNodeTree {
