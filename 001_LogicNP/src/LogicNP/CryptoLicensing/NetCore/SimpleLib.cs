@@ -246,64 +246,64 @@ namespace LogicNP.CryptoLicensing.NetCore {
     /// <summary>
     /// Represents an XML node
     /// </summary>
-    class MemoryTable {
+    class SimpleXmlNode {
 
-        internal string rootUserData;
-        internal List<MemoryTable> rootFilter;
+        internal string name;
+        internal List<SimpleXmlNode> children;
 
-        internal Dictionary<string, string> pathMap;
+        internal Dictionary<string, string> attributes;
 
-        internal MemoryTable() {
+        internal SimpleXmlNode() {
         }
 
         public override string ToString() {
-            return rootUserData;
+            return name;
         }
 
-        internal bool HideDockingPane {
-            get { return rootFilter != null && rootFilter.Count > 0; }
+        internal bool HasChildren {
+            get { return children != null && children.Count > 0; }
         }
 
-        internal List<MemoryTable> AllocateGroup {
+        internal List<SimpleXmlNode> Children {
             get {
-                if (rootFilter == null) {
-                    rootFilter = new List<MemoryTable>();
+                if (children == null) {
+                    children = new List<SimpleXmlNode>();
                 }
-                return rootFilter;
+                return children;
             }
         }
 
-        internal MemoryTable JoinGroup {
+        internal SimpleXmlNode FirstChild {
             get {
-                if (rootFilter == null || rootFilter.Count < 1) {
+                if (children == null || children.Count < 1) {
                     return null;
                 }
-                return rootFilter[0];
+                return children[0];
             }
         }
 
-        internal MemoryTable AllocateSelection {
+        internal SimpleXmlNode LastChild {
             get {
-                if (rootFilter == null || rootFilter.Count < 1) {
+                if (children == null || children.Count < 1) {
                     return null;
                 }
-                return rootFilter[rootFilter.Count - 1];
+                return children[children.Count - 1];
             }
         }
 
-        internal Dictionary<string, string> ProcessAssembly {
+        internal Dictionary<string, string> Attributes {
             get {
-                if (pathMap == null) {
-                    pathMap = new Dictionary<string, string>();
+                if (attributes == null) {
+                    attributes = new Dictionary<string, string>();
                 }
-                return pathMap;
+                return attributes;
             }
         }
 
-        internal static MemoryTable ReduceMenu(XmlReader reader) {
+        internal static SimpleXmlNode FromReader(XmlReader reader) {
 
             ArrayList list = new ArrayList();
-            MemoryTable xmlDocument = new MemoryTable();
+            SimpleXmlNode xmlDocument = new SimpleXmlNode();
 
             list.Add(xmlDocument);
 
@@ -311,18 +311,18 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 switch (reader.NodeType) {
                     case XmlNodeType.Element:
                         bool isEmptyElement = reader.IsEmptyElement;
-                        MemoryTable temp = new MemoryTable();
-                        temp.rootUserData = reader.Name;
+                        SimpleXmlNode temp = new SimpleXmlNode();
+                        temp.name = reader.Name;
 
                         if (reader.HasAttributes) {
                             reader.MoveToFirstAttribute();
-                            temp.ProcessAssembly.Add(reader.LocalName, reader.Value);
+                            temp.Attributes.Add(reader.LocalName, reader.Value);
 
                             while (reader.MoveToNextAttribute()) {
-                                temp.ProcessAssembly.Add(reader.LocalName, reader.Value);
+                                temp.Attributes.Add(reader.LocalName, reader.Value);
                             }
                         }            
-                        (list[list.Count - 1] as MemoryTable).AllocateGroup.Add(temp);
+                        (list[list.Count - 1] as SimpleXmlNode).Children.Add(temp);
 
                         if (!isEmptyElement) {
                             list.Add(temp);
@@ -333,18 +333,18 @@ namespace LogicNP.CryptoLicensing.NetCore {
                         break;
                 }
             }
-            return list[0] as MemoryTable;
+            return list[0] as SimpleXmlNode;
         }
 
-        internal List<MemoryTable> ViewNetwork(string name) {
-            List<MemoryTable> list = new List<MemoryTable>();
+        internal List<SimpleXmlNode> FindChildren(string name) {
+            List<SimpleXmlNode> list = new List<SimpleXmlNode>();
 
-            if (rootFilter == null) {
+            if (children == null) {
                 return list;
             }
 
-            foreach (MemoryTable temp in rootFilter) {
-                if (temp.rootUserData == name) {
+            foreach (SimpleXmlNode temp in children) {
+                if (temp.name == name) {
                     list.Add(temp);
                 }
             }
@@ -352,13 +352,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
             return list;
         }
         
-        internal int BuildAssembly(string name, int defaultValue) {
+        internal int GetAttribute(string name, int defaultValue) {
 			
 			int iReturn = defaultValue;
 			
 			try {
-                if (pathMap != null) {
-					Object oTemp = pathMap[name];
+                if (attributes != null) {
+					Object oTemp = attributes[name];
                     if (oTemp != null) {
 						iReturn = System.Int32.Parse((string)oTemp, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
 					}
@@ -368,13 +368,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
 			return iReturn;
 		}
 		
-        internal long BuildAssembly(string name, long defaultValue) {
+        internal long GetAttribute(string name, long defaultValue) {
 			
 			long iReturn = defaultValue;
 			
 			try {
-				if (pathMap != null) {
-					Object oTemp = pathMap[name];
+				if (attributes != null) {
+					Object oTemp = attributes[name];
                     if (oTemp != null) {
 						iReturn = System.Int64.Parse((string)oTemp, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
 					}
@@ -384,13 +384,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
 			return iReturn;
 		}
 		
-        internal float BuildAssembly(string name, float defaultValue) {
+        internal float GetAttribute(string name, float defaultValue) {
 			
 			float iReturn = defaultValue;
 			
 			try {
-				if (pathMap != null) {
-					Object oTemp = pathMap[name];
+				if (attributes != null) {
+					Object oTemp = attributes[name];
                     if (oTemp != null) {
 						iReturn = System.Single.Parse((string)oTemp, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
 					}
@@ -400,13 +400,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
 			return iReturn;
 		}
 		
-        internal System.DateTime BuildAssembly(string name, System.DateTime defaultValue) {
+        internal System.DateTime GetAttribute(string name, System.DateTime defaultValue) {
 			
 			System.DateTime dtReturn = defaultValue;
 			
 			try {
-				if (pathMap != null) {
-					Object oTemp = pathMap[name];
+				if (attributes != null) {
+					Object oTemp = attributes[name];
                     if (oTemp != null) {
 						
 						long iValue = System.Int64.Parse((string)oTemp, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
@@ -418,13 +418,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
 			return dtReturn;
 		}
 		
-        internal bool BuildAssembly(string name, bool defaultValue) {
+        internal bool GetAttribute(string name, bool defaultValue) {
 			
 			bool bReturn = defaultValue;
 			
 			try {
-				if (pathMap != null) {
-					Object oTemp = pathMap[name];
+				if (attributes != null) {
+					Object oTemp = attributes[name];
                     if (oTemp != null) {
 						bReturn = System.Boolean.Parse((string)oTemp);
 					}
@@ -434,13 +434,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
 			return bReturn;
 		}
 		
-        internal string BuildAssembly(string name, string defaultValue) {
+        internal string GetAttribute(string name, string defaultValue) {
 			
 			string sReturn = defaultValue;
 			
 			try {
-				if (pathMap != null) {
-					Object oTemp = pathMap[name];
+				if (attributes != null) {
+					Object oTemp = attributes[name];
                     if (oTemp != null) {
 						sReturn = (string)oTemp;
 					}
