@@ -455,34 +455,34 @@ namespace LogicNP.CryptoLicensing.NetCore {
     /// This class is a more friendly wrapper for a standard timer.  The user provides a 
     /// delegate to be executed when the timer triggers.
     /// </summary>
-    class IconList : IDisposable {
+    class TimerWrapper : IDisposable {
 
-        TimerCallback rootUserData;
-        EventHandler rootFilter;
-        internal DateTime pathMap;
+        TimerCallback timerCallback;
+        EventHandler eventHandler;
+        internal DateTime startTime;
 
-        private Timer uriHandle;
+        private Timer timer;
 
         //==========================================================================
         // The constructor saves the event delegate, then sets up the timer and its
         // associated delegate.
         //==========================================================================
-        internal IconList(UInt32 dueTime, UInt32 period, EventHandler handler) {
+        internal TimerWrapper(UInt32 dueTime, UInt32 period, EventHandler handler) {
 
-            rootFilter = handler;
-            rootUserData = new TimerCallback(JoinGroup);
-            uriHandle = new Timer(rootUserData, null, dueTime, period);
-            pathMap = DateTime.Now;
+            eventHandler = handler;
+            timerCallback = new TimerCallback(OnTimer);
+            timer = new Timer(timerCallback, null, dueTime, period);
+            startTime = DateTime.Now;
         }
 
         //==========================================================================
         // The handler for timer events.  The delegate's target is this class, so 
         // that this event handler is always existing.
         //==========================================================================
-        private void JoinGroup(Object state) {
+        private void OnTimer(Object state) {
 
-            if (rootFilter != null) {
-                rootFilter(this, EventArgs.Empty);
+            if (eventHandler != null) {
+                eventHandler(this, EventArgs.Empty);
             }
         }
 
@@ -490,13 +490,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
         // Dispose stops the timer, but does not dispose of the event.
         //=========================================================================
         void IDisposable.Dispose() {
-            AllocateSelection();
+            Stop();
         }
 
-        internal void AllocateSelection() {
-            if (uriHandle != null) {
-                uriHandle.Dispose();
-                uriHandle = DiskSet.rootUserData;
+        internal void Stop() {
+            if (timer != null) {
+                timer.Dispose();
+                timer = DiskSet.rootUserData;
             }
         }
     }
@@ -735,7 +735,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
     
     internal sealed class ConnectionTable {
 
-        internal static IconList rootUserData;
+        internal static TimerWrapper rootUserData;
     }
 
     internal sealed class DirectorySerializer {
