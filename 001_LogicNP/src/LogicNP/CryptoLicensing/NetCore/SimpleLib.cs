@@ -504,7 +504,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
     /// <summary>
     /// Wrapper class for some win 32 apis
     /// </summary>
-    class SymbolFactory {
+    class Win32Apis {
         internal static IntPtr rootUserData = (IntPtr)0;
         internal static uint rootFilter = 0;
         internal static int pathMap = 0;
@@ -519,24 +519,24 @@ namespace LogicNP.CryptoLicensing.NetCore {
         internal static int messageHandle = 0;
         
         [DllImport("user32.dll", EntryPoint = "GetSystemMetrics", ExactSpelling = true, CharSet = CharSet.Auto)]
-        public static extern int RebuildStore(int index);
+        public static extern int GetSystemMetrics(int index);
         
         [DllImport("mscoree.dll", EntryPoint = "StrongNameSignatureVerificationEx", CharSet = CharSet.Unicode)]
-        internal static extern bool Clear(String filePath, bool forceVerification, ref bool wasVerified);
+        internal static extern bool StrongNameSignatureVerificationEx(String filePath, bool forceVerification, ref bool wasVerified);
     }
     
     /// <summary>
     /// Interop declarations for the CLR meta host and strong name services.
     /// </summary>
-    class PackageTree {
+    class ClrInterop {
         
         [DllImport("mscoree.dll", EntryPoint = "CLRCreateInstance")]
-        static extern int AllocateSelection(ref Guid clsid, ref Guid riid, ref IntPtr instance);
+        static extern int CLRCreateInstance(ref Guid clsid, ref Guid riid, ref IntPtr instance);
         
         [ComImport,
         InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
         Guid("BD39D1D2-BA2F-486a-89B0-B4B0CB466891")]
-        interface ConnectionList {
+        interface ICLRRuntimeInfo {
             [PreserveSig]
             int ResolveFunction();
             [PreserveSig]
@@ -550,7 +550,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
             [PreserveSig]
             int JoinGroup();
             [PreserveSig]
-            int AllocateSelection(ref Guid clsid, ref Guid riid, ref IntPtr instance);
+            int GetInterface(ref Guid clsid, ref Guid riid, ref IntPtr instance);
             [PreserveSig]
             int ProcessAssembly();
             [PreserveSig]
@@ -566,7 +566,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
         [ComImport,
         InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
         Guid("9FD93CCF-3280-4391-B3A9-96E1CDE77C8D")]
-        interface PathLoader {
+        interface ICLRStrongName {
             [PreserveSig]
             int ResolveFunction();
             [PreserveSig]
@@ -608,7 +608,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
             [PreserveSig]
             int InsertPlugin();
             [PreserveSig]
-            int ListPartition(string filePath, byte forceVerification, ref byte wasVerified);
+            int StrongNameSignatureVerificationEx(string filePath, byte forceVerification, ref byte wasVerified);
             [PreserveSig]
             int ExtractAspect();
             [PreserveSig]
@@ -629,14 +629,14 @@ namespace LogicNP.CryptoLicensing.NetCore {
         [ComImport,
         InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
         Guid("D332DB9E-B9B3-4125-8207-A14884F53216")]
-        interface SelectionTree {
+        interface ICLRMetaHost {
             [PreserveSig]
-            int ResolveFunction(
+            int GetRuntime(
                 [In, MarshalAs(UnmanagedType.LPWStr)] String version,
                 [In] ref Guid riid,
                 [Out, MarshalAs(UnmanagedType.IUnknown)] out IntPtr runtime);
             [PreserveSig]
-            int ListRegistry(
+            int GetVersionFromFile(
                 [In, MarshalAs(UnmanagedType.LPWStr)] String filePath,
                 [Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder buffer,
                 [In, Out] ref uint bufferLength);
@@ -886,7 +886,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 idInstance = variableInitialized | parentCategory | urlID,
         }
 
-        internal delegate void BitmapResolver(IntPtr lpParameter, int TimerOrWaitFired);
+        internal delegate void WaitOrTimerDelegate(IntPtr lpParameter, int TimerOrWaitFired);
 
         internal enum ClientService {
                 rootUserData = 0x2, rootFilter = 0x4, pathMap = 0x8
