@@ -105,7 +105,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 inOff += inBlockSize;
             } 
 
-            return (byte[])block.ToArray(Type.GetTypeFromHandle(PageAttribute.ResolveFunction()));
+            return (byte[])block.ToArray(Type.GetTypeFromHandle(ByteTypeHandle.Get()));
         }
 
         internal static byte[] Decrypt(byte[] data, byte[] key) {
@@ -132,13 +132,13 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 int length = Math.Min(inBlockSize, data.Length - inOff);
                 byte[] plain = manager.ProcessBlock(data, inOff, length);
                 if (inOff + inBlockSize < data.Length && plain.Length < plainBlockSize) {
-                    block.AddRange(SolutionAttribute.ResolveFunction(plainBlockSize - plain.Length));
+                    block.AddRange(ByteArrayFactory.Create(plainBlockSize - plain.Length));
                 }
                 block.AddRange(plain);
                 inOff += inBlockSize;
             }
 
-            return (byte[])block.ToArray(Type.GetTypeFromHandle(PageAttribute.ResolveFunction()));
+            return (byte[])block.ToArray(Type.GetTypeFromHandle(ByteTypeHandle.Get()));
         }
     }
 
@@ -193,7 +193,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
             byte[] temp;
 
             if (offset != 0 || length != input.Length) {
-                temp = SolutionAttribute.ResolveFunction(length);
+                temp = ByteArrayFactory.Create(length);
                 Array.Copy(input, offset, temp, 0, length);
             } else {
                 temp = input;
@@ -212,7 +212,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
                 int outputSize = GetOutputBlockSize();
 
                 if (bigArr.Length < outputSize) {
-                    byte[] temp = SolutionAttribute.ResolveFunction(outputSize);
+                    byte[] temp = ByteArrayFactory.Create(outputSize);
                     bigArr.CopyTo(temp, temp.Length - bigArr.Length);
                     bigArr = temp;
                 }
@@ -653,82 +653,82 @@ namespace LogicNP.CryptoLicensing.NetCore {
         }
     }
 
-    class OutlineLoader : WaitHandle {
+    class SemaphoreStub : WaitHandle {
 
-        internal OutlineLoader(int initialCount, int totalCount, string name) {
+        internal SemaphoreStub(int initialCount, int totalCount, string name) {
         }
 
-        internal int ResolveFunction() {
-            return ResolveFunction(1);
+        internal int Release() {
+            return Release(1);
         }
 
-        internal int ResolveFunction(int count) {
+        internal int Release(int count) {
             return 0;
         }
     }
 
-    internal sealed class ControlAttribute {
-        internal static void ResolveFunction(ref TimeSpan timeout) {
+    internal sealed class TimeoutHelper {
+        internal static void Reset(ref TimeSpan timeout) {
             timeout = new TimeSpan();
         }
     }
     
-    internal sealed class EditorHelper {
-        internal static int[][] ResolveFunction(int size) {
+    internal sealed class JaggedIntArrayFactory {
+        internal static int[][] Create(int size) {
             return new int[size][];
         }
     }
 
-    internal sealed class MemoryService {
-        internal static BigInteger[] ResolveFunction(int size) {
+    internal sealed class BigIntegerArrayFactory {
+        internal static BigInteger[] Create(int size) {
             return new BigInteger[size];
         }
     }
     
-    internal sealed class MenuItemInvoker {
-        internal static RuntimeTypeHandle ResolveFunction() {
+    internal sealed class CryptoLicenseTypeHandle {
+        internal static RuntimeTypeHandle Get() {
             return typeof(CryptoLicense).TypeHandle;
         }
     }
 
-    internal sealed class PackageToken {
-        internal static int[] ResolveFunction(int size) {
+    internal sealed class IntArrayFactory {
+        internal static int[] Create(int size) {
             return new int[size];
         }
     }
 
-    internal sealed class PageAttribute {
-        internal static RuntimeTypeHandle ResolveFunction() {
+    internal sealed class ByteTypeHandle {
+        internal static RuntimeTypeHandle Get() {
             return typeof(byte).TypeHandle;
         }
     }
 
-    internal sealed class Reference {
-        internal static char[] ResolveFunction(int size) {
+    internal sealed class CharArrayFactory {
+        internal static char[] Create(int size) {
             return new char[size];
         }
     }
 
-    internal sealed class RegistrySettings {
-        internal static byte[][] ResolveFunction(int size) {
+    internal sealed class JaggedByteArrayFactory {
+        internal static byte[][] Create(int size) {
             return new byte[size][];
         }
     }
 
-    internal sealed class SolutionAttribute {
-        internal static byte[] ResolveFunction(int size) {
+    internal sealed class ByteArrayFactory {
+        internal static byte[] Create(int size) {
             return new byte[size];
         }
     }
 
-    internal sealed class StubScope {
-        internal static string[] ResolveFunction(int size) {
+    internal sealed class StringArrayFactory {
+        internal static string[] Create(int size) {
             return new string[size];
         }
     }
 
-    internal sealed class TemplateInfo {
-        internal static long[] ResolveFunction(int size) {
+    internal sealed class LongArrayFactory {
+        internal static long[] Create(int size) {
             return new long[size];
         }
     }
@@ -800,7 +800,7 @@ namespace LogicNP.CryptoLicensing.NetCore {
 
     internal sealed class StoreOptions {
 
-        internal static OutlineLoader rootUserData;
+        internal static SemaphoreStub rootUserData;
     }
 
     internal sealed class StubTree {
