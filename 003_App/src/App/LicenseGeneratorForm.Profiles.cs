@@ -86,11 +86,11 @@ namespace App
             }
         }
 
-        void ShowUserDataPlugin(CryptoLicenseGeneratorUserDataPlugin a)
+        void ShowUserDataPlugin(CryptoLicenseGeneratorUserDataPlugin plugin)
         {
             try
             {
-                System.Windows.Forms.Control uctl = a.GetUserDataUI();
+                System.Windows.Forms.Control uctl = plugin.GetUserDataUI();
                 if (uctl != null)
                 {
                     optionsPanel.Controls.Clear();
@@ -98,7 +98,7 @@ namespace App
                     uctl.Dock = System.Windows.Forms.DockStyle.Fill;
                     uctl.Visible = true;
                 }
-                Generator.ActiveUserDataPlugin = a;
+                Generator.ActiveUserDataPlugin = plugin;
                 Generator.NotifySettingsChanged();
             }
             catch
@@ -106,11 +106,11 @@ namespace App
             }
         }
 
-        void ShowSettingsPlugin(CryptoLicenseGeneratorSettingsPlugin a)
+        void ShowSettingsPlugin(CryptoLicenseGeneratorSettingsPlugin plugin)
         {
             try
             {
-                System.Windows.Forms.Control uctl = a.GetSettingsUI();
+                System.Windows.Forms.Control uctl = plugin.GetSettingsUI();
                 if (uctl != null)
                 {
                     detailsPanel.Controls.Clear();
@@ -118,7 +118,7 @@ namespace App
                     uctl.Dock = System.Windows.Forms.DockStyle.Fill;
                     uctl.Visible = true;
                 }
-                Generator.ActiveSettingsPlugin = a;
+                Generator.ActiveSettingsPlugin = plugin;
                 Generator.NotifySettingsChanged();
             }
             catch
@@ -126,7 +126,7 @@ namespace App
             }
         }
 
-        void ExportLicenseFile(object a, System.EventArgs e)
+        void ExportLicenseFile(object sender, System.EventArgs e)
         {
             try
             {
@@ -144,37 +144,37 @@ namespace App
             }
         }
 
-        void OnUserDataPluginSelected(object a, System.EventArgs e)
+        void OnUserDataPluginSelected(object sender, System.EventArgs e)
         {
             LicenseItem selectedItem = formatComboBox.SelectedItem as LicenseItem;
             ShowUserDataPlugin(selectedItem.Plugin as CryptoLicenseGeneratorUserDataPlugin);
         }
 
-        void OnSettingsPluginSelected(object a, System.EventArgs e)
+        void OnSettingsPluginSelected(object sender, System.EventArgs e)
         {
             LicenseItem selectedItem = codeTypeComboBox.SelectedItem as LicenseItem;
             ShowSettingsPlugin(selectedItem.Plugin as CryptoLicenseGeneratorSettingsPlugin);
         }
 
-        void OnExpiryEnabledChanged(object a, System.EventArgs e)
+        void OnExpiryEnabledChanged(object sender, System.EventArgs e)
         {
             expiryPicker.Enabled =
                 validateButton.Enabled =
                     autoSaveCheckBox.Checked;
         }
 
-        void OnFloatingCheckedChanged(object a, System.EventArgs e)
+        void OnFloatingCheckedChanged(object sender, System.EventArgs e)
         {
             OutputBox.Enabled =
                 cancelButton.Enabled =
                     showHintsCheckBox.Checked;
         }
 
-        void OnNoOperation(object a, System.EventArgs e)
+        void OnNoOperation(object sender, System.EventArgs e)
         {
         }
 
-        void CreateProfile(object a, System.EventArgs e)
+        void CreateProfile(object sender, System.EventArgs e)
         {
             try
             {
@@ -205,7 +205,7 @@ namespace App
             }
         }
 
-        void RefreshProfileList(int a)
+        void RefreshProfileList(int selectedIndex)
         {
             try
             {
@@ -216,8 +216,8 @@ namespace App
                     productComboBox.Items.Add(profile);
                 }
 
-                if (a < productComboBox.Items.Count)
-                    productComboBox.SelectedIndex = a;
+                if (selectedIndex < productComboBox.Items.Count)
+                    productComboBox.SelectedIndex = selectedIndex;
 
                 WireUpEventHandlers();
             }
@@ -226,12 +226,12 @@ namespace App
             }
         }
 
-        void ShowContextMenu(object a, System.EventArgs e)
+        void ShowContextMenu(object sender, System.EventArgs e)
         {
             listContextMenu.Show(copyButton, 0, copyButton.Height);
         }
 
-        void OnProfileTabEnter(object a, System.EventArgs e)
+        void OnProfileTabEnter(object sender, System.EventArgs e)
         {
             try
             {
@@ -253,15 +253,15 @@ namespace App
             Generator.NotifySettingsChanged();
         }
 
-        void CopyFormToLicense(LogicNP.CryptoLicensing.CryptoLicense a)
+        void CopyFormToLicense(LogicNP.CryptoLicensing.CryptoLicense license)
         {
-            a.FeatureBits = GetCheckedBits();
+            license.FeatureBits = GetCheckedBits();
 
             if (serialCheckBox.Checked)
             {
                 try
                 {
-                    a.ID = long.Parse(serialEntryBox.Text);
+                    license.ID = long.Parse(serialEntryBox.Text);
                 }
                 catch
                 {
@@ -269,13 +269,13 @@ namespace App
                 }
             }
 
-            a.DateExpires = autoSaveCheckBox.Checked ? expiryPicker.Value : System.DateTime.MaxValue;
+            license.DateExpires = autoSaveCheckBox.Checked ? expiryPicker.Value : System.DateTime.MaxValue;
 
             try
             {
                 if (showHintsCheckBox.Checked)
                 {
-                    if (a is CryptoLicenseGenerator)
+                    if (license is CryptoLicenseGenerator)
                     {
                         byte[] bytes = null;
                         if (!string.IsNullOrEmpty(OutputBox.Text))
@@ -296,13 +296,13 @@ namespace App
                                 if (bytes == null || bytes.Length == 0) throw new System.Exception();
                             }
                         }
-                        a.MachineCode = bytes;
+                        license.MachineCode = bytes;
                     }
                     else
-                        a.MachineCode = new byte[1];
+                        license.MachineCode = new byte[1];
                 }
                 else
-                    a.MachineCode = null;
+                    license.MachineCode = null;
             }
             catch
             {
@@ -313,7 +313,7 @@ namespace App
             {
                 if (startupCheckBox.Checked)
                 {
-                    if (a is CryptoLicenseGenerator)
+                    if (license is CryptoLicenseGenerator)
                     {
                         byte[] bytes = null;
                         if (SecondaryTheme == ControlTheme.Base64)
@@ -331,44 +331,44 @@ namespace App
                             bytes = System.Text.Encoding.UTF8.GetBytes(InputBox.Text);
                             if (bytes == null || bytes.Length == 0) throw new System.Exception();
                         }
-                        a.LicenseServerMachineCode = bytes;
+                        license.LicenseServerMachineCode = bytes;
                     }
                     else
-                        a.LicenseServerMachineCode = new byte[1];
+                        license.LicenseServerMachineCode = new byte[1];
                 }
                 else
-                    a.LicenseServerMachineCode = null;
+                    license.LicenseServerMachineCode = null;
             }
             catch
             {
                 throw new System.Exception(StringLookup.GetString(40749));
             }
 
-            a.ValidAtDesignTime = ownerCheckBox.Checked;
-            a.ValidAtRunTime = mailCheckBox.Checked;
-            a.HasSeparateRuntimeLicense = ownerCheckBox.Checked && printCheckBox.Checked;
+            license.ValidAtDesignTime = ownerCheckBox.Checked;
+            license.ValidAtRunTime = mailCheckBox.Checked;
+            license.HasSeparateRuntimeLicense = ownerCheckBox.Checked && printCheckBox.Checked;
 
             string explStr = null;
             if (cacheCheckBox.Checked)
                 explStr = userNameTextBox.Text;
 
-            a.ExplicitRunTimeLicenseCode = explStr;
-            a.MaxActivations = useDashesCheckBox.Checked ? (short)groupLengthUpDown.Value : (short)32767;
-            a.ActivationsAreFloating = includeLettersCheckBox.Checked;
+            license.ExplicitRunTimeLicenseCode = explStr;
+            license.MaxActivations = useDashesCheckBox.Checked ? (short)groupLengthUpDown.Value : (short)32767;
+            license.ActivationsAreFloating = includeLettersCheckBox.Checked;
 
             if (strictCheckBox.Checked && strictCheckBox.Enabled)
-                a.FloatingLeasePeriod = Helpers.ToLeasePeriod((int)retryUpDown.Value, (FloatingLeaseUnit)regionComboBox.SelectedIndex);
+                license.FloatingLeasePeriod = Helpers.ToLeasePeriod((int)retryUpDown.Value, (FloatingLeaseUnit)regionComboBox.SelectedIndex);
             else
-                a.FloatingLeasePeriod = new System.TimeSpan(0);
+                license.FloatingLeasePeriod = new System.TimeSpan(0);
 
-            a.MaxUsageDays = groupSeparatorCheckBox.Checked ? (short)minLengthUpDown.Value : (short)32767;
-            a.MaxUniqueUsageDays = uppercaseCheckBox.Checked ? (short)maxLengthUpDown.Value : (short)32767;
-            a.MaxExecutions = includeDigitsCheckBox.Checked ? (short)prefixLengthUpDown.Value : (short)32767;
-            a.MaxInstances = offlineCheckBox.Checked ? (short)offlineDaysUpDown.Value : (short)32767;
-            a.MaxRuntime = trialCheckBox.Checked ? (short)trialDaysUpDown.Value : (short)32767;
-            a.MaxCumulativeRuntime = expiryCheckBox.Checked ? (short)expiryDaysUpDown.Value : (short)32767;
-            a.NumberOfUsers = maxUsersCheckBox.Checked ? (short)maxUsersUpDown.Value : (short)32767;
-            a.NotifyServiceOnValidation = reportCheckBox.Checked;
+            license.MaxUsageDays = groupSeparatorCheckBox.Checked ? (short)minLengthUpDown.Value : (short)32767;
+            license.MaxUniqueUsageDays = uppercaseCheckBox.Checked ? (short)maxLengthUpDown.Value : (short)32767;
+            license.MaxExecutions = includeDigitsCheckBox.Checked ? (short)prefixLengthUpDown.Value : (short)32767;
+            license.MaxInstances = offlineCheckBox.Checked ? (short)offlineDaysUpDown.Value : (short)32767;
+            license.MaxRuntime = trialCheckBox.Checked ? (short)trialDaysUpDown.Value : (short)32767;
+            license.MaxCumulativeRuntime = expiryCheckBox.Checked ? (short)expiryDaysUpDown.Value : (short)32767;
+            license.NumberOfUsers = maxUsersCheckBox.Checked ? (short)maxUsersUpDown.Value : (short)32767;
+            license.NotifyServiceOnValidation = reportCheckBox.Checked;
 
             if (fallbackCheckBox.Checked || proxyCheckBox.Checked || silentCheckBox.Checked || logCheckBox.Checked || debugCheckBox.Checked || netCheckBox.Checked)
             {
@@ -414,27 +414,27 @@ namespace App
                     }
                 }
 
-                a.HostAssemblyName = siAsmName;
+                license.HostAssemblyName = siAsmName;
             }
             else
-                a.HostAssemblyName = null;
+                license.HostAssemblyName = null;
 
-            a.PerformHostAssemblyStrongNameVerification = lockCheckBox.Checked;
-            a.EnableTamperChecking = signatureCheckBox.Checked;
-            a.EnableAntiDebuggerProtection = exportCheckBox.Checked;
-            a.AllowedDomains = logTextBox.Text;
-            a.HasProfileName = verboseCheckBox.Checked;
-            a.DetectDateRollback = autoRenewCheckBox.Checked;
-            a.VerifyLocalTimeWithService = emailCheckBox.Checked;
-            a.PerformCryptoLicensingModuleStrongNameVerification = notesCheckBox.Checked;
+            license.PerformHostAssemblyStrongNameVerification = lockCheckBox.Checked;
+            license.EnableTamperChecking = signatureCheckBox.Checked;
+            license.EnableAntiDebuggerProtection = exportCheckBox.Checked;
+            license.AllowedDomains = logTextBox.Text;
+            license.HasProfileName = verboseCheckBox.Checked;
+            license.DetectDateRollback = autoRenewCheckBox.Checked;
+            license.VerifyLocalTimeWithService = emailCheckBox.Checked;
+            license.PerformCryptoLicensingModuleStrongNameVerification = notesCheckBox.Checked;
             if (historyCheckBox.Checked && historyCheckBox.Enabled)
-                a.FloatingHeartBeatInterval = (int)historyUpDown.Value;
+                license.FloatingHeartBeatInterval = (int)historyUpDown.Value;
             else
-                a.FloatingHeartBeatInterval = 0;
-            a.DisallowInRemoteSession = backupCheckBox.Checked;
+                license.FloatingHeartBeatInterval = 0;
+            license.DisallowInRemoteSession = backupCheckBox.Checked;
         }
 
-        void RemoveSelectedProfile(object a, System.EventArgs e)
+        void RemoveSelectedProfile(object sender, System.EventArgs e)
         {
             try
             {
