@@ -109,11 +109,11 @@ namespace App
 					// Only the first '=' splits, so "key=a=b" gives name "key" and value "a=b"; an
 					// entry with no '=' becomes an empty name and value but still occupies its
 					// slot.
-					int ii = entries[i].IndexOf('=');
-					if (ii >= 0)
+					int equalsIndex = entries[i].IndexOf('=');
+					if (equalsIndex >= 0)
 					{
-						paramNames[i] = entries[i].Substring(0, ii);
-						paramValues[i] = entries[i].Substring(ii + 1);
+						paramNames[i] = entries[i].Substring(0, equalsIndex);
+						paramValues[i] = entries[i].Substring(equalsIndex + 1);
 					}
 					else
 						paramNames[i] = paramValues[i] = String.Empty;

@@ -357,8 +357,8 @@ namespace App
 
 				this.lengthBox.Value = new decimal(384);
 
-				foreach (string f in generatorForm.Settings.MachineCodes)
-					this.ItemList.Items.Add(f);
+				foreach (string machineCode in generatorForm.Settings.MachineCodes)
+					this.ItemList.Items.Add(machineCode);
 
 				this.ItemList.Columns[0].Width = -2;
 

@@ -71,18 +71,18 @@ namespace App {
             printCheckBox.Checked = (license.ValidAtDesignTime && license.HasSeparateRuntimeLicense);
             printCheckBox.Checked = license.HasSeparateRuntimeLicense;
 
-            string jigsawRC = null;
+            string runtimeCode = null;
             // An explicit runtime code is read only when a separate runtime license is in effect.
             // Otherwise the code box is cleared and its option unticked.
             if (printCheckBox.Checked)
-                jigsawRC = license.ExplicitRunTimeLicenseCode;
-            if (jigsawRC == null || jigsawRC.Length == 0) {
+                runtimeCode = license.ExplicitRunTimeLicenseCode;
+            if (runtimeCode == null || runtimeCode.Length == 0) {
                 cacheCheckBox.Checked = false;
                 userNameTextBox.Text = string.Empty;
             }
             else {
                 cacheCheckBox.Checked = true;
-                userNameTextBox.Text = jigsawRC;
+                userNameTextBox.Text = runtimeCode;
             }
 
             if ((license.FieldFlags & LicenseFieldFlags.MaxActivations) != 0) {

@@ -185,17 +185,17 @@ namespace App
         {
 			try
             {
-				string a = String.Empty;
+				string title = String.Empty;
 				if(this.Generator != null)
                 {
 					// The title is the file name, an optional marker while ShowWarnings is set, a
 					// fixed separator string, and then the common suffix. When there is no
 					// generator, only the suffix is shown.
-					a = Path.GetFileName(this.Generator.ProjectFilePath) + (this.ShowWarnings ? StringLookup.GetString(40043) : String.Empty) + StringLookup.GetString(1155);
+					title = Path.GetFileName(this.Generator.ProjectFilePath) + (this.ShowWarnings ? StringLookup.GetString(40043) : String.Empty) + StringLookup.GetString(1155);
 				}
-				a += Helpers.GetTitleSuffix();
+				title += Helpers.GetTitleSuffix();
 
-				this.Text = a;
+				this.Text = title;
 			}
 			catch
 			{
@@ -239,14 +239,14 @@ namespace App
 			// One bit per key slot, sized for the largest edition's 2040 slots: (2040 + 7) / 8 =
 			// 255 bytes. Slot i goes to byte i / 8, bit i % 8, least significant bit first. For
 			// example, slot 10 sets bit 2 (0x04) of byte 1. The layout must match SetCheckedBits.
-			byte[] e = new byte[(2040 + 7) / 8];
+			byte[] bits = new byte[(2040 + 7) / 8];
 			foreach(int i in this.productsList.CheckedIndices)
             {
-				int k = i / 8;
-				int l = i % 8;
-				e[k] |= (byte)(1 << l);
+				int byteIndex = i / 8;
+				int bitIndex = i % 8;
+				bits[byteIndex] |= (byte)(1 << bitIndex);
 			}
-			return e;
+			return bits;
 		}
 
 		private void SetCheckedBits(byte[] bits)
@@ -266,9 +266,9 @@ namespace App
 						// This reverses GetCheckedBits: byte i, bit k maps to slot i * 8 + k. Bits
 						// for slots beyond the listed items are ignored, so a lower edition's
 						// shorter list just drops them.
-						int l = i * 8 + k;
-						if(l < this.productsList.Items.Count)
-							this.productsList.SetItemChecked(l, (bits[i] & (1 << k)) != 0);
+						int slot = i * 8 + k;
+						if(slot < this.productsList.Items.Count)
+							this.productsList.SetItemChecked(slot, (bits[i] & (1 << k)) != 0);
 					}
 				}
 			}

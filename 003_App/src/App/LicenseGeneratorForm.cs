@@ -259,25 +259,25 @@ namespace App
 				CopyFormToLicense (Generator);
 				// The up-down holds a decimal, and the cast to int drops any fractional part.
 				Generator.CodesToGenerate = (int) codesCountUpDown.Value;
-				string i = Generator.Generate ();
+				string codes = Generator.Generate ();
 				// Results are shown before any warning, so the warning dialog appears over the
 				// output that is already filled in.
 				ShowGenerationResult ();
 				PrimaryDBWorker worker = Generator.UserFields.AddToDatabase && Generator.ActiveDBWorkerPlugin is LogicNP.CryptoLicensing.CryptoLicenseGeneratorDBWorkerPlugin ? ((LogicNP.CryptoLicensing.CryptoLicenseGeneratorDBWorkerPlugin)Generator.ActiveDBWorkerPlugin).GetDBWorker () as PrimaryDBWorker : null;
 				if (worker != null)
-					AddToDatabase (worker, i);
+					AddToDatabase (worker, codes);
 				// A warning does not stop generation. It is only reported afterwards, with an
 				// exclamation icon.
 				if (Generator.LastGenerationState.Warning != null) {
 					System.Windows.Forms.DialogResult l = System.Windows.Forms.MessageBox.Show (string.Format (StringLookup.GetString (1), Generator.LastGenerationState.Warning.Message), StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 				}
-			} catch (System.Exception f) {
-				System.Windows.Forms.DialogResult q = System.Windows.Forms.MessageBox.Show (StringLookup.GetString (242) + f.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+			} catch (System.Exception ex) {
+				System.Windows.Forms.DialogResult q = System.Windows.Forms.MessageBox.Show (StringLookup.GetString (242) + ex.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 				// The full exception text, including the stack trace, goes to the clipboard. If
 				// the clipboard is busy or unavailable, that failure is ignored so the error
 				// dialog is the only outcome.
 				try {
-					System.Windows.Forms.Clipboard.SetText (f.ToString ());
+					System.Windows.Forms.Clipboard.SetText (ex.ToString ());
 				} catch {
 				}
 			}
@@ -328,39 +328,39 @@ namespace App
 				licenseValidator.LicenseServiceURL = Generator.LicenseServiceURL;
 				licenseValidator.LicenseServiceSettingsFilePath = Generator.LicenseServiceSettingsFilePath;
 				licenseValidator.ServiceParamEncryptionMode = Generator.ServiceParamEncryptionMode;
-				string f = string.Empty;
+				string userData = string.Empty;
 				try {
 					// If reading the user data throws, the error is swallowed and validation goes
 					// ahead with an empty string.
-					if (Generator.ActiveUserDataPlugin != null) f = Generator.ActiveUserDataPlugin.GetUserData ();
+					if (Generator.ActiveUserDataPlugin != null) userData = Generator.ActiveUserDataPlugin.GetUserData ();
 				} catch {
 				}
 				// The serial text and the user data go in together. Failed, NotASerial and the
 				// remaining results each take a separate branch below.
-				LogicNP.CryptoLicensing.SerialValidationResult g = licenseValidator.GetLicenseFromSerial (serialTextBox.Text, f);
-				if (g == LogicNP.CryptoLicensing.SerialValidationResult.Failed) {
-					string h = StringLookup.GetString (570);
+				LogicNP.CryptoLicensing.SerialValidationResult result = licenseValidator.GetLicenseFromSerial (serialTextBox.Text, userData);
+				if (result == LogicNP.CryptoLicensing.SerialValidationResult.Failed) {
+					string message = StringLookup.GetString (570);
 					// The detail message comes from the SerialCodeInvalid status exception. When
 					// that exception is missing or has no message, the generic string 623 is
 					// appended instead.
-					System.Exception i = licenseValidator.GetStatusException (LogicNP.CryptoLicensing.LicenseStatus.SerialCodeInvalid);
-					if (i != null && !string.IsNullOrEmpty (i.Message)) {
-						h = h + i.Message;
+					System.Exception statusException = licenseValidator.GetStatusException (LogicNP.CryptoLicensing.LicenseStatus.SerialCodeInvalid);
+					if (statusException != null && !string.IsNullOrEmpty (statusException.Message)) {
+						message = message + statusException.Message;
 					} else {
-						h = h + StringLookup.GetString (623);
+						message = message + StringLookup.GetString (623);
 					}
-					resultLabel.Text = h;
+					resultLabel.Text = message;
 				} else {
-					string j = string.Empty;
-					bool k = true;
-					if (g == LogicNP.CryptoLicensing.SerialValidationResult.NotASerial) {
-						k = false;
+					string initialCode = string.Empty;
+					bool isSerial = true;
+					if (result == LogicNP.CryptoLicensing.SerialValidationResult.NotASerial) {
+						isSerial = false;
 						// A NotASerial result means the text is not a serial, so it is fed in
-						// directly as a license code. j records the resolved code right after that
+						// directly as a license code. initialCode records the resolved code right after that
 						// assignment, and the check below uses it to tell whether validation
 						// changed the code.
 						licenseValidator.LicenseCode = serialTextBox.Text;
-						j = licenseValidator.ResolvedCode;
+						initialCode = licenseValidator.ResolvedCode;
 					}
 					// The status is only trusted after the signature checks out. Otherwise the
 					// label shows the SignatureInvalid details, if there are any.
@@ -368,10 +368,10 @@ namespace App
 						resultLabel.Text = licenseValidator.Status.ToString ();
 						// The three nested ifs share one else, which pairs with the innermost
 						// test. So the resolved code is appended only when the status is Valid and
-						// the resolved code differs from j. String 678 is the separator when the
-						// input was a license code, and 803 when it was a serial. For a serial, j
-						// stays empty, so any non-empty resolved code counts as different.
-						if (licenseValidator.Status == LogicNP.CryptoLicensing.LicenseStatus.Valid) if (j != licenseValidator.ResolvedCode) if (!k) {
+						// the resolved code differs from initialCode. String 678 is the separator when the
+						// input was a license code, and 803 when it was a serial. For a serial,
+						// initialCode stays empty, so any non-empty resolved code counts as different.
+						if (licenseValidator.Status == LogicNP.CryptoLicensing.LicenseStatus.Valid) if (initialCode != licenseValidator.ResolvedCode) if (!isSerial) {
 							serialTextBox.Text = serialTextBox.Text + StringLookup.GetString (678) + licenseValidator.ResolvedCode;
 						} else {
 							serialTextBox.Text = serialTextBox.Text + StringLookup.GetString (803) + licenseValidator.ResolvedCode;
@@ -395,19 +395,19 @@ namespace App
 						// or the exception list.
 						if (licenseValidator.HasNotice) resultLabel.Text = resultLabel.Text + StringLookup.GetString (898);
 					} else {
-						string m = StringLookup.GetString (1120);
-						System.Exception n = licenseValidator.GetStatusException (LogicNP.CryptoLicensing.LicenseStatus.SignatureInvalid);
+						string message = StringLookup.GetString (1120);
+						System.Exception statusException = licenseValidator.GetStatusException (LogicNP.CryptoLicensing.LicenseStatus.SignatureInvalid);
 						// The separator from string 1155 and the message are added only when a
 						// non-empty message exists. If not, the label shows just string 1120.
-						if (n != null) if (!string.IsNullOrEmpty (n.Message)) m = m + StringLookup.GetString (1155) + n.Message;
-						resultLabel.Text = m;
+						if (statusException != null) if (!string.IsNullOrEmpty (statusException.Message)) message = message + StringLookup.GetString (1155) + statusException.Message;
+						resultLabel.Text = message;
 					}
 				}
 				// Both the failure and success branches reach this line. An early return on blank
 				// input skips it and leaves the label's visibility unchanged.
 				resultLabel.Visible = true;
-			} catch (System.Exception o) {
-				System.Windows.Forms.DialogResult bv = System.Windows.Forms.MessageBox.Show (StringLookup.GetString (1162) + o.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+			} catch (System.Exception ex) {
+				System.Windows.Forms.DialogResult bv = System.Windows.Forms.MessageBox.Show (StringLookup.GetString (1162) + ex.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 			}
 		}
 	}

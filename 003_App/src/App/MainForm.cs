@@ -67,7 +67,7 @@ namespace App
         private Label label8;
         private Label label5;
         private Label label1;
-        private byte[] guessThis = new byte[19] { 3, 4, 6, 2, 5, 7, 9, 5, 3, 3, 9, 6, 0x4d, 0x21, 0x36, 0x16, 0x48, 0x0b, 0x4c };
+        private byte[] randomizationSample = new byte[19] { 3, 4, 6, 2, 5, 7, 9, 5, 3, 3, 9, 6, 0x4d, 0x21, 0x36, 0x16, 0x48, 0x0b, 0x4c };
 
         internal MainForm()
         {
@@ -200,13 +200,13 @@ namespace App
                 fileDialog.Multiselect = false;
                 if (fileDialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    AssemblyPickerDialog f = new AssemblyPickerDialog(Assembly.LoadFile(fileDialog.FileName));
-                    if (f.ShowDialog(this) == DialogResult.OK)
+                    AssemblyPickerDialog picker = new AssemblyPickerDialog(Assembly.LoadFile(fileDialog.FileName));
+                    if (picker.ShowDialog(this) == DialogResult.OK)
                     {
                         // Each selected type is loaded on its own. A type whose Instance is null
                         // gets its own error message and is not added, while the remaining types
                         // are still processed.
-                        foreach (Type tempType in f.SelectedPlugins)
+                        foreach (Type tempType in picker.SelectedPlugins)
                         {
                             // The file path and full type name are kept, which identifies the
                             // class from the assembly file.
@@ -551,7 +551,7 @@ namespace App
         {
             // The sample is always built from the same fixed bytes, so any change in the label
             // comes only from the byte count and the boost setting.
-            string key = Helpers.Base64Encode(guessThis);
+            string key = Helpers.Base64Encode(randomizationSample);
             key = Helpers.Encrypt(key, StringLookup.GetString(67516), this.LicenseGenerator.NumberOfRandomBytes, this.LicenseGenerator.BoostRandomization);
             this.labelRandomization.Text = StringLookup.GetString(93890) + key;
         }

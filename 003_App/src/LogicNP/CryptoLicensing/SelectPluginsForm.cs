@@ -35,43 +35,43 @@ namespace LogicNP.CryptoLicensing {
         }
         
         // Lists the plugin types of the given assembly.
-        public SelectPluginsForm(Assembly a) {
+        public SelectPluginsForm(Assembly assembly) {
             // Set before InitializeComponent so it is ready when Load fires; with the
             // parameterless constructor it stays null, and Load shows the resulting exception in a
             // message box.
-            this.pluginAssembly = a;
+            this.pluginAssembly = assembly;
             this.InitializeComponent();
         }
         
         // Fills the list with the plugin types of the assembly.
-        private void SelectPluginsForm_Load(object a, EventArgs e) {
+        private void SelectPluginsForm_Load(object sender, EventArgs e) {
             try {
                 this.Icon = Resources._lock;
                 // Makes the designed size the smallest the user can shrink the dialog to.
                 this.MinimumSize = this.Size;
-                foreach (Type c in this.pluginAssembly.GetTypes()) {
+                foreach (Type type in this.pluginAssembly.GetTypes()) {
                     // Each type is created only to test it; a type that cannot be created this way
                     // throws, which ends the loop and shows the error, keeping any types already
                     // listed.
-                    object b = Activator.CreateInstance(c);
-                    if ((b is CryptoLicenseGeneratorPlugin)) {
+                    object instance = Activator.CreateInstance(type);
+                    if ((instance is CryptoLicenseGeneratorPlugin)) {
                         // Adds the Type itself, so the list shows its full name and FormClosing
                         // can cast checked items back to Type.
-                        int f = this.pluginsListBox.Items.Add(c);
+                        int f = this.pluginsListBox.Items.Add(type);
                     }
                 }
             }
-            catch (Exception e_2) {
-                MessageBox.Show(Strings.Get(63529) + e_2.Message, Strings.Get(370), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            catch (Exception ex) {
+                MessageBox.Show(Strings.Get(63529) + ex.Message, Strings.Get(370), MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
         
         // Collects the checked plugin types when the form closes.
-        private void SelectPluginsForm_FormClosing(object a, FormClosingEventArgs e) {
+        private void SelectPluginsForm_FormClosing(object sender, FormClosingEventArgs e) {
             try {
                 // Runs however the dialog is closed, not only through OK.
-                foreach (Type d in this.pluginsListBox.CheckedItems) {
-                    this.selectedPluginTypes.Add(d);
+                foreach (Type type in this.pluginsListBox.CheckedItems) {
+                    this.selectedPluginTypes.Add(type);
                 }
             }
             catch (Exception ) {
