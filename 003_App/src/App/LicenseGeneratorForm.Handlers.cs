@@ -134,46 +134,46 @@ namespace App
 		#region Machine code text forms
 		private void OnCloseMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			closeOneItem.Checked = PrimaryTheme == ControlTheme.Base64;
-			closeAllItem.Checked = PrimaryTheme == ControlTheme.Base32;
-			logItem.Checked = PrimaryTheme == ControlTheme.Ascii;
+			closeOneItem.Checked = MachineCodeFormat == ControlTheme.Base64;
+			closeAllItem.Checked = MachineCodeFormat == ControlTheme.Base32;
+			logItem.Checked = MachineCodeFormat == ControlTheme.Ascii;
 		}
 
 		private void OnCloseOneItemClick(object sender, EventArgs e)
 		{
-			PrimaryTheme = ControlTheme.Base64;
+			MachineCodeFormat = ControlTheme.Base64;
 		}
 
 		private void OnCloseAllItemClick(object sender, EventArgs e)
 		{
-			PrimaryTheme = ControlTheme.Base32;
+			MachineCodeFormat = ControlTheme.Base32;
 		}
 
 		private void OnLogItemClick(object sender, EventArgs e)
 		{
-			PrimaryTheme = ControlTheme.Ascii;
+			MachineCodeFormat = ControlTheme.Ascii;
 		}
 
 		private void OnStartupMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			startupAddItem.Checked = SecondaryTheme == ControlTheme.Base64;
-			startupRemoveItem.Checked = SecondaryTheme == ControlTheme.Base32;
-			clearLogItem.Checked = SecondaryTheme == ControlTheme.Ascii;
+			startupAddItem.Checked = ServerMachineCodeFormat == ControlTheme.Base64;
+			startupRemoveItem.Checked = ServerMachineCodeFormat == ControlTheme.Base32;
+			clearLogItem.Checked = ServerMachineCodeFormat == ControlTheme.Ascii;
 		}
 
 		private void OnStartupAddItemClick(object sender, EventArgs e)
 		{
-			SecondaryTheme = ControlTheme.Base64;
+			ServerMachineCodeFormat = ControlTheme.Base64;
 		}
 
 		private void OnStartupRemoveItemClick(object sender, EventArgs e)
 		{
-			SecondaryTheme = ControlTheme.Base32;
+			ServerMachineCodeFormat = ControlTheme.Base32;
 		}
 
 		private void OnClearLogItemClick(object sender, EventArgs e)
 		{
-			SecondaryTheme = ControlTheme.Ascii;
+			ServerMachineCodeFormat = ControlTheme.Ascii;
 		}
 		#endregion
 

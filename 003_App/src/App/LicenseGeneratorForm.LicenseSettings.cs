@@ -42,13 +42,13 @@ namespace App {
             if ((license.FieldFlags & LicenseFieldFlags.MachineCode) != 0) {
                 showHintsCheckBox.Checked = true;
 
-                // PrimaryTheme picks the text form used for the machine code bytes. For any other
+                // MachineCodeFormat picks the text form used for the machine code bytes. For any other
                 // theme value the box keeps its previous text.
-                if (PrimaryTheme == 0)
+                if (MachineCodeFormat == 0)
                     OutputBox.Text = Convert.ToBase64String(license.MachineCode);
-				else if (PrimaryTheme == ControlTheme.Encoded)
+				else if (MachineCodeFormat == ControlTheme.Encoded)
 					OutputBox.Text = Helpers.EncodeBytes(license.MachineCode);
-				else if (PrimaryTheme == ControlTheme.Utf8)
+				else if (MachineCodeFormat == ControlTheme.Utf8)
 					OutputBox.Text = System.Text.Encoding.UTF8.GetString(license.MachineCode);
 			}
             else {
@@ -275,12 +275,12 @@ namespace App {
 
 	    if ((license.ExtendedFlags & ExtendedFieldFlags.LicenseServerMachineCode) != 0) {
 		startupCheckBox.Checked = true;
-		// Same text-form choice as the machine code above, driven by SecondaryTheme instead.
-		if (SecondaryTheme == 0)
+		// Same text-form choice as the machine code above, driven by ServerMachineCodeFormat instead.
+		if (ServerMachineCodeFormat == 0)
 		    InputBox.Text = Convert.ToBase64String(license.LicenseServerMachineCode);
-		else if (SecondaryTheme == ControlTheme.Encoded)
+		else if (ServerMachineCodeFormat == ControlTheme.Encoded)
 		    InputBox.Text = Helpers.EncodeBytes(license.LicenseServerMachineCode);
-		else if (SecondaryTheme == ControlTheme.Utf8)
+		else if (ServerMachineCodeFormat == ControlTheme.Utf8)
 		    InputBox.Text = System.Text.Encoding.UTF8.GetString(license.LicenseServerMachineCode);
 	    }
 	    else {

@@ -280,17 +280,17 @@ namespace App
                         byte[] bytes = null;
                         if (!string.IsNullOrEmpty(OutputBox.Text))
                         {
-                            if (PrimaryTheme == ControlTheme.Base64)
+                            if (MachineCodeFormat == ControlTheme.Base64)
                             {
                                 bytes = System.Convert.FromBase64String(OutputBox.Text);
                                 if (bytes == null || bytes.Length == 0) throw new System.Exception();
                             }
-                            else if (PrimaryTheme == ControlTheme.Base32)
+                            else if (MachineCodeFormat == ControlTheme.Base32)
                             {
                                 bytes = Helpers.FromBase32(OutputBox.Text);
                                 if (bytes == null || bytes.Length == 0) throw new System.Exception();
                             }
-                            else if (PrimaryTheme == ControlTheme.Ascii)
+                            else if (MachineCodeFormat == ControlTheme.Ascii)
                             {
                                 bytes = System.Text.Encoding.UTF8.GetBytes(OutputBox.Text);
                                 if (bytes == null || bytes.Length == 0) throw new System.Exception();
@@ -316,17 +316,17 @@ namespace App
                     if (license is CryptoLicenseGenerator)
                     {
                         byte[] bytes = null;
-                        if (SecondaryTheme == ControlTheme.Base64)
+                        if (ServerMachineCodeFormat == ControlTheme.Base64)
                         {
                             bytes = System.Convert.FromBase64String(InputBox.Text);
                             if (bytes == null || bytes.Length == 0) throw new System.Exception();
                         }
-                        else if (SecondaryTheme == ControlTheme.Base32)
+                        else if (ServerMachineCodeFormat == ControlTheme.Base32)
                         {
                             bytes = Helpers.FromBase32(InputBox.Text);
                             if (bytes == null || bytes.Length == 0) throw new System.Exception();
                         }
-                        else if (SecondaryTheme == ControlTheme.Ascii)
+                        else if (ServerMachineCodeFormat == ControlTheme.Ascii)
                         {
                             bytes = System.Text.Encoding.UTF8.GetBytes(InputBox.Text);
                             if (bytes == null || bytes.Length == 0) throw new System.Exception();

@@ -14,8 +14,8 @@ namespace App
 		internal static System.Windows.Forms.ToolTip HelpTips;
 		private bool initialized;
 		internal bool ShowWarnings;
-		internal ControlTheme PrimaryTheme;
-		internal ControlTheme SecondaryTheme;
+		internal ControlTheme MachineCodeFormat;
+		internal ControlTheme ServerMachineCodeFormat;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.Button generateButton;
 		private System.Windows.Forms.TextBox serialTextBox;
