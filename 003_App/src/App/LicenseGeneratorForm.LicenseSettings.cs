@@ -44,7 +44,7 @@ namespace App {
 
                 // MachineCodeFormat picks the text form used for the machine code bytes. For any other
                 // theme value the box keeps its previous text.
-                if (MachineCodeFormat == 0)
+                if (MachineCodeFormat == ControlTheme.Base64)
                     OutputBox.Text = Convert.ToBase64String(license.MachineCode);
 				else if (MachineCodeFormat == ControlTheme.Encoded)
 					OutputBox.Text = Helpers.EncodeBytes(license.MachineCode);
@@ -276,7 +276,7 @@ namespace App {
 	    if ((license.ExtendedFlags & ExtendedFieldFlags.LicenseServerMachineCode) != 0) {
 		startupCheckBox.Checked = true;
 		// Same text-form choice as the machine code above, driven by ServerMachineCodeFormat instead.
-		if (ServerMachineCodeFormat == 0)
+		if (ServerMachineCodeFormat == ControlTheme.Base64)
 		    InputBox.Text = Convert.ToBase64String(license.LicenseServerMachineCode);
 		else if (ServerMachineCodeFormat == ControlTheme.Encoded)
 		    InputBox.Text = Helpers.EncodeBytes(license.LicenseServerMachineCode);
