@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using LogicNP.CryptoLicensing;
 
 namespace App
@@ -15,17 +14,6 @@ namespace App
 		AutoSelectPage = 4,
 		ShowInTaskbar = 8,
 		FullAccess = 16,
-	}
-
-	/// <summary>
-	/// The file stream that the license server file is written through.
-	/// </summary>
-	internal class EFS : FileStream
-	{
-		internal EFS(string path, FileMode mode, FileAccess access, FileShare share)
-			: base(path, mode, access, share)
-		{
-		}
 	}
 
 	/// <summary>

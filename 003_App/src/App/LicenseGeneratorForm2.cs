@@ -398,7 +398,7 @@ namespace App
 
 		/// <summary>
 		/// Builds a small XML document with a version attribute of 3.7, the generator's key node
-		/// and two empty child elements, then writes it through EFS. FileMode.Create replaces any
+		/// and two empty child elements, then writes it through a FileStream. FileMode.Create replaces any
 		/// existing file.
 		/// </summary>
 		private void SaveLicenseServerFile(string outFile)
@@ -415,7 +415,7 @@ namespace App
 			Helpers.AddElement(rootNode, StringLookup.GetString(84556));
 			Helpers.AddElement(rootNode, StringLookup.GetString(84579));
 
-			EFS stream = new EFS(outFile, FileMode.Create, FileAccess.Write, FileShare.Read);
+			FileStream stream = new FileStream(outFile, FileMode.Create, FileAccess.Write, FileShare.Read);
 			using (stream)
 			{
 				doc.Save(stream);
