@@ -314,7 +314,7 @@ namespace App {
                     if (idx == Generator.Profiles.Count - 1)
                         idx--;
 
-                    bool removed = Generator.Profiles.Remove(profile);
+                    Generator.Profiles.Remove(profile);
                     Generator.NotifySettingsChanged();
 
                     // Switch to another profile
@@ -322,7 +322,7 @@ namespace App {
                 }
             }
             catch (Exception ex) {
-                DialogResult dr = MessageBox.Show(StringLookup.GetString(41646) + ex.Message, StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(StringLookup.GetString(41646) + ex.Message, StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -557,7 +557,7 @@ namespace App {
         private void ValidateRunTimeCheck(object sender, System.EventArgs e) {
             if (!mailCheckBox.Checked)
                 if (!ownerCheckBox.Checked && !initialized) {
-                    DialogResult dr = MessageBox.Show(StringLookup.GetString(41793), StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(StringLookup.GetString(41793), StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     // Same rule as the design-time box: the run-time box is re-ticked when both
                     // would otherwise be off.
                     mailCheckBox.Checked = true;

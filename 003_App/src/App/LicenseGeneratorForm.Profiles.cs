@@ -27,7 +27,7 @@ namespace App
                             CryptoLicenseGeneratorUserDataPlugin plugin = pluginItem.Plugin as CryptoLicenseGeneratorUserDataPlugin;
                             if (plugin.GetUserDataUI() != null)
                             {
-                                int ndx = formatComboBox.Items.Add(pluginItem);
+                                formatComboBox.Items.Add(pluginItem);
                                 if (pluginItem.Plugin == Generator.ActiveUserDataPlugin) activeUserDataItem = pluginItem;
                             }
                         }
@@ -36,7 +36,7 @@ namespace App
                             CryptoLicenseGeneratorSettingsPlugin plugin = pluginItem.Plugin as CryptoLicenseGeneratorSettingsPlugin;
                             if (plugin.GetSettingsUI() != null)
                             {
-                                int ndx = codeTypeComboBox.Items.Add(pluginItem);
+                                codeTypeComboBox.Items.Add(pluginItem);
                                 if (pluginItem.Plugin == Generator.ActiveSettingsPlugin) activeSettingsItem = pluginItem;
                             }
                         }
@@ -45,7 +45,7 @@ namespace App
                             ConfigurablePluginBase plugin = pluginItem.Plugin as ConfigurablePluginBase;
                             if (plugin.CreateConfigControl() != null)
                             {
-                                int ndx = ModeComboBox.Items.Add(pluginItem);
+                                ModeComboBox.Items.Add(pluginItem);
                                 if (pluginItem.Plugin == Generator.ActiveDataExchangePlugin) activeDataExchangeItem = pluginItem;
                             }
                         }
@@ -54,7 +54,7 @@ namespace App
                             CryptoLicenseGeneratorDBWorkerPlugin plugin = pluginItem.Plugin as CryptoLicenseGeneratorDBWorkerPlugin;
                             if (plugin.GetDBWorker() != null)
                             {
-                                int ndx = backupComboBox.Items.Add(pluginItem);
+                                backupComboBox.Items.Add(pluginItem);
                                 if (pluginItem.Plugin == Generator.ActiveDBWorkerPlugin) activeDBWorkerItem = pluginItem;
                             }
                         }
@@ -201,7 +201,7 @@ namespace App
             }
             catch (System.Exception ex)
             {
-                System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(StringLookup.GetString(40300) + ex.Message, StringLookup.GetString(211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(StringLookup.GetString(40300) + ex.Message, StringLookup.GetString(211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
         }
 

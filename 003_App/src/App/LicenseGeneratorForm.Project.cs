@@ -123,7 +123,7 @@ namespace App
 				this.RefreshTitle();
 
 				this.UpdateControls();
-				bool tracked = this.Settings.TrackFile(this.Generator.ProjectFilePath);
+				this.Settings.TrackFile(this.Generator.ProjectFilePath);
 
 				this.serialTextBox.Text = "";
 				this.resultLabel.Text = "";

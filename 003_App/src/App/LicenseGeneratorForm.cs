@@ -269,10 +269,10 @@ namespace App
 				// A warning does not stop generation. It is only reported afterwards, with an
 				// exclamation icon.
 				if (Generator.LastGenerationState.Warning != null) {
-					System.Windows.Forms.DialogResult l = System.Windows.Forms.MessageBox.Show (string.Format (StringLookup.GetString (1), Generator.LastGenerationState.Warning.Message), StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+					System.Windows.Forms.MessageBox.Show (string.Format (StringLookup.GetString (1), Generator.LastGenerationState.Warning.Message), StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 				}
 			} catch (System.Exception ex) {
-				System.Windows.Forms.DialogResult q = System.Windows.Forms.MessageBox.Show (StringLookup.GetString (242) + ex.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+				System.Windows.Forms.MessageBox.Show (StringLookup.GetString (242) + ex.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 				// The full exception text, including the stack trace, goes to the clipboard. If
 				// the clipboard is busy or unavailable, that failure is ignored so the error
 				// dialog is the only outcome.
@@ -388,8 +388,7 @@ namespace App
 						// A status other than Valid replaces the plain status text with every
 						// status exception joined into one string.
 						if (licenseValidator.Status != LogicNP.CryptoLicensing.LicenseStatus.Valid) {
-							string l = licenseValidator.GetAllStatusExceptionsAsString ();
-							resultLabel.Text = l;
+							resultLabel.Text = licenseValidator.GetAllStatusExceptionsAsString ();
 						}
 						// The notice marker is appended last, so it follows either the status text
 						// or the exception list.
@@ -407,7 +406,7 @@ namespace App
 				// input skips it and leaves the label's visibility unchanged.
 				resultLabel.Visible = true;
 			} catch (System.Exception ex) {
-				System.Windows.Forms.DialogResult bv = System.Windows.Forms.MessageBox.Show (StringLookup.GetString (1162) + ex.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+				System.Windows.Forms.MessageBox.Show (StringLookup.GetString (1162) + ex.Message, StringLookup.GetString (211), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 			}
 		}
 	}

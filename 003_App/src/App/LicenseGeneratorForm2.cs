@@ -79,7 +79,7 @@ namespace App
 				settings.HostMachineCode = machineCodeTextBox.Text;
 				if (GenerateLicenseFiles(settings))
 				{
-					DialogResult result = MessageBox.Show(StringLookup.GetString(80974), StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Information);
+					MessageBox.Show(StringLookup.GetString(80974), StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Information);
 					// The folder is saved only after generation succeeds; a false result shows no
 					// message and saves nothing.
 					Helpers.SaveTemplateFolder(cryptloLicFolderTextBox.Text);
@@ -87,7 +87,7 @@ namespace App
 			}
 			catch (Exception ex)
 			{
-				DialogResult result = MessageBox.Show(StringLookup.GetString(81226) + ex.Message, StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(StringLookup.GetString(81226) + ex.Message, StringLookup.GetString(211), MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}		
 		}
 
@@ -290,8 +290,7 @@ namespace App
 					StringLookup.GetString(83302))),
 					Path.Combine(settings.OutputFolder, Path.Combine(StringLookup.GetString(83260), 
 					StringLookup.GetString(83277))));
-				string decoderProjFile = string.Empty;
-				decoderProjFile = Path.Combine(templateFolder, StringLookup.GetString(83741));
+				string decoderProjFile = Path.Combine(templateFolder, StringLookup.GetString(83741));
                 if (!File.Exists(decoderProjFile))
                     decoderProjFile = Path.Combine(templateFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(83784)));
 				// These two copies pass the overwrite flag, so files left by an earlier run are

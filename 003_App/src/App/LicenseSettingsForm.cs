@@ -66,9 +66,7 @@ namespace App
 			this.textBoxActivationKeyCount.TextChanged += new System.EventHandler(this.textBoxActivationKeyCount_TextChanged);
 			this.comboBoxFeatures.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.comboBoxFeatures.FormattingEnabled = true;
-			System.Windows.Forms.ComboBox.ObjectCollection items = this.comboBoxFeatures.Items;
-			object[] obj = new object[] { "Features disabled", "Alphanumeric", "Numeric only" };
-			items.AddRange(obj);
+			this.comboBoxFeatures.Items.AddRange(new object[] { "Features disabled", "Alphanumeric", "Numeric only" });
 			this.comboBoxFeatures.Location = new System.Drawing.Point(84, 163);
 			this.comboBoxFeatures.Name = "comboBoxFeatures";
 			this.comboBoxFeatures.Size = new System.Drawing.Size(79, 21);
@@ -137,15 +135,11 @@ namespace App
 			this.checkBoxRequireActivation.UseVisualStyleBackColor = true;
 			this.checkBoxRequireActivation.CheckedChanged += new System.EventHandler(this.checkBoxSerialKeyRequired_CheckedChanged);
 			this.numericUpDownMinimumRunTimeDays.Location = new System.Drawing.Point(218, 240);
-			System.Windows.Forms.NumericUpDown num = this.numericUpDownMinimumRunTimeDays;
-			int[] numArray = new int[] { 1, 0, 0, 0 };
-			num.Minimum = new decimal(numArray);
+			this.numericUpDownMinimumRunTimeDays.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
 			this.numericUpDownMinimumRunTimeDays.Name = "numericUpDownMinimumRunTimeDays";
 			this.numericUpDownMinimumRunTimeDays.Size = new System.Drawing.Size(62, 20);
 			this.numericUpDownMinimumRunTimeDays.TabIndex = 10;
-			System.Windows.Forms.NumericUpDown num1 = this.numericUpDownMinimumRunTimeDays;
-			int[] numArray1 = new int[] { 1, 0, 0, 0 };
-			num1.Value = new decimal(numArray1);
+			this.numericUpDownMinimumRunTimeDays.Value = new decimal(new int[] { 1, 0, 0, 0 });
 			this.numericUpDownMinimumRunTimeDays.ValueChanged += new System.EventHandler(this.numericUpDownMinimumRunTimeDays_ValueChanged);
 			this.checkBoxMinimumRunTimeDays.AutoSize = true;
 			this.checkBoxMinimumRunTimeDays.Location = new System.Drawing.Point(10, 241);

@@ -159,7 +159,7 @@ namespace App
                 // stores the same name.
                 if (this.textBoxGeneratorName.Text.Length == 0)
                 {
-                    DialogResult diagResult = MessageBox.Show
+                    MessageBox.Show
                     (
                         StringLookup.GetString(93296),
                         StringLookup.GetString(211),
@@ -221,7 +221,7 @@ namespace App
                             }
                             else
                             {
-                                DialogResult diagResult = MessageBox.Show
+                                MessageBox.Show
                                 (
                                     StringLookup.GetString(93478) + tempType.FullName,
                                     StringLookup.GetString(211),
@@ -236,7 +236,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                DialogResult diagResult = MessageBox.Show
+                MessageBox.Show
                 (
                     StringLookup.GetString(93519) + ex.Message,
                     StringLookup.GetString(211),
@@ -318,7 +318,7 @@ namespace App
                     }
                     else
                     {
-                        DialogResult diagResult = MessageBox.Show
+                        MessageBox.Show
                         (
                             StringLookup.GetString(93625),
                             StringLookup.GetString(211),
@@ -331,7 +331,7 @@ namespace App
             }
             catch (Exception)
             {
-                DialogResult diagResult = MessageBox.Show
+                MessageBox.Show
                 (
                     StringLookup.GetString(93625),
                     StringLookup.GetString(211),
@@ -496,7 +496,7 @@ namespace App
                 MessageBox.Show(result.Message, StringLookup.GetString(93740), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            DialogResult diagResult = MessageBox.Show
+            MessageBox.Show
             (
                 StringLookup.GetString(93807),
                 StringLookup.GetString(211),

@@ -129,26 +129,26 @@ namespace App
                 file.AppendChild(rootNode);
 
                 XmlNode settingsNode = file.CreateElement(SettingsNodeName);
-                XmlAttribute attribTE = Helpers.SettingsSave(settingsNode, Attribute_TrackHistory, TrackHistory);
-                XmlAttribute attribMC = Helpers.SettingsSave(settingsNode, Attribute_ShowInMenu, ShowInMenu);
-                XmlNode node = rootNode.AppendChild(settingsNode);
+                Helpers.SettingsSave(settingsNode, Attribute_TrackHistory, TrackHistory);
+                Helpers.SettingsSave(settingsNode, Attribute_ShowInMenu, ShowInMenu);
+                rootNode.AppendChild(settingsNode);
 
                 XmlNode settingsNodeCollection = file.CreateElement(CollectionNodeName);
                 // FirstChild is the root element appended above, so the collection node sits
                 // beside the settings node.
-                XmlNode node2 = file.FirstChild.AppendChild(settingsNodeCollection);
-                XmlAttribute attriburecMax = Helpers.SettingsSave(settingsNodeCollection, Attribute_MaxEntries, MaxEntries);
+                file.FirstChild.AppendChild(settingsNodeCollection);
+                Helpers.SettingsSave(settingsNodeCollection, Attribute_MaxEntries, MaxEntries);
                 // Entry numbering starts at 1 to match what LoadSettings reads.
                 for (int i = 0; i < RecentEntries.Count; i++)
                 {
-                    XmlAttribute attribute2 = Helpers.SettingsSave(settingsNodeCollection, Attribute_EntryPrefix + (i + 1).ToString(), RecentEntries[i]);
+                    Helpers.SettingsSave(settingsNodeCollection, Attribute_EntryPrefix + (i + 1).ToString(), RecentEntries[i]);
                 }
 
                 string pathDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), AppName);
                 // The per-app folder may not exist on first save, and Save would fail without it.
                 if (!Directory.Exists(pathDir))
                 {
-                    DirectoryInfo di = Directory.CreateDirectory(pathDir);
+                    Directory.CreateDirectory(pathDir);
                 }
 
                 string pathFile = Path.Combine(pathDir, NameofSettingsFile);

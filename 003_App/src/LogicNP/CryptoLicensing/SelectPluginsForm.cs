@@ -57,7 +57,7 @@ namespace LogicNP.CryptoLicensing {
                     if ((instance is CryptoLicenseGeneratorPlugin)) {
                         // Adds the Type itself, so the list shows its full name and FormClosing
                         // can cast checked items back to Type.
-                        int f = this.pluginsListBox.Items.Add(type);
+                        this.pluginsListBox.Items.Add(type);
                     }
                 }
             }
