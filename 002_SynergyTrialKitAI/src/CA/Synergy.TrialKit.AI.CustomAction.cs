@@ -47,7 +47,7 @@ namespace Synergy.TrialKit.AI.CA
                         conn.Open();
                         session["VALID_CONNECTION"] = "Yes";
                         if (conn.State == System.Data.ConnectionState.Open) conn.Close();
-                        session["LOGIN"] = conn.ConnectionString.ToString(); 
+                        session["LOGIN"] = conn.ConnectionString; 
 
                         return ActionResult.Success;            
                     }

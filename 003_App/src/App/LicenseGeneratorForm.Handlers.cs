@@ -428,7 +428,7 @@ namespace App
 				emailTextBox.Text = an.Version.Build.ToString();
 				phoneTextBox.Text = an.Version.Revision.ToString();
 				byte[] token = an.GetPublicKeyToken();
-				netCheckBox.Checked = !Helpers.IsNullOrEmpty((Array)token);
+				netCheckBox.Checked = !Helpers.IsNullOrEmpty(token);
 				addressTextBox.Text = netCheckBox.Checked ? Helpers.ToTokenString(token) : string.Empty;
 			}
 			catch (Exception ex)

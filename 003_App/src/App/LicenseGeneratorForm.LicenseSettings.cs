@@ -87,7 +87,7 @@ namespace App {
 
             if ((license.FieldFlags & LicenseFieldFlags.MaxActivations) != 0) {
                 useDashesCheckBox.Checked = true;
-                groupLengthUpDown.Value = (decimal)license.MaxActivations;
+                groupLengthUpDown.Value = license.MaxActivations;
             }
             else {
                 useDashesCheckBox.Checked = false;
@@ -100,7 +100,7 @@ namespace App {
             // Are max activations specified?
             if ((license.FieldFlags & LicenseFieldFlags.MaxActivations) != 0) {
                 useDashesCheckBox.Checked = true;
-                groupLengthUpDown.Value = (decimal)license.MaxActivations;
+                groupLengthUpDown.Value = license.MaxActivations;
             }
             else {
                 useDashesCheckBox.Checked = false;
@@ -110,7 +110,7 @@ namespace App {
             // Are max usage days specified?
             if ((license.FieldFlags & LicenseFieldFlags.MaxUsageDays) != 0) {
                 groupSeparatorCheckBox.Checked = true;
-                minLengthUpDown.Value = (decimal)license.MaxUsageDays;
+                minLengthUpDown.Value = license.MaxUsageDays;
             }
             else {
                 groupSeparatorCheckBox.Checked = false;
@@ -120,7 +120,7 @@ namespace App {
             // Are max unique usage days specified?
             if ((license.FieldFlags & LicenseFieldFlags.MaxUniqueUsageDays) != 0) {
                 uppercaseCheckBox.Checked = true;
-                maxLengthUpDown.Value = (decimal)license.MaxUniqueUsageDays;
+                maxLengthUpDown.Value = license.MaxUniqueUsageDays;
             }
             else {
                 uppercaseCheckBox.Checked = false;
@@ -130,7 +130,7 @@ namespace App {
             // Are max executions specified?
             if ((license.FieldFlags & LicenseFieldFlags.MaxExecutions) != 0) {
                 includeDigitsCheckBox.Checked = true;
-                prefixLengthUpDown.Value = (decimal)license.MaxExecutions;
+                prefixLengthUpDown.Value = license.MaxExecutions;
             }
             else {
                 includeDigitsCheckBox.Checked = false;
@@ -140,7 +140,7 @@ namespace App {
             // Are offline days specified?
             if ((license.FieldFlags & LicenseFieldFlags.MaxInstances) != 0) {
                 offlineCheckBox.Checked = true;
-                offlineDaysUpDown.Value = (decimal)license.MaxInstances;
+                offlineDaysUpDown.Value = license.MaxInstances;
             }
             else {
                 offlineCheckBox.Checked = false;
@@ -150,7 +150,7 @@ namespace App {
             // Are trial days specified?
             if ((license.FieldFlags & LicenseFieldFlags.MaxRuntime) != 0) {
                 trialCheckBox.Checked = true;
-                trialDaysUpDown.Value = (decimal)license.MaxRuntime;
+                trialDaysUpDown.Value = license.MaxRuntime;
             }
             else {
                 trialCheckBox.Checked = false;
@@ -160,7 +160,7 @@ namespace App {
             // Are max cumulative runtime specified?
             if ((license.FieldFlags & LicenseFieldFlags.MaxCumulativeRuntime) != 0) {
                 expiryCheckBox.Checked = true;
-                expiryDaysUpDown.Value = (decimal)license.MaxCumulativeRuntime;
+                expiryDaysUpDown.Value = license.MaxCumulativeRuntime;
             }
             else {
                 expiryCheckBox.Checked = false;
@@ -170,7 +170,7 @@ namespace App {
             // Are number of users specified?
             if ((license.FieldFlags & LicenseFieldFlags.NumberOfUsers) != 0) {
                 maxUsersCheckBox.Checked = true;
-                maxUsersUpDown.Value = (decimal)license.NumberOfUsers;
+                maxUsersUpDown.Value = license.NumberOfUsers;
             } else {
                 maxUsersCheckBox.Checked = false;
                 maxUsersUpDown.Value = 1;
@@ -230,7 +230,7 @@ namespace App {
             }
 
             byte[] token = an.GetPublicKeyToken();
-            if (!Helpers.IsNullOrEmpty((Array)token)) {
+            if (!Helpers.IsNullOrEmpty(token)) {
                 netCheckBox.Checked = true;
                 addressTextBox.Text = Helpers.ToTokenString(token);
             } else {

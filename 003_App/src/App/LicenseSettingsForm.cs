@@ -237,7 +237,7 @@ namespace App
 			// the short cast in the ValueChanged handler.
 			this.numericUpDownMinimumRunTimeDays.Maximum = new decimal(32767);
 			this.checkBoxMinimumRunTimeDays.Checked = this.LicenseProfile.MinimumRunTimeEnabled;
-			this.numericUpDownMinimumRunTimeDays.Value = (decimal)this.LicenseProfile.MinimumRunTimeDays;
+			this.numericUpDownMinimumRunTimeDays.Value = this.LicenseProfile.MinimumRunTimeDays;
 			this.checkBoxPerpetual.Checked = this.LicenseProfile.Perpetual;
             this.checkBoxGetLicenseFromProfileReturnsSameLicensePerMachine.Checked = this.LicenseProfile.GetLicenseFromProfileReturnsSameLicensePerMachine;
             this.UpdateEnabledStates();

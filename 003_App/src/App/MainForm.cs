@@ -116,7 +116,7 @@ namespace App
                 this.checkBoxBoostRandomization.Checked = this.LicenseGenerator.BoostRandomization;
                 // The designer limits this control to 3–8; a stored value outside that range makes
                 // the setter throw, and the catch then skips every later step of the load.
-                this.numericUpDownNumberOfRandomBytes.Value = (decimal)this.LicenseGenerator.NumberOfRandomBytes;
+                this.numericUpDownNumberOfRandomBytes.Value = this.LicenseGenerator.NumberOfRandomBytes;
                 this.UpdateRandomizationLabel();
                 // Turned back on only here, so any exception in the steps above lands in the catch
                 // and leaves notifications off for the life of the form.
