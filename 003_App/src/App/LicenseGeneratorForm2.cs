@@ -284,8 +284,8 @@ namespace App
 					StringLookup.GetString(83277))));
 				File.Delete(Path.Combine(settings.OutputFolder, (settings.Language == LicenseServiceLanguage.CS) ? StringLookup.GetString(83655) : StringLookup.GetString(83620)));
 				File.Delete(Path.Combine(settings.OutputFolder, StringLookup.GetString(83690)));
-				// The second file is moved onto the name of the one just deleted, so the delete at
-				// 243 must come first or Move fails because the target exists.
+				// The second file is moved onto the name of the one just deleted, so the delete
+				// above must come first or Move fails because the target exists.
 				File.Move(Path.Combine(settings.OutputFolder, Path.Combine(StringLookup.GetString(83260), 
 					StringLookup.GetString(83302))),
 					Path.Combine(settings.OutputFolder, Path.Combine(StringLookup.GetString(83260), 
