@@ -201,7 +201,7 @@ namespace App
                 SimplePropertyDescriptor descriptor = new SimplePropertyDescriptor(property);
                 descriptor.Property = property;
                 descriptor.Category = property.Category;
-                int n = propertyBag.Properties.Add(descriptor);
+                propertyBag.Properties.Add(descriptor);
                 Grid.Refresh();
                 RefreshInfo();
                 Plugin.Generator.NotifySettingsChanged();
@@ -220,11 +220,11 @@ namespace App
                     return;
 
                 LogicNP.CryptoLicensing.Property property = new LogicNP.CryptoLicensing.Property(name, LogicNP.CryptoLicensing.PropertyType.Int, (int) 0);
-                int n = Plugin.CustomProperties.Add(property);
+                Plugin.CustomProperties.Add(property);
                 SimplePropertyDescriptor descriptor = new SimplePropertyDescriptor(property);
                 descriptor.Property = property;
                 descriptor.Category = property.Category;
-                int n2 = propertyBag.Properties.Add(descriptor);
+                propertyBag.Properties.Add(descriptor);
                 Grid.Refresh();
                 RefreshInfo();
                 Plugin.Generator.NotifySettingsChanged();
@@ -247,7 +247,7 @@ namespace App
                 SimplePropertyDescriptor descriptor = new SimplePropertyDescriptor(property);
                 descriptor.Property = property;
                 descriptor.Category = property.Category;
-                int n = propertyBag.Properties.Add(descriptor);
+                propertyBag.Properties.Add(descriptor);
                 Grid.Refresh();
                 RefreshInfo();
                 Plugin.Generator.NotifySettingsChanged();
@@ -270,7 +270,7 @@ namespace App
                 EditorPropertyDescriptor descriptor = new EditorPropertyDescriptor(property.Name, property.GetDescription());
                 descriptor.Property = property;
                 descriptor.Category = property.Category;
-                int n = propertyBag.Properties.Add(descriptor);
+                propertyBag.Properties.Add(descriptor);
                 Grid.Refresh();
                 RefreshInfo();
                 Plugin.Generator.NotifySettingsChanged();
@@ -289,12 +289,12 @@ namespace App
                     return;
 
                 LogicNP.CryptoLicensing.Property property = new LogicNP.CryptoLicensing.Property(name, LogicNP.CryptoLicensing.PropertyType.Date, DateTime.Now);
-                int n = Plugin.CustomProperties.Add(property);
+                Plugin.CustomProperties.Add(property);
                 EditorPropertyDescriptor descriptor = new EditorPropertyDescriptor(property.Name, property.GetDescription());
                 descriptor.Property = property;
                 descriptor.Category = property.Category;
                 descriptor.editor = typeof(DateEditor);
-                int n2 = propertyBag.Properties.Add(descriptor);
+                propertyBag.Properties.Add(descriptor);
                 Grid.Refresh();
                 RefreshInfo();
                 Plugin.Generator.NotifySettingsChanged();
@@ -313,12 +313,12 @@ namespace App
                     return;
 
                 LogicNP.CryptoLicensing.Property property = new LogicNP.CryptoLicensing.Property(name, LogicNP.CryptoLicensing.PropertyType.MultiLineString, "");
-                int n = Plugin.CustomProperties.Add(property);
+                Plugin.CustomProperties.Add(property);
                 SimplePropertyDescriptor descriptor = new SimplePropertyDescriptor(property);
                 descriptor.Property = property;
                 descriptor.Category = property.Category;
                 descriptor.EditorType = typeof(System.ComponentModel.Design.MultilineStringEditor);
-                int n2 = propertyBag.Properties.Add(descriptor);
+                propertyBag.Properties.Add(descriptor);
                 Grid.Refresh();
                 RefreshInfo();
                 Plugin.Generator.NotifySettingsChanged();
