@@ -219,7 +219,7 @@ namespace App
                 if (name == null || name.Length == 0)
                     return;
 
-                LogicNP.CryptoLicensing.Property property = new LogicNP.CryptoLicensing.Property(name, LogicNP.CryptoLicensing.PropertyType.Int, (int) 0);
+                LogicNP.CryptoLicensing.Property property = new LogicNP.CryptoLicensing.Property(name, LogicNP.CryptoLicensing.PropertyType.Int, 0);
                 Plugin.CustomProperties.Add(property);
                 SimplePropertyDescriptor descriptor = new SimplePropertyDescriptor(property);
                 descriptor.Property = property;
