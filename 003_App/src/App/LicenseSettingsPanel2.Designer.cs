@@ -445,11 +445,11 @@ namespace App
         {
             try
             {
-                string name = Dialogs.GetUserInput("Type a name for the string user data property:", Plugin.GetUserData());
-                if (name == null || name.Length == 0)
+                string userData = Dialogs.GetUserInput("Type a name for the string user data property:", Plugin.GetUserData());
+                if (userData == null || userData.Length == 0)
                     return;
 
-                Plugin.SetUserData(name);
+                Plugin.SetUserData(userData);
             }
             catch
             {
