@@ -233,7 +233,7 @@ namespace LogicNP.CryptoLicensing
             // The callback and the result are single instance fields shared by every query of this
             // kind. Only one such query should be outstanding per instance. The callback takes no
             // arguments, so the result is read with EndQueryWebService.
-            onFloatingValidation = callback;            
+            onQueryWebServiceDone = callback;            
 
             ActivationData2 ctx = new ActivationData2();
             ctx.Name = methodName;
@@ -252,7 +252,7 @@ namespace LogicNP.CryptoLicensing
 	    {
             // Returns null while the query is running, after a failure, or if the service returned
             // null.
-            return floatingCode;
+            return queryWebServiceResult;
 	    }
 
 	    private void QueryWebServiceThreadStart(object state)
@@ -260,23 +260,23 @@ namespace LogicNP.CryptoLicensing
             // The result is reset first so a failed call leaves null rather than an earlier
             // result. If QueryWebService throws, the catch skips the dispatch and the callback is
             // not invoked.
-            floatingCode = null;
+            queryWebServiceResult = null;
 
             try
             {
                 // Invoke the web service method 
                 ActivationData2 webContext = state as ActivationData2;                
-                floatingCode = QueryWebService(webContext.Name, webContext.Keys, webContext.Values);
+                queryWebServiceResult = QueryWebService(webContext.Name, webContext.Keys, webContext.Values);
 
                 // marshal the results into the UI thread
-                if(onFloatingValidation != null)
+                if(onQueryWebServiceDone != null)
                 {
                     // The callback is queued on the UI dispatcher, and this thread does not wait
                     // for it. The field is cleared afterwards so a later Begin call installs its
                     // own callback.
                     System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
-                    onFloatingValidation);                        
-                    onFloatingValidation = null;
+                    onQueryWebServiceDone);                        
+                    onQueryWebServiceDone = null;
                 }
             }
             catch
@@ -291,9 +291,9 @@ namespace LogicNP.CryptoLicensing
         /// <param name="callback">The callback function to be invoked when the service invocation has been completed in the background thread</param>
         public void BeginGetSerialFromProfile(string profileName, ValidationCompleteCallback callback)
         {
-            // The callback is stored in onOfflineValidation, and the result is read from
-            // offlineCode by EndGetSerialFromProfile.
-            onOfflineValidation = callback;
+            // The callback is stored in onSerialFromProfileDone, and the result is read from
+            // serialFromProfile by EndGetSerialFromProfile.
+            onSerialFromProfileDone = callback;
 
             MessageHolder ctx = new MessageHolder();
             ctx.Text = profileName;
@@ -309,25 +309,25 @@ namespace LogicNP.CryptoLicensing
         /// <returns>the new serial number</returns>
         public string EndGetSerialFromProfile()
         {
-            return offlineCode;
+            return serialFromProfile;
         }
 
         private void GetSerialFromProfileThreadStart(object state)
         {   
-            offlineCode = null;
+            serialFromProfile = null;
             
             try
             {
                 // Invoke the web service method 
                 MessageHolder actx = state as MessageHolder;
-                offlineCode = GetSerialFromProfile(actx.Text);
+                serialFromProfile = GetSerialFromProfile(actx.Text);
 
                 // marshal the results into the UI thread
-                if (onOfflineValidation != null)
+                if (onSerialFromProfileDone != null)
                 {
                     System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
-                    onOfflineValidation);
-                    onOfflineValidation = null;
+                    onSerialFromProfileDone);
+                    onSerialFromProfileDone = null;
                 }
             }
             catch
@@ -343,9 +343,9 @@ namespace LogicNP.CryptoLicensing
         /// <param name="callback">The callback function to be invoked when the service invocation has been completed in the background thread</param>
         public void BeginGetLicenseFromProfile(string profileName, string userData, ValidationCompleteCallback callback)
         {
-            // The callback is stored in onActivation, and the result in isActivating. False is
+            // The callback is stored in onLicenseFromProfileDone, and the result in gotLicenseFromProfile. False is
             // returned until the call completes, and also on failure.
-            onActivation = callback;
+            onLicenseFromProfileDone = callback;
 
             LookupState ctx = new LookupState();
             ctx.Text = profileName;
@@ -361,25 +361,25 @@ namespace LogicNP.CryptoLicensing
         /// <returns>True is the attempt succeeded; False otherwise</returns>
         public bool EndGetLicenseFromProfile()
         {
-            return isActivating;
+            return gotLicenseFromProfile;
         }
 
         private void GetLicenseFromProfileThreadStart(object state)
         {    
-            isActivating = false;
+            gotLicenseFromProfile = false;
             
             try
             {
                 // Invoke the web service method 
                 LookupState actx = state as LookupState;
-                isActivating = GetLicenseFromProfile(actx.Text, actx.Detail);
+                gotLicenseFromProfile = GetLicenseFromProfile(actx.Text, actx.Detail);
 
                 // marshal the results into the UI thread
-                if (onActivation != null)
+                if (onLicenseFromProfileDone != null)
                 {
                     System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
-                    onActivation);
-                    onActivation = null;
+                    onLicenseFromProfileDone);
+                    onLicenseFromProfileDone = null;
                 }
             }
             catch
@@ -394,9 +394,9 @@ namespace LogicNP.CryptoLicensing
         /// <param name="callback">The callback function to be invoked when the service invocation has been completed in the background thread</param>
         public void BeginRenewLicense(string userData, ValidationCompleteCallback callback)
         {
-            // This calls the obsolete RenewLicense. The callback is stored in onDeactivation, and
-            // the result in isDeactivating.
-            onDeactivation = callback;
+            // This calls the obsolete RenewLicense. The callback is stored in onRenewLicenseDone, and
+            // the result in licenseRenewed.
+            onRenewLicenseDone = callback;
 
             ValueHolder ctx = new ValueHolder();            
             ctx.Detail = userData;
@@ -411,25 +411,25 @@ namespace LogicNP.CryptoLicensing
         /// <returns>True is the attempt succeeded; False otherwise</returns>
         public bool EndRenewLicense()
         {
-            return isDeactivating;
+            return licenseRenewed;
         }
 
         private void RenewLicenseThreadStart(object state)
         {
-            isDeactivating = false;
+            licenseRenewed = false;
             
             try
             {
                 // Invoke the web service method 
                 ValueHolder actx = state as ValueHolder;
-                isDeactivating = RenewLicense(actx.Detail);
+                licenseRenewed = RenewLicense(actx.Detail);
 
                 // marshal the results into the UI thread
-                if (onDeactivation != null)
+                if (onRenewLicenseDone != null)
                 {
                     System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
-                    onDeactivation);
-                    onDeactivation = null;
+                    onRenewLicenseDone);
+                    onRenewLicenseDone = null;
                 }
             }
             catch
@@ -444,9 +444,9 @@ namespace LogicNP.CryptoLicensing
         /// <param name="callback">The callback function to be invoked when the service invocation has been completed in the background thread</param>
         public void BeginUpdateLicense(string userData, ValidationCompleteCallback callback)
         {
-            // The callback is stored in onRenewal, and the result is read from isRenewing by
+            // The callback is stored in onUpdateLicenseDone, and the result is read from licenseUpdated by
             // EndUpdateLicense.
-            onRenewal = callback;
+            onUpdateLicenseDone = callback;
 
             ResultHolder ctx = new ResultHolder();
             ctx.Detail = userData;
@@ -461,25 +461,25 @@ namespace LogicNP.CryptoLicensing
         /// <returns>True is the attempt succeeded; False otherwise</returns>
         public bool EndUpdateLicense()
         {
-            return isRenewing;
+            return licenseUpdated;
         }        
 
         private void UpdateLicenseThreadStart(object state)
         {
-            isRenewing = false;
+            licenseUpdated = false;
 
             try
             {
                 // Invoke the web service method 
                 ResultHolder actx = state as ResultHolder;
-                isRenewing = UpdateLicense(actx.Detail);
+                licenseUpdated = UpdateLicense(actx.Detail);
 
                 // marshal the results into the UI thread
-                if (onRenewal != null)
+                if (onUpdateLicenseDone != null)
                 {
                     System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
-                    onRenewal);
-                    onRenewal = null;
+                    onUpdateLicenseDone);
+                    onUpdateLicenseDone = null;
                 }
             }
             catch
@@ -921,8 +921,8 @@ namespace LogicNP.CryptoLicensing
         /// <param name="callback">The callback function to be invoked when the service invocation has been completed in the background thread</param>
         public void BeginIsLicenseDisabledInService(ValidationCompleteCallback callback)
         {
-            // The callback is stored in onUpgrade, and the result in isUpgrading.
-            onUpgrade = callback;
+            // The callback is stored in onLicenseDisabledCheckDone, and the result in licenseDisabledInService.
+            onLicenseDisabledCheckDone = callback;
 
             HandlerScope ctx = new HandlerScope();
             Thread t = new Thread(new ParameterizedThreadStart(IsLicenseDisabledThreadStart));
@@ -936,25 +936,25 @@ namespace LogicNP.CryptoLicensing
         /// <returns>True if the license has been disabled; False otherwise</returns>
         public bool EndIsLicenseDisabledInService()
         {
-            return isUpgrading;
+            return licenseDisabledInService;
         }
 
         private void IsLicenseDisabledThreadStart(object state)
         {
             // Until IsLicenseDisabledInService returns, EndIsLicenseDisabledInService reports
             // false. That method reports true on its own failures.
-            isUpgrading = false;
+            licenseDisabledInService = false;
 
             try
             {
-                isUpgrading = IsLicenseDisabledInService();
+                licenseDisabledInService = IsLicenseDisabledInService();
 
                 // marshal the results into the UI thread
-                if (onUpgrade != null)
+                if (onLicenseDisabledCheckDone != null)
                 {
                     System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
-                    onUpgrade);
-                    onUpgrade = null;
+                    onLicenseDisabledCheckDone);
+                    onLicenseDisabledCheckDone = null;
                 }
             }
             catch
@@ -1002,8 +1002,8 @@ namespace LogicNP.CryptoLicensing
         /// <param name="callback">The callback function to be invoked when the service invocation has been completed in the background thread</param>
         public void BeginGetCurrentActivationCount(ValidationCompleteCallback callback)
         {
-            // The callback is stored in onTransfer, and the result in transferAttempts.
-            onTransfer = callback;
+            // The callback is stored in onActivationCountDone, and the result in currentActivationCount.
+            onActivationCountDone = callback;
 
             ResetScope ctx = new ResetScope();
             Thread t = new Thread(new ParameterizedThreadStart(BeginGetCurrentActivationCountThreadStart));
@@ -1017,25 +1017,25 @@ namespace LogicNP.CryptoLicensing
         /// <returns>The current activation count</returns>
         public int EndGetCurrentActivationCount()
         {
-            return transferAttempts;
+            return currentActivationCount;
         }
 
         private void BeginGetCurrentActivationCountThreadStart(object state)
         {
             // Int32.MaxValue is the result EndGetCurrentActivationCount returns if the call throws
             // or has not finished yet.
-            transferAttempts = Int32.MaxValue;
+            currentActivationCount = Int32.MaxValue;
 
             try
             {
-                transferAttempts = GetCurrentActivationCount();
+                currentActivationCount = GetCurrentActivationCount();
 
                 // marshal the results into the UI thread
-                if (onTransfer != null)
+                if (onActivationCountDone != null)
                 {
                     System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
-                    onTransfer);
-                    onTransfer = null;
+                    onActivationCountDone);
+                    onActivationCountDone = null;
                 }
             }
             catch
