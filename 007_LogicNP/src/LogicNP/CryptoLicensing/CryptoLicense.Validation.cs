@@ -470,8 +470,8 @@ namespace LogicNP.CryptoLicensing
         /// </summary>
         public bool ReleaseFloatingHeartbeatLicenseSlotOnDispose
         {
-            get { return isSerialValidating; }
-            set { isSerialValidating = value; }
+            get { return releaseSlotOnDispose; }
+            set { releaseSlotOnDispose = value; }
         }
 
         internal void DeregisterFloatingLicense()
@@ -484,10 +484,10 @@ namespace LogicNP.CryptoLicensing
                 if ((Features & (LicenseFlags.LicenseFloatingPeriod | LicenseFlags.Heartbeat)) != (LicenseFlags.LicenseFloatingPeriod | LicenseFlags.Heartbeat))
                     return;
 
-                if ((Features & LicenseFlags.ServiceNotificationPeriod) != 0 && isDisposed == false)
+                if ((Features & LicenseFlags.ServiceNotificationPeriod) != 0 && isSurrenderingLease == false)
                     return;
 
-                if ((Features & LicenseFlags.ServiceNotificationPeriod) == 0 && (Features & LicenseFlags.HeartbeatPeriod) != 0 && isSerialValidating == false)
+                if ((Features & LicenseFlags.ServiceNotificationPeriod) == 0 && (Features & LicenseFlags.HeartbeatPeriod) != 0 && releaseSlotOnDispose == false)
                     return;
 
                 if ((LicenseStatus & LicenseStatus.ActivationFailed) != 0)
@@ -669,7 +669,7 @@ namespace LogicNP.CryptoLicensing
 
             string strPostData = Base64Codec.BuildPostData(paramNames, paramValues);
 
-            responseBytes = Encoding.UTF8.GetBytes(strPostData);
+            requestBytes = Encoding.UTF8.GetBytes(strPostData);
 
             requestCompleted.Reset();
             responseText = null;
@@ -688,7 +688,7 @@ namespace LogicNP.CryptoLicensing
                 HttpWebRequest request = (HttpWebRequest)asynchronousResult.AsyncState;
 
                 Stream postStream = request.EndGetRequestStream(asynchronousResult);
-                postStream.Write(responseBytes, 0, responseBytes.Length);
+                postStream.Write(requestBytes, 0, requestBytes.Length);
                 postStream.Close();
 
                 request.BeginGetResponse(new AsyncCallback(OnLicenseResponse), request);

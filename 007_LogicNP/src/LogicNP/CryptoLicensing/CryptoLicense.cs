@@ -53,11 +53,11 @@ namespace LogicNP.CryptoLicensing
         internal string OfflineCode;
         internal string ActivationCode;
         private bool isValidating;
-        private bool isSerialValidating;
+        private bool releaseSlotOnDispose;
         private ValidationCompleteCallback onSerialValidation;
         private SerialValidationResult serialResult;
         private InitWebRequestEventHandler initWebRequestHandler;
-        private byte[] responseBytes;
+        private byte[] requestBytes;
         private string responseText;
         private byte[] rawData;
         internal string ProductCode;
@@ -105,8 +105,8 @@ namespace LogicNP.CryptoLicensing
         private FloatingHeartBeatResult heartBeatResult;
         private DateTime lastHeartBeat;
         private bool isHeartBeatRunning;
-        private bool isDisposed;
-        private EventHandler disposedHandler;
+        private bool isSurrenderingLease;
+        private EventHandler leaseExpiredHandler;
         private ManualResetEvent disposeSignal;
         private Thread disposeThread;
         internal byte[] Hash;

@@ -201,9 +201,9 @@ namespace LogicNP.CryptoLicensing
 
         internal void OnLeaseExpired()
         {
-            if (disposedHandler != null)
+            if (leaseExpiredHandler != null)
             {
-                disposedHandler(this, EventArgs.Empty);
+                leaseExpiredHandler(this, EventArgs.Empty);
             }
         }
 
@@ -229,7 +229,7 @@ namespace LogicNP.CryptoLicensing
         /// </summary>
         public bool SurrenderLease()
         {
-            isDisposed = true;
+            isSurrenderingLease = true;
             try
             {
                 Dispose();
@@ -241,7 +241,7 @@ namespace LogicNP.CryptoLicensing
             }
             finally
             {
-                isDisposed = false;
+                isSurrenderingLease = false;
             }
             return false;
         }
@@ -253,24 +253,24 @@ namespace LogicNP.CryptoLicensing
         {
             add
             {
-                EventHandler ehTmp = disposedHandler;
+                EventHandler ehTmp = leaseExpiredHandler;
                 EventHandler ehComparand;
                 do
                 {
                     ehComparand = ehTmp;
                     EventHandler ehValue = (EventHandler)Delegate.Combine(ehComparand, value);
-                    ehTmp = System.Threading.Interlocked.CompareExchange<EventHandler>(ref disposedHandler, ehValue, ehComparand);
+                    ehTmp = System.Threading.Interlocked.CompareExchange<EventHandler>(ref leaseExpiredHandler, ehValue, ehComparand);
                 } while (ehTmp != ehComparand);
             }
             remove
             {
-                EventHandler ehTmp = disposedHandler;
+                EventHandler ehTmp = leaseExpiredHandler;
                 EventHandler ehComparand;
                 do
                 {
                     ehComparand = ehTmp;
                     EventHandler ehValue = (EventHandler)Delegate.Remove(ehComparand, value);
-                    ehTmp = System.Threading.Interlocked.CompareExchange<EventHandler>(ref disposedHandler, ehValue, ehComparand);
+                    ehTmp = System.Threading.Interlocked.CompareExchange<EventHandler>(ref leaseExpiredHandler, ehValue, ehComparand);
                 } while (ehTmp != ehComparand);
             }
         }
