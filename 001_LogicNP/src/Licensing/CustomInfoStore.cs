@@ -28,7 +28,7 @@ namespace Licensing
 
             public void Save()
             {
-                var _DATA_HASH_ = SaveInfo();
+                SaveInfo();
             }
 
             internal virtual bool SaveInfo()
@@ -53,7 +53,7 @@ namespace Licensing
 
             internal void Commit()
             {
-                var _DATA_HASH_ = SaveInfo();
+                SaveInfo();
             }
 
             internal void EnsureLoaded()
@@ -63,7 +63,7 @@ namespace Licensing
 
             internal void Persist() // save custom info
             {
-                var _DATA_HASH_ = SaveInfo();
+                SaveInfo();
             }
             
             private byte[] Serialize()

@@ -85,7 +85,7 @@ namespace ConfigStore
                         node.ElementName = reader.Name;
                         if (reader.HasAttributes)
                         {
-                            bool hasAttribute = reader.MoveToFirstAttribute();
+                            reader.MoveToFirstAttribute();
                             node.Attributes.Add(reader.LocalName, reader.Value);
                             while (reader.MoveToNextAttribute())
                             {

@@ -29,7 +29,7 @@ namespace LogicNP.CryptoLicensing
 		/// <param name="a">The assembly to be added.</param>
 		public static void AddRuntimeSearchAssembly(Assembly a)
 		{
-			int dummy = RuntimeSearchAssemblies.Add(a);
+			RuntimeSearchAssemblies.Add(a);
 		}
 
 		/// <summary>

@@ -246,7 +246,7 @@ namespace LogicNP.CryptoLicensing
             Exception exception = null;
             try
             {
-                string result = QueryWebService("Ping", new string[] { "und_LicenseAction" }, new string[] { ProxyPassword });
+                QueryWebService("Ping", new string[] { "und_LicenseAction" }, new string[] { ProxyPassword });
             }
             catch (Exception ex)
             {

@@ -274,7 +274,7 @@ namespace LogicNP.CryptoLicensing
                     // The callback is queued on the UI dispatcher, and this thread does not wait
                     // for it. The field is cleared afterwards so a later Begin call installs its
                     // own callback.
-                    System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
                     onQueryWebServiceDone);                        
                     onQueryWebServiceDone = null;
                 }
@@ -325,7 +325,7 @@ namespace LogicNP.CryptoLicensing
                 // marshal the results into the UI thread
                 if (onSerialFromProfileDone != null)
                 {
-                    System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
                     onSerialFromProfileDone);
                     onSerialFromProfileDone = null;
                 }
@@ -377,7 +377,7 @@ namespace LogicNP.CryptoLicensing
                 // marshal the results into the UI thread
                 if (onLicenseFromProfileDone != null)
                 {
-                    System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
                     onLicenseFromProfileDone);
                     onLicenseFromProfileDone = null;
                 }
@@ -427,7 +427,7 @@ namespace LogicNP.CryptoLicensing
                 // marshal the results into the UI thread
                 if (onRenewLicenseDone != null)
                 {
-                    System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
                     onRenewLicenseDone);
                     onRenewLicenseDone = null;
                 }
@@ -477,7 +477,7 @@ namespace LogicNP.CryptoLicensing
                 // marshal the results into the UI thread
                 if (onUpdateLicenseDone != null)
                 {
-                    System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
                     onUpdateLicenseDone);
                     onUpdateLicenseDone = null;
                 }
@@ -952,7 +952,7 @@ namespace LogicNP.CryptoLicensing
                 // marshal the results into the UI thread
                 if (onLicenseDisabledCheckDone != null)
                 {
-                    System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
                     onLicenseDisabledCheckDone);
                     onLicenseDisabledCheckDone = null;
                 }
@@ -1033,7 +1033,7 @@ namespace LogicNP.CryptoLicensing
                 // marshal the results into the UI thread
                 if (onActivationCountDone != null)
                 {
-                    System.Windows.Threading.DispatcherOperation dispatchOp = System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(
                     onActivationCountDone);
                     onActivationCountDone = null;
                 }

@@ -30,7 +30,7 @@ namespace LogicNP.CryptoLicensing
                     using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(fileName, FileMode.Open, store))
                     {
                         byte[] array = new byte[fs.Length];
-                        int nCount = fs.Read(array, 0, array.Length);
+                        fs.Read(array, 0, array.Length);
                         return array;
                     }
                 }

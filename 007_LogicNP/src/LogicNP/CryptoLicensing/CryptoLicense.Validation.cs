@@ -231,7 +231,7 @@ namespace LogicNP.CryptoLicensing
 
             if (onValidationComplete != null)
             {
-                DispatcherOperation op = Deployment.Current.Dispatcher.BeginInvoke(onValidationComplete, new object[0]);
+                Deployment.Current.Dispatcher.BeginInvoke(onValidationComplete, new object[0]);
                 onValidationComplete = null;
             }
 
@@ -496,7 +496,7 @@ namespace LogicNP.CryptoLicensing
                 string[] strParams = new string[] { EmbeddedResourceReader.ReadString(3747), EmbeddedResourceReader.ReadString(3770), EmbeddedResourceReader.ReadString(482) };
                 string[] strValues = new string[] { EncryptString(BuildActivationPayload()), Convert.ToBase64String(GetLocalMachineCode()), ProxyPassword };
 
-                string str = QueryWebService(EmbeddedResourceReader.ReadString(4027), strParams, strValues);
+                QueryWebService(EmbeddedResourceReader.ReadString(4027), strParams, strValues);
             }
             catch (Exception e)
             {
@@ -545,7 +545,7 @@ namespace LogicNP.CryptoLicensing
 
                 if (onSerialValidation != null)
                 {
-                    DispatcherOperation op = Deployment.Current.Dispatcher.BeginInvoke(onSerialValidation, new object[0]);
+                    Deployment.Current.Dispatcher.BeginInvoke(onSerialValidation, new object[0]);
                     onSerialValidation = null;
                 }
             }
