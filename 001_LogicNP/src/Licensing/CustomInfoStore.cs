@@ -68,16 +68,16 @@ namespace Licensing
             
             private byte[] Serialize()
             {
-                var bas = new StringRecordWriter();
+                var writer = new StringRecordWriter();
 
                 foreach (var key in CustomInfo.Keys)
                 {
-                    bas.WriteString(key.ToString());
+                    writer.WriteString(key.ToString());
                     var value = CustomInfo[key];
-                    bas.WriteString(value == null ? null : value.ToString());
+                    writer.WriteString(value == null ? null : value.ToString());
                 }
 
-                return bas.GetBytes();
+                return writer.GetBytes();
             }
 
             private void Deserialize(byte[] data)

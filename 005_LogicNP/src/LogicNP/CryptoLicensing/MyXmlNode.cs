@@ -79,7 +79,7 @@ namespace LogicNP.CryptoLicensing
 				switch (reader.NodeType)
 				{
 					case XmlNodeType.Element:
-						bool started = reader.IsEmptyElement;
+						bool isEmpty = reader.IsEmptyElement;
 						MyXmlNode child = new MyXmlNode();
 						child.name = reader.Name;
 						
@@ -97,7 +97,7 @@ namespace LogicNP.CryptoLicensing
 						MyXmlNode parent = parents[parents.Count - 1] as MyXmlNode;
 						parent.Children.Add(child);
 						
-						if (!started)
+						if (!isEmpty)
 						{
 							parents.Add(child);
 						}

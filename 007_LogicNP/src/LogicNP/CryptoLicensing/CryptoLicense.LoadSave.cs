@@ -448,19 +448,19 @@ namespace LogicNP.CryptoLicensing
             int result = int.MaxValue;
             try
             {
-                string[] inputHeaders = new string[]
+                string[] paramNames = new string[]
                 {
                     StringTable.ReadString(1691),
                     StringTable.ReadString(1714),
                     StringTable.ReadString(1749)
                 };
-                string[] headerParams = new string[]
+                string[] paramValues = new string[]
                 {
                     EncryptString(LicenseCodeText + StringTable.ReadString(1433) + ProductCode),
                     Convert.ToBase64String(GetLocalMachineCode()),
                     ProxyPassword
                 };
-                string response = QueryWebService(StringTable.ReadString(2323), inputHeaders, headerParams);
+                string response = QueryWebService(StringTable.ReadString(2323), paramNames, paramValues);
                 if (!Base64Codec.IsNullOrEmpty(response))
                 {
                     response = DecryptString(response);

@@ -775,8 +775,8 @@ namespace LogicNP.CryptoLicensing
                 if (Base64Codec.IsNullOrEmpty(str))
                     return map;
 
-                string[] sa = Base64Codec.SplitString(str, new string[] { separator });
-                foreach (string s in sa)
+                string[] pairs = Base64Codec.SplitString(str, new string[] { separator });
+                foreach (string s in pairs)
                 {
                     int equal = s.IndexOf('=');
                     if (equal >= 0)
@@ -826,18 +826,18 @@ namespace LogicNP.CryptoLicensing
             // matches the same pattern as the rest. It also stops a key that merely ends with
             // fieldName from matching. For example, "id" in "uid=5;id=7" with ";" skips "uid" and
             // returns "7".
-            string kk = separator + fieldName;
+            string separatorAndName = separator + fieldName;
             string userDataWithSep = separator + userData;
 
             int i = 0;
             
             while (i < userDataWithSep.Length)
             {
-                i = userDataWithSep.IndexOf(kk, i);
+                i = userDataWithSep.IndexOf(separatorAndName, i);
                 if (i == -1)
                     break;
 
-                i += kk.Length;
+                i += separatorAndName.Length;
 
                 // The name at the very end with no '=' after it counts as not found, so the result
                 // is null. "id=" at the end gives string.Empty.

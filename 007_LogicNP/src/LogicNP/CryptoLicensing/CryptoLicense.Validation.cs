@@ -198,8 +198,8 @@ namespace LogicNP.CryptoLicensing
         {
             onValidationComplete = callback;
 
-            Thread keyThread = new Thread(new ThreadStart(RunValidationCallback));
-            keyThread.Start();
+            Thread validationThread = new Thread(new ThreadStart(RunValidationCallback));
+            validationThread.Start();
         }
 
         /// <summary>
@@ -580,9 +580,9 @@ namespace LogicNP.CryptoLicensing
                     return SerialValidationResult.NotASerial;
 
                 string[] strParams = new string[] { EmbeddedResourceReader.ReadString(4048), EmbeddedResourceReader.ReadString(3770), EmbeddedResourceReader.ReadString(4061), EmbeddedResourceReader.ReadString(482) };
-                string[] ramValues = new string[] { EncryptString(serial), Convert.ToBase64String(GetLocalMachineCode()), EncryptString(userData), ProxyPassword };
+                string[] strValues = new string[] { EncryptString(serial), Convert.ToBase64String(GetLocalMachineCode()), EncryptString(userData), ProxyPassword };
 
-                string str = QueryWebService(EmbeddedResourceReader.ReadString(4078), strParams, ramValues);
+                string str = QueryWebService(EmbeddedResourceReader.ReadString(4078), strParams, strValues);
 
                 str = DecryptString(str);
 
@@ -606,9 +606,9 @@ namespace LogicNP.CryptoLicensing
             try
             {
                 string[] strParams = new string[] { EmbeddedResourceReader.ReadString(4107), EmbeddedResourceReader.ReadString(482) };
-                string[] ramValues = new string[] { EncryptString(filename), ProxyPassword };
+                string[] strValues = new string[] { EncryptString(filename), ProxyPassword };
 
-                string str = QueryWebService(EmbeddedResourceReader.ReadString(4124), strParams, ramValues);
+                string str = QueryWebService(EmbeddedResourceReader.ReadString(4124), strParams, strValues);
 
                 str = DecryptString(str);
 

@@ -294,13 +294,13 @@ namespace LogicNP.CryptoLicensing
             return (false);
         }
 
-        internal static UsageReport Load(Stream a)
+        internal static UsageReport Load(Stream stream)
         {
             try 
             {
                 UsageReport report = new UsageReport();
-                new StreamChecker(a);
-                XmlReader reader = XmlReader.Create(a);
+                new StreamChecker(stream);
+                XmlReader reader = XmlReader.Create(stream);
 
                 MyXmlNode document = MyXmlNode.FromReader(reader);
                 MyXmlNode reportElement = document.FirstChild;
@@ -321,10 +321,10 @@ namespace LogicNP.CryptoLicensing
                         if (child.name == "Feature")
                         {
                             string name = child.GetAttribute(StringTable.GetString(239), String.Empty);
-                            DateTime st = child.GetAttribute("StartTime", DateTime.UtcNow);
-                            DateTime en = child.GetAttribute("EndTime", DateTime.UtcNow);
+                            DateTime start = child.GetAttribute("StartTime", DateTime.UtcNow);
+                            DateTime end = child.GetAttribute("EndTime", DateTime.UtcNow);
 
-                            UsageReportFeature f = new UsageReportFeature(name, st, en);
+                            UsageReportFeature f = new UsageReportFeature(name, start, end);
                             if (child.HasChildren)
                             {
                                 foreach (MyXmlNode dataElement in child.Children)
