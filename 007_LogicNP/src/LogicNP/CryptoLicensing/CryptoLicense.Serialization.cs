@@ -25,8 +25,8 @@ namespace LogicNP.CryptoLicensing {
 
 				this.Features |= LicenseFlags.ActivationHash;
 				if (this.ActivationData == null) {
-					byte[] pubKey = this.SerializeLicense();
-					this.ActivationData = HashProvider.ComputeHash(this.KeyBytes, pubKey);
+					byte[] runTimeRecord = this.SerializeLicense();
+					this.ActivationData = HashProvider.ComputeHash(this.KeyBytes, runTimeRecord);
 				}
 
 				this.Features = saveFlags | LicenseFlags.ActivationData;
@@ -46,7 +46,7 @@ namespace LogicNP.CryptoLicensing {
 				this.Features |= LicenseFlags.ExtraData;
 				length += this.ExtraData.Length + sizeof(short);
 			}
-			byte[] miscData = null;
+			byte[] customerNameData = null;
 			if (!Base64Codec.IsNullOrEmpty(this.CustomerName)) {
 				byte[] nameBytes = Encoding.UTF8.GetBytes(this.CustomerName);
 				byte[] nameSize = null;
@@ -60,11 +60,11 @@ namespace LogicNP.CryptoLicensing {
 					this.Features |= LicenseFlags.CustomerName;
 				}
 
-				miscData = new byte[nameBytes.Length + nameSize.Length];
-				nameSize.CopyTo(miscData, 0);
-				nameBytes.CopyTo(miscData, nameSize.Length);
+				customerNameData = new byte[nameBytes.Length + nameSize.Length];
+				nameSize.CopyTo(customerNameData, 0);
+				nameBytes.CopyTo(customerNameData, nameSize.Length);
 
-				length += miscData.Length;
+				length += customerNameData.Length;
 			}
 			if ((this.Features & LicenseFlags.BuildLimit) != 0) {
 				this.Features |= LicenseFlags.BuildLimit;
@@ -134,9 +134,9 @@ namespace LogicNP.CryptoLicensing {
 				if ((this.AssemblyFlags & AssemblyInfoFlags.Build) != 0) bw.Write(this.AssemblyName.Version.Build);
 				if ((this.AssemblyFlags & AssemblyInfoFlags.Revision) != 0) bw.Write(this.AssemblyName.Version.Revision);
 				if ((this.AssemblyFlags & AssemblyInfoFlags.PublicKeyToken) != 0) {
-					var pubKey = this.AssemblyName.GetPublicKeyToken();
-					if (pubKey == null) pubKey = new byte[0];
-					bw.Write(pubKey);
+					var publicKeyToken = this.AssemblyName.GetPublicKeyToken();
+					if (publicKeyToken == null) publicKeyToken = new byte[0];
+					bw.Write(publicKeyToken);
 				}
 
 				assembly = ms.ToArray();
@@ -147,15 +147,15 @@ namespace LogicNP.CryptoLicensing {
 			}
 
 			// Allowed domains
-			byte[] securityKeyData = null;
+			byte[] allowedDomainsData = null;
 			if ((this.Features & LicenseFlags.AllowedDomains) != 0) {
 				this.Features |= LicenseFlags.AllowedDomains;
-				byte[] securityKeyBytes = Encoding.UTF8.GetBytes(this.AllowedDomainsText);
-				byte[] securityKeyDataSize = BitConverter.GetBytes((ushort)securityKeyBytes.Length);
-				securityKeyData = new byte[securityKeyBytes.Length + 2];
-				securityKeyDataSize.CopyTo(securityKeyData, 0);
-				securityKeyBytes.CopyTo(securityKeyData, 2);
-				length += securityKeyData.Length;
+				byte[] allowedDomainsBytes = Encoding.UTF8.GetBytes(this.AllowedDomainsText);
+				byte[] allowedDomainsSize = BitConverter.GetBytes((ushort)allowedDomainsBytes.Length);
+				allowedDomainsData = new byte[allowedDomainsBytes.Length + 2];
+				allowedDomainsSize.CopyTo(allowedDomainsData, 0);
+				allowedDomainsBytes.CopyTo(allowedDomainsData, 2);
+				length += allowedDomainsData.Length;
 			}
 			if ((this.Features & LicenseFlags.FeatureData) != 0) {
 				this.Features |= LicenseFlags.FeatureData;
@@ -165,15 +165,15 @@ namespace LogicNP.CryptoLicensing {
 				this.Features |= LicenseFlags.TrialPeriod;
 				length += sizeof(long);
 			}
-			byte[] serviceUrlData = null;
+			byte[] productCodeData = null;
 			if ((this.Features & LicenseFlags.ProductCode) != 0) {
 				this.Features |= LicenseFlags.ProductCode;
-				byte[] serviceUrlBytes = Encoding.UTF8.GetBytes(this.ProductCode);
-				byte[] serviceUrlSize = BitConverter.GetBytes((ushort)serviceUrlBytes.Length);
-				serviceUrlData = new byte[serviceUrlBytes.Length + 2];
-				serviceUrlSize.CopyTo(serviceUrlData, 0);
-				serviceUrlBytes.CopyTo(serviceUrlData, 2);
-				length += serviceUrlData.Length;
+				byte[] productCodeBytes = Encoding.UTF8.GetBytes(this.ProductCode);
+				byte[] productCodeSize = BitConverter.GetBytes((ushort)productCodeBytes.Length);
+				productCodeData = new byte[productCodeBytes.Length + 2];
+				productCodeSize.CopyTo(productCodeData, 0);
+				productCodeBytes.CopyTo(productCodeData, 2);
+				length += productCodeData.Length;
 			}
 			if ((this.Features & LicenseFlags.HeartBeat) != 0) {
 				this.Features |= LicenseFlags.HeartBeat;
@@ -199,14 +199,14 @@ namespace LogicNP.CryptoLicensing {
 			if ((this.ProfileOptions & EnvironmentFlags.Hash) != 0) {
 				length += this.Hash.Length + sizeof(short);
 			}
-			byte[] tagData = null;
+			byte[] profileNameData = null;
 			if ((this.ProfileOptions & EnvironmentFlags.MachineCode) != 0) {
-				byte[] tagBytes = Encoding.UTF8.GetBytes(this.MachineCode2);
-				byte[] tagSize = BitConverter.GetBytes((ushort)tagBytes.Length);
-				tagData = new byte[tagBytes.Length + 2];
-				tagSize.CopyTo(tagData, 0);
-				tagBytes.CopyTo(tagData, 2);
-				length += tagData.Length;
+				byte[] profileNameBytes = Encoding.UTF8.GetBytes(this.MachineCode2);
+				byte[] profileNameSize = BitConverter.GetBytes((ushort)profileNameBytes.Length);
+				profileNameData = new byte[profileNameBytes.Length + 2];
+				profileNameSize.CopyTo(profileNameData, 0);
+				profileNameBytes.CopyTo(profileNameData, 2);
+				length += profileNameData.Length;
 			}
 
 			byte[] licenseData = new byte[length];
@@ -278,8 +278,8 @@ namespace LogicNP.CryptoLicensing {
 				pos += sizeof(short);
 			}
 			if ((this.Features & LicenseFlags.CustomerName) != 0) {
-				miscData.CopyTo(licenseData, pos);
-				pos += miscData.Length;
+				customerNameData.CopyTo(licenseData, pos);
+				pos += customerNameData.Length;
 			}
 			if ((this.Features & LicenseFlags.ActivationData) != 0 && this.ActivationData != null && this.ActivationData.Length > 0) {
 				this.ActivationData.CopyTo(licenseData, pos);
@@ -290,8 +290,8 @@ namespace LogicNP.CryptoLicensing {
 				pos += assembly.Length;
 			}
 			if ((this.Features & LicenseFlags.AllowedDomains) != 0) {
-				securityKeyData.CopyTo(licenseData, pos);
-				pos += securityKeyData.Length;
+				allowedDomainsData.CopyTo(licenseData, pos);
+				pos += allowedDomainsData.Length;
 			}
 			if ((this.Features & LicenseFlags.FeatureData) != 0) {
 				licenseData[pos] = (byte)this.FeatureData.Length;
@@ -305,8 +305,8 @@ namespace LogicNP.CryptoLicensing {
 				pos += sizeof(long);
 			}
 			if ((this.Features & LicenseFlags.ProductCode) != 0) {
-				serviceUrlData.CopyTo(licenseData, pos);
-				pos += serviceUrlData.Length;
+				productCodeData.CopyTo(licenseData, pos);
+				pos += productCodeData.Length;
 			}
 			if ((this.Features & LicenseFlags.HeartBeat) != 0) {
 				b = BitConverter.GetBytes(this.HeartBeatMinutes);
@@ -334,12 +334,12 @@ namespace LogicNP.CryptoLicensing {
 				pos += this.Hash.Length;
 			}
 			if ((this.ProfileOptions & EnvironmentFlags.MachineCode) != 0) {
-				tagData.CopyTo(licenseData, pos);
-				pos += tagData.Length;
+				profileNameData.CopyTo(licenseData, pos);
+				pos += profileNameData.Length;
 			}
 			if ((this.ProfileOptions & EnvironmentFlags.LongCustomerName) != 0) {
-				miscData.CopyTo(licenseData, pos);
-				pos += miscData.Length;
+				customerNameData.CopyTo(licenseData, pos);
+				pos += customerNameData.Length;
 			}
 
 			return licenseData;
