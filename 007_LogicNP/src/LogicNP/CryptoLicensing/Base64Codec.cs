@@ -76,7 +76,7 @@ namespace LogicNP.CryptoLicensing
             return s.Split(separators, StringSplitOptions.None);
         }
 
-        internal static byte[] MixByteArrays(byte[][] arrays)
+        internal static byte[] ConcatByteArrays(byte[][] arrays)
         {
             int length = 0;
             foreach (byte[] a in arrays)

@@ -36,9 +36,9 @@ namespace LogicNP.CryptoLicensing
                 byte[] encrypted = SymmetricCipher.Encrypt(data, KeyBytes);
                 byte[][] arrsToMerge = new byte[2][] { hash, encrypted };
                 // DecryptString treats the first 16 bytes of the decoded data as the hash part.
-                // The order of this array and the layout MixByteArrays produces must stay in step
+                // The order of this array and the layout ConcatByteArrays produces must stay in step
                 // with that split.
-                byte[] mix = Base64Codec.MixByteArrays(arrsToMerge);
+                byte[] mix = Base64Codec.ConcatByteArrays(arrsToMerge);
                 return Convert.ToBase64String(mix);
             }
             else

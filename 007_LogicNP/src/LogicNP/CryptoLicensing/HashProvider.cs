@@ -37,13 +37,13 @@ namespace LogicNP.CryptoLicensing
         // A license record with its signature as one text.
         internal static string RawEncode(byte[] data, byte[] signature)
         {
-            return Convert.ToBase64String(Base64Codec.MixByteArrays(new byte[][] { data, signature }));
+            return Convert.ToBase64String(Base64Codec.ConcatByteArrays(new byte[][] { data, signature }));
         }
 
         // The same in base 32, in groups of groupSize characters joined by '-'.
         internal static string Encode32(byte[] data, byte[] signature, int groupSize, bool lowerCase)
         {
-            string s = Base64Codec.BytesToBase32(Base64Codec.MixByteArrays(new byte[][] { data, signature }));
+            string s = Base64Codec.BytesToBase32(Base64Codec.ConcatByteArrays(new byte[][] { data, signature }));
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             for (int i = 0; i < s.Length; i += groupSize)
             {
@@ -74,7 +74,7 @@ namespace LogicNP.CryptoLicensing
             {
                 aes.GenerateIV();
                 using (ICryptoTransform t = aes.CreateEncryptor())
-                    return Base64Codec.MixByteArrays(new byte[][] { aes.IV, t.TransformFinalBlock(data, 0, data.Length) });
+                    return Base64Codec.ConcatByteArrays(new byte[][] { aes.IV, t.TransformFinalBlock(data, 0, data.Length) });
             }
         }
 
