@@ -5,23 +5,23 @@ namespace ConfigStore
 {
     class RepeatingTimer : IDisposable
     {
-        TimerCallback publicTimerCallback;
-        EventHandler publicEventHandler;
+        TimerCallback timerCallback;
+        EventHandler elapsedHandler;
         internal DateTime StartedAt;
-        Timer privateTimer;
+        Timer timer;
 
-        internal RepeatingTimer(uint dueTime, uint periodicRepeat, EventHandler publicEventHandler)
+        internal RepeatingTimer(uint dueTime, uint periodicRepeat, EventHandler elapsedHandler)
         {
-            this.publicEventHandler = publicEventHandler;
-            this.publicTimerCallback = new TimerCallback(OnHighResTimerFired);
-            this.privateTimer = new Timer(this.publicTimerCallback, null, dueTime, periodicRepeat);
+            this.elapsedHandler = elapsedHandler;
+            this.timerCallback = new TimerCallback(OnTimerFired);
+            this.timer = new Timer(this.timerCallback, null, dueTime, periodicRepeat);
             this.StartedAt = DateTime.Now;
         }
 
-        private void OnHighResTimerFired(object state)
+        private void OnTimerFired(object state)
         {
-            if (publicEventHandler != null)
-                publicEventHandler(this, EventArgs.Empty);
+            if (elapsedHandler != null)
+                elapsedHandler(this, EventArgs.Empty);
         }
 
         #region IDisposable Members
@@ -32,10 +32,10 @@ namespace ConfigStore
 
         internal void Stop()
         {
-            if (privateTimer != null)
+            if (timer != null)
             {
-                privateTimer.Dispose();
-                privateTimer = null;
+                timer.Dispose();
+                timer = null;
             }
         }
 
