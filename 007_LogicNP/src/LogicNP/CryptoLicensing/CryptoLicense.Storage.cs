@@ -46,27 +46,27 @@ namespace LogicNP.CryptoLicensing
         {
             add
             {
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler;
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler1 = this.customInfoLoader;
+                LoadSaveCustomInfoEventHandler comparand;
+                LoadSaveCustomInfoEventHandler current = this.customInfoLoader;
                 do
                 {
-                    loadSaveInfoEventHandler = loadSaveInfoEventHandler1;
-                    LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler2 = (LoadSaveCustomInfoEventHandler)Delegate.Combine(loadSaveInfoEventHandler, value);
-                    loadSaveInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoLoader, loadSaveInfoEventHandler2, loadSaveInfoEventHandler);
+                    comparand = current;
+                    LoadSaveCustomInfoEventHandler updated = (LoadSaveCustomInfoEventHandler)Delegate.Combine(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoLoader, updated, comparand);
                 }
-                while (loadSaveInfoEventHandler1 != loadSaveInfoEventHandler);
+                while (current != comparand);
             }
             remove
             {
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler;
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler1 = this.customInfoLoader;
+                LoadSaveCustomInfoEventHandler comparand;
+                LoadSaveCustomInfoEventHandler current = this.customInfoLoader;
                 do
                 {
-                    loadSaveInfoEventHandler = loadSaveInfoEventHandler1;
-                    LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler2 = (LoadSaveCustomInfoEventHandler)Delegate.Remove(loadSaveInfoEventHandler, value);
-                    loadSaveInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoLoader, loadSaveInfoEventHandler2, loadSaveInfoEventHandler);
+                    comparand = current;
+                    LoadSaveCustomInfoEventHandler updated = (LoadSaveCustomInfoEventHandler)Delegate.Remove(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoLoader, updated, comparand);
                 }
-                while (loadSaveInfoEventHandler1 != loadSaveInfoEventHandler);
+                while (current != comparand);
             }
         }
 
@@ -74,27 +74,27 @@ namespace LogicNP.CryptoLicensing
         {
             add
             {
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler;
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler1 = this.customInfoSaver;
+                LoadSaveCustomInfoEventHandler comparand;
+                LoadSaveCustomInfoEventHandler current = this.customInfoSaver;
                 do
                 {
-                    loadSaveInfoEventHandler = loadSaveInfoEventHandler1;
-                    LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler2 = (LoadSaveCustomInfoEventHandler)Delegate.Combine(loadSaveInfoEventHandler, value);
-                    loadSaveInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoSaver, loadSaveInfoEventHandler2, loadSaveInfoEventHandler);
+                    comparand = current;
+                    LoadSaveCustomInfoEventHandler updated = (LoadSaveCustomInfoEventHandler)Delegate.Combine(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoSaver, updated, comparand);
                 }
-                while (loadSaveInfoEventHandler1 != loadSaveInfoEventHandler);
+                while (current != comparand);
             }
             remove
             {
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler;
-                LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler1 = this.customInfoSaver;
+                LoadSaveCustomInfoEventHandler comparand;
+                LoadSaveCustomInfoEventHandler current = this.customInfoSaver;
                 do
                 {
-                    loadSaveInfoEventHandler = loadSaveInfoEventHandler1;
-                    LoadSaveCustomInfoEventHandler loadSaveInfoEventHandler2 = (LoadSaveCustomInfoEventHandler)Delegate.Remove(loadSaveInfoEventHandler, value);
-                    loadSaveInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoSaver, loadSaveInfoEventHandler2, loadSaveInfoEventHandler);
+                    comparand = current;
+                    LoadSaveCustomInfoEventHandler updated = (LoadSaveCustomInfoEventHandler)Delegate.Remove(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveCustomInfoEventHandler>(ref this.customInfoSaver, updated, comparand);
                 }
-                while (loadSaveInfoEventHandler1 != loadSaveInfoEventHandler);
+                while (current != comparand);
             }
         }
 
@@ -132,27 +132,27 @@ namespace LogicNP.CryptoLicensing
         {
             add
             {
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler;
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler1 = this.evaluationInfoLoader;
+                LoadSaveEvaluationInfoEventHandler comparand;
+                LoadSaveEvaluationInfoEventHandler current = this.evaluationInfoLoader;
                 do
                 {
-                    loadSaveEvaluationInfoEventHandler = loadSaveEvaluationInfoEventHandler1;
-                    LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler2 = (LoadSaveEvaluationInfoEventHandler)Delegate.Combine(loadSaveEvaluationInfoEventHandler, value);
-                    loadSaveEvaluationInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoLoader, loadSaveEvaluationInfoEventHandler2, loadSaveEvaluationInfoEventHandler);
+                    comparand = current;
+                    LoadSaveEvaluationInfoEventHandler updated = (LoadSaveEvaluationInfoEventHandler)Delegate.Combine(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoLoader, updated, comparand);
                 }
-                while (loadSaveEvaluationInfoEventHandler1 != loadSaveEvaluationInfoEventHandler);
+                while (current != comparand);
             }
             remove
             {
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler;
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler1 = this.evaluationInfoLoader;
+                LoadSaveEvaluationInfoEventHandler comparand;
+                LoadSaveEvaluationInfoEventHandler current = this.evaluationInfoLoader;
                 do
                 {
-                    loadSaveEvaluationInfoEventHandler = loadSaveEvaluationInfoEventHandler1;
-                    LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler2 = (LoadSaveEvaluationInfoEventHandler)Delegate.Remove(loadSaveEvaluationInfoEventHandler, value);
-                    loadSaveEvaluationInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoLoader, loadSaveEvaluationInfoEventHandler2, loadSaveEvaluationInfoEventHandler);
+                    comparand = current;
+                    LoadSaveEvaluationInfoEventHandler updated = (LoadSaveEvaluationInfoEventHandler)Delegate.Remove(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoLoader, updated, comparand);
                 }
-                while (loadSaveEvaluationInfoEventHandler1 != loadSaveEvaluationInfoEventHandler);
+                while (current != comparand);
             }
         }
 
@@ -192,27 +192,27 @@ namespace LogicNP.CryptoLicensing
         {
             add
             {
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler;
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler1 = this.evaluationInfoSaver;
+                LoadSaveEvaluationInfoEventHandler comparand;
+                LoadSaveEvaluationInfoEventHandler current = this.evaluationInfoSaver;
                 do
                 {
-                    loadSaveEvaluationInfoEventHandler = loadSaveEvaluationInfoEventHandler1;
-                    LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler2 = (LoadSaveEvaluationInfoEventHandler)Delegate.Combine(loadSaveEvaluationInfoEventHandler, value);
-                    loadSaveEvaluationInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoSaver, loadSaveEvaluationInfoEventHandler2, loadSaveEvaluationInfoEventHandler);
+                    comparand = current;
+                    LoadSaveEvaluationInfoEventHandler updated = (LoadSaveEvaluationInfoEventHandler)Delegate.Combine(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoSaver, updated, comparand);
                 }
-                while (loadSaveEvaluationInfoEventHandler1 != loadSaveEvaluationInfoEventHandler);
+                while (current != comparand);
             }
             remove
             {
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler;
-                LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler1 = this.evaluationInfoSaver;
+                LoadSaveEvaluationInfoEventHandler comparand;
+                LoadSaveEvaluationInfoEventHandler current = this.evaluationInfoSaver;
                 do
                 {
-                    loadSaveEvaluationInfoEventHandler = loadSaveEvaluationInfoEventHandler1;
-                    LoadSaveEvaluationInfoEventHandler loadSaveEvaluationInfoEventHandler2 = (LoadSaveEvaluationInfoEventHandler)Delegate.Remove(loadSaveEvaluationInfoEventHandler, value);
-                    loadSaveEvaluationInfoEventHandler1 = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoSaver, loadSaveEvaluationInfoEventHandler2, loadSaveEvaluationInfoEventHandler);
+                    comparand = current;
+                    LoadSaveEvaluationInfoEventHandler updated = (LoadSaveEvaluationInfoEventHandler)Delegate.Remove(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<LoadSaveEvaluationInfoEventHandler>(ref this.evaluationInfoSaver, updated, comparand);
                 }
-                while (loadSaveEvaluationInfoEventHandler1 != loadSaveEvaluationInfoEventHandler);
+                while (current != comparand);
             }
         }
 
