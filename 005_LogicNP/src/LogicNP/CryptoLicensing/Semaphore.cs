@@ -13,8 +13,7 @@ namespace LogicNP.CryptoLicensing
 
 		internal Semaphore(int initialCount, int maximumCount, string name)
 		{
-			IntPtr handle = Win32.CreateSemaphore(IntPtr.Zero, initialCount, maximumCount, name);
-			this.Handle = handle;
+			this.Handle = Win32.CreateSemaphore(IntPtr.Zero, initialCount, maximumCount, name);
 		}
 		
 		internal Semaphore(int initialCount, int maximumCount, string name, out bool createdNew)

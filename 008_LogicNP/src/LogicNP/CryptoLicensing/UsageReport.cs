@@ -499,8 +499,7 @@ namespace LogicNP.CryptoLicensing
             MemoryStream ms = new MemoryStream();
             if (Save (ms))
             {
-                byte[] buf = ms.ToArray();
-                return (PostReport(buf));
+                return (PostReport(ms.ToArray()));
             }
 
             return (false);
