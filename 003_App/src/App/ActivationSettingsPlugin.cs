@@ -98,8 +98,8 @@ namespace App
 			if (!IsEnabled || String.IsNullOrEmpty(url))
 				return;
 
-			// The name/value split is cached on first use and never reset, so entries loaded or
-			// edited after the first generation are not re-parsed while paramNames is non-null.
+			// The name/value split is cached on first use; the settings panel resets it when the
+			// entries are edited, and an opened project brings new plugins.
 			if (paramNames == null)
 			{
 				paramNames = new string[entries.Length];
