@@ -314,16 +314,11 @@ namespace App
 					// The folder is recreated empty after the deletes above, so it exists in the
 					// output even though its template contents are removed.
 					Directory.CreateDirectory(Path.Combine(settings.OutputFolder, StringLookup.GetString(84222)));
+					File.Delete(Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension((settings.Language == LicenseServiceLanguage.CS) ? StringLookup.GetString(84239) : StringLookup.GetString(84292))));
 					if(settings.Language == LicenseServiceLanguage.CS)
-					{
-						File.Delete(Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84239))));
 						File.Move(Path.Combine(settings.OutputFolder, StringLookup.GetString(82982)), Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84239))));
-					}
 					else
-					{
-						File.Delete(Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84292))));
 						File.Move(Path.Combine(settings.OutputFolder, StringLookup.GetString(82947)), Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84292))));
-					}
 					File.Delete(Path.Combine(settings.OutputFolder, Helpers.ReplaceLicSvrFileExtension(StringLookup.GetString(84345))));
 				}
 
